@@ -1,0 +1,328 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Text;
+
+namespace PEBrowse64
+{
+	public partial class Detail : Form
+	{
+		private System.Windows.Forms.ListBox DetailListBox;
+		private System.Windows.Forms.MenuStrip DetailMenuStrip;
+		private System.Windows.Forms.ToolStripMenuItem DetailEditMenu;
+		private System.Windows.Forms.ToolStripMenuItem DetailCopyMenuItem;
+		private System.ComponentModel.Container components;
+		unsafe private void* pHelper;
+		private TreeNode Node;
+		private Settings pSettings;
+		private Symbols pSymbols;
+		private DotNET pDotNET;
+
+		public unsafe Detail(void *pMainHelper, TreeNode MainTreeViewNode, Settings pMainSettings, Symbols pMainSymbols, DotNET pMainDotNET)
+		{
+			bool Initialized = false;
+
+			try
+			{
+				InitializeComponent();
+
+				pHelper = pMainHelper;
+				Node = MainTreeViewNode;
+				pSettings = pMainSettings;
+				pSymbols = pMainSymbols;
+				pDotNET = pMainDotNET;
+
+				Initialized = true;
+			}
+			finally
+			{
+				// If InitializeComponent or an assignment throws, the half-built form is disposed
+				// before the exception leaves the constructor.
+				if (!Initialized)
+				{
+					base.Dispose(true);
+				}
+			}
+		}
+
+		private void InitializeComponent()
+		{
+			this.DetailListBox = new System.Windows.Forms.ListBox();
+			this.DetailMenuStrip = new System.Windows.Forms.MenuStrip();
+			this.DetailEditMenu = new System.Windows.Forms.ToolStripMenuItem();
+			this.DetailCopyMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+			this.DetailMenuStrip.SuspendLayout();
+			this.SuspendLayout();
+			// 
+			// DetailListBox
+			// 
+			this.DetailListBox.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.DetailListBox.FormattingEnabled = true;
+			this.DetailListBox.HorizontalScrollbar = true;
+			this.DetailListBox.Location = new System.Drawing.Point(0, 24);
+			this.DetailListBox.Name = "DetailListBox";
+			this.DetailListBox.Size = new System.Drawing.Size(284, 238);
+			this.DetailListBox.TabIndex = 0;
+			// 
+			// DetailMenuStrip
+			// 
+			this.DetailMenuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.DetailEditMenu});
+			this.DetailMenuStrip.Location = new System.Drawing.Point(0, 0);
+			this.DetailMenuStrip.Name = "DetailMenuStrip";
+			this.DetailMenuStrip.Size = new System.Drawing.Size(284, 24);
+			this.DetailMenuStrip.TabIndex = 1;
+			this.DetailMenuStrip.Text = "Edit";
+			// 
+			// DetailEditMenu
+			// 
+			this.DetailEditMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.DetailCopyMenuItem});
+			this.DetailEditMenu.MergeAction = System.Windows.Forms.MergeAction.Replace;
+			this.DetailEditMenu.MergeIndex = 1;
+			this.DetailEditMenu.Name = "DetailEditMenu";
+			this.DetailEditMenu.Size = new System.Drawing.Size(39, 20);
+			this.DetailEditMenu.Text = "&Edit";
+			// 
+			// DetailCopyMenuItem
+			// 
+			this.DetailCopyMenuItem.Name = "DetailCopyMenuItem";
+			this.DetailCopyMenuItem.Size = new System.Drawing.Size(102, 22);
+			this.DetailCopyMenuItem.Text = "&Copy";
+			this.DetailCopyMenuItem.ToolTipText = "Copy display contents to the clipboard.";
+			this.DetailCopyMenuItem.Click += new System.EventHandler(this.DetailCopyMenuItem_Click);
+			// 
+			// Detail
+			// 
+			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.ClientSize = new System.Drawing.Size(284, 264);
+			this.Controls.Add(this.DetailListBox);
+			this.Controls.Add(this.DetailMenuStrip);
+			this.MainMenuStrip = this.DetailMenuStrip;
+			this.Name = "Detail";
+			this.ShowIcon = false;
+			this.ShowInTaskbar = false;
+			this.Text = "Detail";
+			this.Deactivate += new System.EventHandler(this.Detail_Deactivate);
+			this.Load += new System.EventHandler(this.Detail_Load);
+			this.Shown += new System.EventHandler(this.Detail_Shown);
+			this.Activated += new System.EventHandler(this.Detail_Activated);
+			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.Detail_FormClosing);
+			this.DetailMenuStrip.ResumeLayout(false);
+			this.DetailMenuStrip.PerformLayout();
+			this.ResumeLayout(false);
+			this.PerformLayout();
+
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+			{
+				try
+				{
+					if (components != null)
+						components.Dispose();
+				}
+				finally
+				{
+					// This runs even when disposing the components container throws, so the form's
+					// own resources are still released.
+					base.Dispose(disposing);
+				}
+			}
+			else
+			{
+				base.Dispose(disposing);
+			}
+		}
+
+		private void DisplayDataDirectoryDetail(int Index)
+		{
+			NodeData Node = null;
+
+			Node = (NodeData)this.Node.Tag;
+
+			// An Index that matches none of the constants leaves the list empty.
+			switch (Index)
+			{
+				case Constants.DataExportDirectory:
+					DisplayExportDirectory();
+					break;
+
+				case Constants.DataImportDirectory:
+					DisplayImportDirectory();
+					break;
+
+				case Constants.DataExceptionDirectory:
+					DisplayExceptionDirectory();
+					break;
+
+				case Constants.DataBaseRelocDirectory:
+					DisplayBaseRelocDirectory();
+					break;
+
+				case Constants.DataDebugDirectory:
+					DisplayDebugDirectory();
+					break;
+
+				case Constants.DataTLSDirectory:
+					DisplayTLSDirectory();
+					break;
+
+				case Constants.DataLoadConfigDirectory:
+					DisplayLoadConfigDirectory();
+					break;
+
+				case Constants.DataBoundImportDirectory:
+					DisplayBoundImportDirectory();
+					break;
+
+				case Constants.DataIATDirectory:
+					DisplayIATDirectory();
+					break;
+
+				case Constants.DataDelayImportDirectory:
+					DisplayDelayImportDirectory();
+					break;
+
+				case Constants.DataComDescriptorDirectory:
+					DisplayComDescriptorDirectory();
+					break;
+			}
+		}
+
+		private void DotNETGenericParamDetails(uint Token)
+		{
+			DetailListBox.Items.Add("Not implemented yet.");
+		}
+
+		private void DotNETGenericParamConstraintDetails(uint Token)
+		{
+			DetailListBox.Items.Add("Not implemented yet.");
+		}
+
+		private void DotNETMethodSpecDetails(uint Token)
+		{
+			DetailListBox.Items.Add("Not implemented yet.");
+		}
+
+		private void DotNETNameDetails(uint Token)
+		{
+			DetailListBox.Items.Add("Not implemented yet.");
+		}
+
+
+		private void Detail_Load(object sender, EventArgs e)
+		{
+			NodeData Node = null;
+
+			// The list is cleared first so a repeated Load does not append a second copy of the
+			// details.
+			if (DetailListBox.Items.Count > 0)
+			{
+				DetailListBox.Items.Clear();
+			}
+
+			DetailListBox.Font = new System.Drawing.Font(pSettings.DisplayFontName, pSettings.DisplayFontSize);
+			Cursor.Current = Cursors.WaitCursor;
+			// Redrawing is suppressed while the Display methods add items. The EndUpdate below
+			// must be reached for the list to repaint.
+			DetailListBox.BeginUpdate();
+
+			Node = (NodeData)this.Node.Tag;
+
+			this.Text = "Detail for " + Node.NodeString;
+
+			switch (Node.NodeType)
+			{
+				case NodeData.tNodeType.ntDOSHeader:
+					DisplayDOSHeaderDetail();
+					break;
+
+				case NodeData.tNodeType.ntFileHeader:
+					DisplayFileHeaderDetail();
+					break;
+
+				case NodeData.tNodeType.ntOptionalHeader:
+					DisplayOptionalHeaderDetail();
+					break;
+
+				case NodeData.tNodeType.ntSectionHeader:
+					DisplaySectionHeaderDetail();
+					break;
+
+				case NodeData.tNodeType.ntDataDirectories:
+					DisplayDataDirectoryDetail((int)Node.NodeHelper);
+					break;
+
+				case NodeData.tNodeType.ntDebug:
+					DisplayDebugDirectoryDetail();
+					break;
+
+				case NodeData.tNodeType.ntDotNET:
+					DisplayDotNETMetaData();
+					break;
+
+			}
+			DetailListBox.EndUpdate();
+			Cursor.Current = Cursors.Default;
+
+			// The strip stays hidden in the dialog itself. Its Copy command reaches the user only
+			// through the merge into the main menu on activation.
+			DetailMenuStrip.AllowMerge = true;
+			DetailMenuStrip.Visible = false;
+		}
+
+		private void Detail_Shown(object sender, EventArgs e)
+		{
+			// The size is applied at Shown, after Load, so the remembered size replaces the
+			// designer's 284 by 264 client size.
+			Size DetailFormSize = new Size(pSettings.DetailFormSizeWidth, pSettings.DetailFormSizeHeight);
+
+			this.Size = DetailFormSize;
+		}
+
+		private void Detail_FormClosing(object sender, FormClosingEventArgs e)
+		{
+			// The outer Size is saved, not ClientSize, to match what Shown restores.
+			pSettings.DetailFormSizeWidth = this.Size.Width;
+			pSettings.DetailFormSizeHeight = this.Size.Height;
+		}
+
+		private void Detail_Activated(object sender, EventArgs e)
+		{
+			// While this dialog is active, its Edit menu replaces the main menu's item at merge
+			// index 1.
+			ToolStripManager.Merge(this.DetailMenuStrip, "MainMenuStrip");
+		}
+
+		private void Detail_Deactivate(object sender, EventArgs e)
+		{
+			// This restores the main menu's own Edit item whenever focus leaves the dialog.
+			ToolStripManager.RevertMerge("MainMenuStrip");
+		}
+
+		private void DetailCopyMenuItem_Click(object sender, EventArgs e)
+		{
+			int Index;
+			StringBuilder DetailStringBuilder = null;
+
+			// An empty list leaves the clipboard untouched.
+			if (DetailListBox.Items.Count < 1)
+				return;
+
+			DetailStringBuilder = new StringBuilder();
+			// The window title goes first so the copied text names the item, followed by one line
+			// per list entry.
+			DetailStringBuilder.AppendLine(this.Text);
+			for(Index = 0; Index < DetailListBox.Items.Count; Index++)
+			{
+				DetailStringBuilder.AppendLine(DetailListBox.Items[Index].ToString());
+			}
+			Clipboard.SetDataObject(DetailStringBuilder.ToString());
+		}
+	}
+} 

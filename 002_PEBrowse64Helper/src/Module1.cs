@@ -1,0 +1,2264 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections;
+using System.Diagnostics;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.ConstrainedExecution;
+using System.Runtime.InteropServices;
+using System.Runtime.Versioning;
+using System.Security;
+using System.Security.Permissions;
+using System.Threading;
+using ATL;
+using b;
+using Microsoft.VisualC;
+using std;
+
+[assembly: AssemblyVersion("0.0.0.0")]
+
+internal partial class Module1
+{
+	/// <summary>
+	/// These fields carry FixedAddressValueType, so each keeps one fixed address per application
+	/// domain that native code can refer to.
+	/// </summary>
+	[FixedAddressValueType]
+	internal static Progress.State startupState;
+
+	[FixedAddressValueType]
+	internal static bool startupDone;
+
+	[FixedAddressValueType]
+	internal static Progress.State loaderState;
+
+	[FixedAddressValueType]
+	internal static Progress.State domainState;
+
+	/// <summary>
+	/// exitGuard goes from 0 to 1 once, in OnAppDomainUnload, and is reset only through
+	/// ResetExitGuard.
+	/// </summary>
+	[FixedAddressValueType]
+	internal static int exitGuard;
+
+	[FixedAddressValueType]
+	internal static int exitRegistered;
+
+	[FixedAddressValueType]
+	internal static Progress.State threadState;
+
+	/// <summary>
+	/// This size counts pointer entries, not bytes. It is set to 32 when the 256-byte list is
+	/// allocated.
+	/// </summary>
+	[FixedAddressValueType]
+	internal static ulong __exit_list_size_app_domain;
+
+	[FixedAddressValueType]
+	internal unsafe static delegate*<void>* __onexitbegin_app_domain;
+
+	[FixedAddressValueType]
+	internal unsafe static delegate*<void>* __onexitend_app_domain;
+
+	/// <summary>
+	/// This tracks how many EnsureLockObject calls are still unmatched. The lock is released when
+	/// it drops back to zero.
+	/// </summary>
+	[FixedAddressValueType]
+	internal static int lockDepth;
+
+	/// <summary>
+	/// This holds a raw GCHandle value, or null when no handle has been stored.
+	/// </summary>
+	[FixedAddressValueType]
+	internal unsafe static void* lockHandleSlot;
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern void* _getFiberPtrId();
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public extern static void _amsg_exit(int code);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe static extern void __security_init_cookie();
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public extern static void Sleep(uint milliseconds);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public extern static void ThrowModuleLoadException(string message, Exception innerException);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public extern static void ThrowModuleLoadException(string message);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public extern static void AbortModuleStartup();
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public extern static void ThrowNestedModuleLoadException(Exception outerException, Exception innerException);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public extern static void RegisterModuleUninitializer(EventHandler handler);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public extern static void _cexit();
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public extern static void terminate();
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void* _encode_pointer(void* pointer);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void* _decode_pointer(void* pointer);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void* _encoded_null();
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static r* ConstructString(r* target, r* source);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void DestroyString(r* target);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static sbyte* GetStringChars(r* target);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void* @new(ulong size);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void delete(void* pointer);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void DeleteArray(void* pointer);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static exception* ConstructException(exception* target, exception* source);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void DestroyException(exception* target);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int __FrameUnwindFilter(_EXCEPTION_POINTERS* exceptionPointers);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public extern static int __CxxQueryExceptionSize();
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int __CxxDetectRethrow(void* exceptionPointers);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void DeleteCriticalSection(_RTL_CRITICAL_SECTION* criticalSection);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void SysFreeString(char* value);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void _CxxThrowException(void* exceptionObject, _s__ThrowInfo* throwInfo);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void __CxxUnregisterExceptionObject(void* storage, int rethrow);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int __CxxExceptionFilter(void* exceptionPointers, void* type, int adjectives, void* buildObject);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int CoInitialize(void* pvReserved);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void* GetProcessHeap();
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int __CxxRegisterExceptionObject(void* exceptionPointers, void* storage);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int HeapFree(void* heap, uint flags, void* memory);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public extern static void CoUninitialize();
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int CoCreateInstance(_GUID* rclsid, IUnknown* pUnkOuter, uint clsContext, _GUID* riid, void** ppv);
+
+	/// <summary>
+	/// These disassembler routines write text into pResults, and into pResultsHex where that
+	/// parameter exists. Callers must provide buffers large enough for a full instruction line.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int Disassembler(byte* pBuffer, ulong address, _DISASSEMBLER_INFO* pDisassembly, sbyte* pResults, sbyte* pResultsHex);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void InitializeResults(_DISASSEMBLER_INFO* pDisassembly, sbyte* pResults, sbyte* pResultsHex);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void ProcessEAXRegFlags(_DISASSEMBLER_INFO* pDisassembly, byte* pBuffer, uint* pCount, enuSpecialCases* pSpecialCase, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void Decode1ByteOpCode(_DISASSEMBLER_INFO* pDisassembly, byte* pBuffer, int Length, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe extern static bool DuplicatePrefixByteUse(byte PrefixByte, uint* pPrefix);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe extern static bool ValidPrefixByte(byte* pPrefixByte, uint* pPrefix);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void DoGenReg32WithSegReg(byte* pBuffer, _DISASSEMBLER_INFO* pDisassembly, _INSTRUCTION_ENTRY* pTableEntry, ulong address, uint Prefixes, sbyte* pResults, sbyte* pResultsHex);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int _vswprintf_c_l(char* buffer, ulong bufferCount, char* format, localeinfo_struct* locale, sbyte* argList);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void DecodeGroup1OpCode(_DISASSEMBLER_INFO* pDisassembly, byte ModRMReg, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void DecodeGroup2OpCode(_DISASSEMBLER_INFO* pDisassembly, byte ModRMReg, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void DecodeGroup3OpCode(_DISASSEMBLER_INFO* pDisassembly, byte ModRMReg, int* pMnemonic, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void DecodeGroup5OpCode(_DISASSEMBLER_INFO* pDisassembly, byte ModRMReg, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void DecodeGroup6OpCode(_DISASSEMBLER_INFO* pDisassembly, byte ModRMReg, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void DecodeGroup7OpCode(_DISASSEMBLER_INFO* pDisassembly, byte* pBuffer, byte cModRMReg, sbyte* pResults, int* pInstructionType, int* pMnemonic, enuDataType* pDataType, uint* pPrefixes);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void DecodeGroup8OpCode(_DISASSEMBLER_INFO* pDisassembly, byte ModRMReg, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void RegToRegMem(byte* pBuffer, _DISASSEMBLER_INFO* pDisassembly, _MOD_RM_BYTE_ENTRY* pMod, ulong address, byte RegValue, enuDataType DataType, uint Prefixes, int bShowPostByteData, int b32BitAddressing, int bDoTargetSize, int InstructionSize, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void RegToRegPlusByte(byte* pBuffer, _DISASSEMBLER_INFO* pDisassembly, _MOD_RM_BYTE_ENTRY* pMod, ulong address, enuDataType DataType, uint Prefixes, int bShowByte2, int b32BitAddressing, int bDoTargetSize, int InstructionSize, int fShowSIB, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void RegToRegPlusDWord(byte* pBuffer, _DISASSEMBLER_INFO* pDisassembly, _MOD_RM_BYTE_ENTRY* pMod, ulong address, enuDataType DataType, uint Prefixes, int bShowDWord, int b32BitAddressing, int bDoTargetSize, int InstructionSize, int fShowSIB, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void RegToReg(byte* pBuffer, _DISASSEMBLER_INFO* pDisassembly, _MOD_RM_BYTE_ENTRY* pMod, enuDataType DataType, uint Prefixes, ulong address, int b32BitAddressing, int bDoTargetSize, int InstructionSize, int bSwap, int fShowSIB, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void AdjustInstructionSize(_DISASSEMBLER_INFO* pDisassembly, uint Index);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void AddMediaMemoryPointer(_DISASSEMBLER_INFO* pDisassembly, enuTargetType newTargetType, uint addressRegister, ulong targetAddress, void* pMediaData, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void RegToStringSSE(_DISASSEMBLER_INFO* pDisassembly, ulong address, uint Prefixes, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void AddRegToStringSSE(byte* pBuffer, _DISASSEMBLER_INFO* pDisassembly, _INSTRUCTION_ENTRY* pTableEntry, _MOD_RM_BYTE_ENTRY* pMod, void* pReg, int nSize, uint Prefixes, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void RegToRegMemSSEOperand(byte* pBuffer, _DISASSEMBLER_INFO* pDisassembly, _INSTRUCTION_ENTRY* pTableEntry, _MOD_RM_BYTE_ENTRY* pMod, ulong address, _SIB_BYTE_ENTRY* pSIB, uint Prefixes, uint* Pointer, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void RegToRegPlusByteSSEOperand(_DISASSEMBLER_INFO* pDisassembly, _INSTRUCTION_ENTRY* pTableEntry, _MOD_RM_BYTE_ENTRY* pMod, _SIB_BYTE_ENTRY* pSIB, ulong address, uint Prefixes, byte* Pointer, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void RegToRegPlusDWordSSEOperand(_DISASSEMBLER_INFO* pDisassembly, _INSTRUCTION_ENTRY* pTableEntry, _MOD_RM_BYTE_ENTRY* pMod, _SIB_BYTE_ENTRY* pSIB, ulong address, uint Prefixes, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void HexByteToString(_DISASSEMBLER_INFO* pDisassembly, byte* pHex, uint len, int nFillWidth, int bSetCursor, int bFillToInstructionSize, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void WordToString(_DISASSEMBLER_INFO* pDisassembly, enuPrefixType prefix, int bSetCursor, int displacement, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void DWordToString(_DISASSEMBLER_INFO* pDisassembly, enuPrefixType prefix, int bSetCursor, int displacement, uint d32, int bFillNullsWhenNoCursor, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void QWordToString(_DISASSEMBLER_INFO* pDisassembly, ulong d64, enuPrefixType prefix, enuDataType d_data_type, uint Prefixes, int b32BitAddressing, int bSetCursor, int displacement, ulong d64Extra, int bFillNullsWhenNoCursor, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void AddPrefix(_DISASSEMBLER_INFO* pDisassembly, uint Prefix, enuDataType DataType, sbyte* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static sbyte* StrUpr(sbyte* value);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void StrCat(_DISASSEMBLER_INFO* pDisassembly, sbyte* pDest, sbyte* pSrc);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void DecodeImmediateData(byte* pBuffer, ulong Offset, enuDataType Type, uint Prefixes, int bImmediate2, int bDoTarget64, int bDoTarget32, int nOpcodeNumber, _DISASSEMBLER_INFO* pDisassembly, sbyte* pResults);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static sbyte* _strupr(sbyte* value);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static char* AddToBuffer(char* pDest, char* pSrc);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong DecodeCorCallingConvention(byte* pv, char* pResults, uint cbSig);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static uint GetCorSigItemLength(byte* v);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong DecodeCorSigParameterToken(IMetaDataImport* pzMetaDataImport, byte* v, char* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong DecodeCorSigItem(IMetaDataImport* pzMetaDataImport, byte* v, char* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void FormatGUID(_GUID* rGUID, char* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static sbyte* TokenTypeName(uint TokenType);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong TokenName(void* pImport, uint TokenType, char* pResults);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int GetScopeProps(IMetaDataImport* zMetaDataImport, char* pResults, char* szResults);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int CoInitializeEx(void* pvReserved, uint coInit);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int _vswprintf(char* buffer, char* format, sbyte* argList);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int DecodeFromIlDescriptorTable(uint* Index, uint* length, byte* v, char* pResults, uint* RVA, uint* Flags, uint* MaxStack, uint* ByteCodeAddr, uint* ehAddr);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int DecodeFromIlDescriptorTableFE(uint* Index, uint* length, byte* v, char* pResults, uint* RVA, uint* Flags, uint* MaxStack, uint* ByteCodeAddr);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int GetMyThreadContext(void* hThread, _MYCONTEXT* pMyContext);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int SetMyThreadContext(void* hThread, _MYCONTEXT* pMyContext, uint ContextFlags);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong GetPEBAddress(void* hProcess);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static HINSTANCE__* GetModuleHandleW(char* lpModuleName);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int SetThreadContext(void* hThread, _CONTEXT* lpContext);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int GetThreadContext(void* hThread, _CONTEXT* lpContext);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe extern static bool SortInstructionItemsByAddress(_INSTRUCTION_ITEM** p1, _INSTRUCTION_ITEM** p2);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe extern static bool SortBaseRelocationItemsByAddress(_BASE_RELOCATION_ITEM** p1, _BASE_RELOCATION_ITEM** p2);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe extern static bool SameFunctionItem(_FUNCTION_ITEM** p1, _FUNCTION_ITEM** p2);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe extern static bool SortFunctionItemsByEntryPoint(_FUNCTION_ITEM** p1, _FUNCTION_ITEM** p2);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static uint GetSignature(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _IMAGE_NT_HEADERS64* GetNtHeaders64(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _IMAGE_NT_HEADERS* GetNtHeaders32(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _IMAGE_NT_HEADERS64* GetNtHeaders(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _IMAGE_OPTIONAL_HEADER64* GetOptionalHeaderInternal(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _IMAGE_DATA_DIRECTORY* GetDataDirectory(CPEBrowse64Helper* helper, int index);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _IMAGE_SECTION_HEADER* GetFirstSectionHeader(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _IMAGE_SECTION_HEADER* SectionHeaderAt(CPEBrowse64Helper* helper, int index);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe extern static bool RvaInImage(CPEBrowse64Helper* helper, uint rva);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _IMAGE_SECTION_HEADER* GetEnclosingSectionHeader(CPEBrowse64Helper* helper, uint rva);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong LoadTable1(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong LoadTable2(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong LoadTable3(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong LoadTable4(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void ProcessResourceEntry(CPEBrowse64Helper* helper, _IMAGE_RESOURCE_DIRECTORY* directory, _IMAGE_RESOURCE_DIRECTORY_ENTRY* entry, uint type, int level);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void ProcessResourceDataEntry(CPEBrowse64Helper* helper, _IMAGE_RESOURCE_DIRECTORY* directory, _IMAGE_RESOURCE_DIRECTORY_ENTRY* entry, uint type, uint name, uint language, int level);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void ProcessResourceDirectory(CPEBrowse64Helper* helper, _IMAGE_RESOURCE_DIRECTORY* directory, uint type, uint name, uint language, int level);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong DirectoryValue(CPEBrowse64Helper* helper, int index);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong ScanFunctions(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _FUNCTION_ITEM* CopyFunctionItem(_FUNCTION_ITEM* function);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe extern static bool IsTrackedFunction(CPEBrowse64Helper* helper, ulong address);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe extern static bool IsTrackedAddress(CPEBrowse64Helper* helper, ulong address);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void TrackFunction(CPEBrowse64Helper* helper, ulong address);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void TrackAddress(CPEBrowse64Helper* helper, ulong address);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _FUNCTION_ITEM* FindFunction(CPEBrowse64Helper* helper, ulong address);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _FUNCTION_ITEM* FindFunctionContaining(CPEBrowse64Helper* helper, ulong address);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static uint DisassembleInstruction(CPEBrowse64Helper* helper, _INSTRUCTION_ITEM* instruction);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong WalkFunction(CPEBrowse64Helper* helper, ulong address);
+
+	/// <summary>
+	/// Construct only initializes memory that the caller has already allocated. mCreateHelper
+	/// supplies that memory and frees it if construction fails.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static CPEBrowse64Helper* Construct(CPEBrowse64Helper* helper, HINSTANCE__* hModule);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static CPEBrowse64Helper* Construct(CPEBrowse64Helper* helper, HINSTANCE__* hModule, [MarshalAs(UnmanagedType.U1)] bool memoryMapped);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void Destruct(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void* GetMappedAddress(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _IMAGE_DOS_HEADER* GetDOSHeader(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _IMAGE_FILE_HEADER* GetFileHeader(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ushort GetNumberOfSections(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _IMAGE_OPTIONAL_HEADER64* GetOptionalHeader(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong GetImageBase(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static uint GetSizeOfImage(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static uint GetAddressOfEntryPoint(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static uint GetDataDirectorySize(CPEBrowse64Helper* helper, int index);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static uint GetDataDirectoryVirtualAddress(CPEBrowse64Helper* helper, int index);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe extern static bool Is64Bit(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe extern static bool IsDotNET(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static uint GetEntryPointToken(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe extern static bool RVAInKnownTable(CPEBrowse64Helper* helper, uint rva, uint* tableSize);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _IMAGE_SECTION_HEADER* GetSectionHeader(CPEBrowse64Helper* helper, int index);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe extern static bool IsCodeRVA(CPEBrowse64Helper* helper, uint rva);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static uint SectionVirtualSize(CPEBrowse64Helper* helper, int index);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static uint SectionVirtualAddress(CPEBrowse64Helper* helper, int index);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static sbyte* SectionName(CPEBrowse64Helper* helper, int index);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int SectionIndexGivenVA(CPEBrowse64Helper* helper, uint va);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong ExportsCount(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong GetExportsArray(CPEBrowse64Helper* helper, _EXPORT_ITEM* exportArray, uint ArraySize, uint* sizeUsed);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _EXPORT_ITEM* ExportGivenName(CPEBrowse64Helper* helper, sbyte* name);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong ImportLibraryCount(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static sbyte* ImportLibraryName(CPEBrowse64Helper* helper, int index);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong GetImportedFunctionArray(CPEBrowse64Helper* helper, _IMPORT_ITEM* importArray, uint ArraySize, int Index, uint* sizeUsed);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static sbyte* DelayImportLibraryName(CPEBrowse64Helper* helper, int index);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong GetDelayImportedFunctionArray(CPEBrowse64Helper* helper, _DELAYIMPORT_ITEM* delayImportArray, uint ArraySize, int Index, uint* sizeUsed);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong DelayImportLibraryCount(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong BaseRelocationsCount(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _BASE_RELOCATION_ITEM* InBaseRelocations(CPEBrowse64Helper* helper, uint address);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong GetBaseRelocationsArray(CPEBrowse64Helper* helper, _BASE_RELOCATION_ITEM* relocationArray, uint ArraySize, uint* sizeUsed);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong GetResourcesArray(CPEBrowse64Helper* helper, _RESOURCE_ITEM* resourceArray, uint ArraySize, uint* sizeUsed);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong ResourcesCount(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong FunctionsCount(CPEBrowse64Helper* helper);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong GetFunctionsArray(CPEBrowse64Helper* helper, ulong* functionArray, uint ArraySize, uint* sizeUsed);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong GetInstructionsForFunction(CPEBrowse64Helper* helper, ulong FunctionEntryPoint, _INSTRUCTION_ITEM* InstructionArray, uint ArraySize, uint* sizeUsed);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	[return: MarshalAs(UnmanagedType.U1)]
+	public unsafe extern static bool InInstructionListForFunction(CPEBrowse64Helper* helper, ulong FunctionEntryPoint, uint VA);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _IMAGE_DEBUG_DIRECTORY* ImageDebugDirectory(CPEBrowse64Helper* helper, uint type);
+
+	/// <summary>
+	/// If the section header argument is not null, the enclosing section is also written to it.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void* GetPointerFromRVA(CPEBrowse64Helper* helper, uint rva, _IMAGE_SECTION_HEADER** sectionHeader);
+
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static void SetPseudoImageBase(CPEBrowse64Helper* helper, ulong newPseudoImageBase);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static r* ConstructString(r* target, sbyte* source);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public extern static void _invalid_parameter_noinfo();
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static sbyte* strncpy(sbyte* destination, sbyte* source, ulong count);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static int strncmp(sbyte* first, sbyte* second, ulong count);
+
+	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static exception* ConstructException(exception* target);
+
+	/// <summary>
+	/// This returns true when the DLL-main reason is still uint.MaxValue, meaning none has been
+	/// recorded, or when the second reason has been recorded at all.
+	/// </summary>
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool IsNativeStartupPending()
+	{
+		byte b;
+		if (__native_dllmain_reason == uint.MaxValue)
+		{
+			b = 0;
+		}
+		else
+		{
+			b = 1;
+		}
+		if (b == 0)
+		{
+			return true;
+		}
+		byte b2;
+		if (__native_vcclrit_reason == uint.MaxValue)
+		{
+			b2 = 0;
+		}
+		else
+		{
+			b2 = 1;
+		}
+		if (b2 != 0)
+		{
+			return true;
+		}
+		int result;
+		// Only reasons 0 and 1 count as finished here. Any other recorded reason still counts as
+		// pending.
+		if (__native_dllmain_reason != 1 && __native_dllmain_reason != 0)
+		{
+			result = 1;
+		}
+		else
+		{
+			result = 0;
+		}
+		return (byte)result != 0;
+	}
+
+	internal unsafe static int KeepCookieAlive(void* cookie)
+	{
+		// The boxed value is a dummy object that gives GC.KeepAlive an argument. The cookie
+		// parameter is never read, and the method always returns 0.
+		object value = int.MaxValue;
+		GC.KeepAlive(value);
+		return 0;
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool ShouldRunExitCallbacks()
+	{
+		int result;
+		// Exit callbacks run in two cases: the first condition pair holds, or the second pair
+		// holds while the native startup state is zero.
+		if ((aqy() && !hz) || (aqz() && !ic && (int)__native_startup_state == 0))
+		{
+			result = 1;
+		}
+		else
+		{
+			result = 0;
+		}
+		return (byte)result != 0;
+	}
+
+	internal unsafe static void ResetExitRegistered()
+	{
+		exitRegistered = 0;
+	}
+
+	internal unsafe static void ResetExitGuard()
+	{
+		exitGuard = 0;
+	}
+
+	internal unsafe static void ResetStartupDone()
+	{
+		startupDone = false;
+	}
+
+	internal unsafe static void ResetStartupState()
+	{
+		startupState = Progress.State.Uninitialized;
+	}
+
+	internal unsafe static void ResetDomainState()
+	{
+		domainState = Progress.State.Uninitialized;
+	}
+
+	internal unsafe static void ResetThreadState()
+	{
+		threadState = Progress.State.Uninitialized;
+	}
+
+	internal unsafe static void ResetLoaderState()
+	{
+		loaderState = Progress.State.Uninitialized;
+	}
+
+	internal unsafe static void FailDefaultAppDomainInit(LanguageSupport* pHelper)
+	{
+		// This stores the failure text in the helper's handle slot before the step runs, so a
+		// throw from that step is reported with this message.
+		SetSlotMessage((OpaqueBlock8*)pHelper, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		arb();
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static void FailUnloadEventRegistration(LanguageSupport* pHelper)
+	{
+		// The message is set before registration, so a failure inside RegisterModuleUninitializer
+		// is reported with this text.
+		SetSlotMessage((OpaqueBlock8*)pHelper, "The C++ module failed to load during registration for the unload events.\n");
+		RegisterModuleUninitializer(OnAppDomainUnload);
+	}
+
+	internal unsafe static void RunAppExitCallback()
+	{
+		_app_exit_callback();
+	}
+
+	/// <summary>
+	/// The native startup state is reset to uninitialized only after _cexit completes, and only
+	/// when that flag was set, so _cexit runs at most once per set.
+	/// </summary>
+	internal unsafe static int RunExitCallback(void* cookie)
+	{
+		_exit_callback();
+		hz = false;
+		if (ih)
+		{
+			_cexit();
+			__native_startup_state = __enative_startup_state.__uninitialized;
+			ih = false;
+		}
+		ic = false;
+		return 0;
+	}
+
+	/// <summary>
+	/// This runs during unload under a constrained-execution contract, so the code reached from
+	/// here must not allocate in ways that can fail partway through.
+	/// </summary>
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	[PrePrepareMethod]
+	internal unsafe static void OnAppDomainUnload(object source, EventArgs arguments)
+	{
+		// Two checks must both pass: exit handlers were registered, and this is the first call.
+		// Interlocked.Exchange sets the guard to 1, so a second unload notification does nothing.
+		if (exitRegistered != 0 && Interlocked.Exchange(ref exitGuard, 1) == 0)
+		{
+			// The count is decremented before the exit callback runs, but the final cleanup
+			// happens only afterwards, and only for the caller that took the count to zero.
+			bool flag = Interlocked.Decrement(ref id) == 0;
+			_app_exit_callback();
+			if (flag)
+			{
+				ars();
+			}
+		}
+	}
+
+	[DebuggerStepThrough]
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	internal unsafe static void ReleaseOnFailure(LanguageSupport* t, Exception innerException)
+	{
+		try
+		{
+			// This undoes the increment from RunGuardedStartup. The shared cleanup runs only when
+			// the count reaches zero.
+			bool num = Interlocked.Decrement(ref id) == 0;
+			RunAppExitCallback();
+			if (num)
+			{
+				ars();
+			}
+		}
+		catch (Exception ex)
+		{
+			ThrowNestedModuleLoadException(innerException, ex);
+		}
+	}
+
+	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
+	[DebuggerStepThrough]
+	internal unsafe static void RunGuardedStartup(LanguageSupport* pHelper)
+	{
+		// The flag records whether the increment happened. The catch block must undo the increment
+		// only in that case, or the count would drop below its true value.
+		bool flag = false;
+		RuntimeHelpers.PrepareConstrainedRegions();
+		try
+		{
+			// The slot message is set before the work starts so that the catch block can report a
+			// meaningful text whatever step fails.
+			SetSlotMessage((OpaqueBlock8*)pHelper, "The C++ module failed to load.\n");
+			// The increment sits in a finally block of an empty try, so a thread abort cannot fall
+			// between the increment and setting the flag.
+			RuntimeHelpers.PrepareConstrainedRegions();
+			try
+			{
+			}
+			finally
+			{
+				Interlocked.Increment(ref id);
+				flag = true;
+			}
+			arp(pHelper);
+		}
+		catch (Exception ex)
+		{
+			if (flag)
+			{
+				ReleaseOnFailure(pHelper, ex);
+			}
+			// The message read here is the last one written to the slot. Later startup steps
+			// overwrite it to say which stage failed.
+			ThrowModuleLoadException(GetSlotMessage((OpaqueBlock8*)pHelper), ex);
+		}
+	}
+
+	internal unsafe static LanguageSupport* AllocateSlot(LanguageSupport* t)
+	{
+		AllocateHandleSlot((OpaqueBlock8*)t);
+		return t;
+	}
+
+	internal unsafe static void ReleaseSlot(LanguageSupport* pHelper)
+	{
+		FreeHandleSlot((OpaqueBlock8*)pHelper);
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static OpaqueBlock8* AllocateHandleSlot(OpaqueBlock8* t)
+	{
+		// The handle is allocated with a null target. The first eight bytes of the block then hold
+		// the handle value, and SetSlotMessage later fills in the target.
+		IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
+		*(long*)t = (long)intPtr.ToPointer();
+		return t;
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static void FreeHandleSlot(OpaqueBlock8* pObject)
+	{
+		// This reads back the handle value stored by AllocateHandleSlot. Freeing a slot that was
+		// never allocated, or was already freed, reads zero here and fails when cast to a
+		// GCHandle.
+		IntPtr value = new IntPtr(*(long*)pObject);
+		GCHandle gCHandle = (GCHandle)value;
+		gCHandle.Free();
+		*(long*)pObject = 0L;
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static OpaqueBlock8* SetSlotMessage(OpaqueBlock8* pObject, string obj)
+	{
+		// The slot must already hold a live handle from AllocateHandleSlot. Each call replaces the
+		// previous message.
+		IntPtr value = new IntPtr(*(long*)pObject);
+		GCHandle gCHandle = (GCHandle)value;
+		gCHandle.Target = obj;
+		return pObject;
+	}
+
+	internal unsafe static string GetSlotMessage(OpaqueBlock8* pObject)
+	{
+		IntPtr value = new IntPtr(*(long*)pObject);
+		GCHandle gCHandle = (GCHandle)value;
+		// The cast assumes the target is a string. A slot that was allocated but never given a
+		// message returns null.
+		return (string)gCHandle.Target;
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static ValueType GetManagedHandleValue()
+	{
+		// The slot pointer is null until a handle is stored, and in that case this returns null
+		// rather than a default handle.
+		if (lockHandleSlot != null)
+		{
+			IntPtr value = new IntPtr(lockHandleSlot);
+			return (ValueType)GCHandle.FromIntPtr(value);
+		}
+		return null;
+	}
+
+	[DebuggerStepThrough]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool HasLockObject()
+	{
+		int result;
+		if (asf() == null)
+		{
+			result = 0;
+		}
+		else
+		{
+			result = 1;
+		}
+		return (byte)result != 0;
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static void EnsureLockObject()
+	{
+		// The lock object is created only on first use, and the depth counter is reset at that
+		// point. Every call, the first included, then increases the depth by one.
+		if (!HasLockObject())
+		{
+			object obj = new object();
+			lockHandleSlot = null;
+			ase(obj);
+			lockDepth = 0;
+		}
+		// Each EnsureLockObject call must be matched by one DecrementLockDepth. The release step
+		// below runs when the count returns to zero.
+		lockDepth++;
+	}
+
+	[DebuggerStepThrough]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool TryEnterLock()
+	{
+		bool flag = false;
+		if (HasLockObject())
+		{
+			// Both TryEnterLock and TryExitLock do nothing and return false when no lock object
+			// exists, so callers must pair them only when TryEnterLock returned true.
+			Monitor.Enter(asf());
+			flag = true;
+		}
+		return flag;
+	}
+
+	[DebuggerStepThrough]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool TryExitLock()
+	{
+		bool flag = false;
+		if (HasLockObject())
+		{
+			Monitor.Exit(asf());
+			flag = true;
+		}
+		return flag;
+	}
+
+	[DebuggerStepThrough]
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal static bool EnsureAndCheckLock()
+	{
+		EnsureLockObject();
+		return HasLockObject();
+	}
+
+	[DebuggerStepThrough]
+	internal static void DecrementLockDepth()
+	{
+		// This does not check for underflow. An extra call drives the depth below zero, and the
+		// release step then never runs.
+		lockDepth--;
+		if (lockDepth == 0)
+		{
+			asg();
+		}
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static int _initatexit_m()
+	{
+		bool flag = true;
+		int result = 0;
+		// The list is set up only when the lock object exists. Otherwise this returns 0 and leaves
+		// the list pointers untouched.
+		if (EnsureAndCheckLock() == flag)
+		{
+			// 256 bytes hold 32 eight-byte function pointers, so the size stored below is an entry
+			// count, not a byte count. If the allocation size changes, the count must change with
+			// it.
+			IntPtr intPtr = Marshal.AllocHGlobal(256);
+			// The begin pointer is stored encoded, and the end pointer starts equal to it, so an
+			// empty list is begin == end.
+			iq = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
+			ir = iq;
+			ip = 32uL;
+			result = 1;
+		}
+		return result;
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static int _initatexit_app_domain()
+	{
+		bool flag = true;
+		// Unlike _initatexit_m, this returns 1 even when the lock check fails and the list is not
+		// allocated.
+		if (EnsureAndCheckLock() == flag)
+		{
+			// 256 bytes give 32 pointer slots for the per-domain exit list, matching the count of
+			// 32 set below.
+			IntPtr intPtr = Marshal.AllocHGlobal(256);
+			__onexitbegin_app_domain = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
+			__onexitend_app_domain = __onexitbegin_app_domain;
+			__exit_list_size_app_domain = 32uL;
+		}
+		return 1;
+	}
+
+	[DebuggerStepThrough]
+	internal static ModuleHandle GetThisModuleHandle()
+	{
+		// The module is found through a type defined in it, so token lookups resolve against this
+		// module and not the calling assembly.
+		return typeof(ThisModule).Module.ModuleHandle;
+	}
+
+	[DebuggerStepThrough]
+	internal unsafe static delegate*<void*> ResolveMethodPointer(delegate*<void*> methodToken)
+	{
+		ModuleHandle moduleHandle = GetThisModuleHandle();
+		// The delegate pointer is used as a metadata token, not as an address. It is resolved
+		// against this module and replaced with the real function pointer.
+		RuntimeMethodHandle runtimeMethodHandle = moduleHandle.ResolveMethodHandle((int)(nint)methodToken);
+		IntPtr functionPointer = runtimeMethodHandle.GetFunctionPointer();
+		return (delegate*<void*>)functionPointer.ToPointer();
+	}
+
+	internal unsafe static void RegisterExitHandlerA()
+	{
+		// Each handler is added to the module-level exit list that _initatexit_m sets up, so that
+		// list must exist before these registrations run.
+		_atexit_m((delegate*<void>)(&asv));
+	}
+
+	internal unsafe static void RegisterExitHandlerB()
+	{
+		_atexit_m((delegate*<void>)(&asz));
+	}
+
+	/// <summary>
+	/// The first eight bytes are zeroed before the block is freed, so a dangling copy of the
+	/// pointer reads null in that field. Null sessions are ignored.
+	/// </summary>
+	internal unsafe static void mDestroyDiaSession(void* pSession)
+	{
+		if (pSession != null)
+		{
+			*(long*)pSession = 0L;
+			delete(pSession);
+		}
+	}
+
+	/// <summary>
+	/// The list is filled by the session call, and the count returned is the list's total
+	/// afterwards. If the caller passes a list that already has items, those items are included in
+	/// the count.
+	/// </summary>
+	internal unsafe static ulong mDiaSymbolsCount(void* pSession, ArrayList SymbolList)
+	{
+		atn((CDiaSession*)pSession, SymbolList);
+		return (ulong)SymbolList.Count;
+	}
+
+	/// <summary>
+	/// Every output argument must point to writable storage, because this forwards all of them
+	/// unchanged to the session.
+	/// </summary>
+	internal unsafe static int mDiaFrameDataFromVA(void* pSession, ulong VA, ulong* DiaVirtualAddress, uint* DiaAddressOffset, uint* DiaAddressSection, uint* DiaLengthBlock, uint* DiaLengthLocals, uint* DiaLengthParameters, uint* DiaLengthPrologue, uint* DiaLengthSavedRegisters, uint* DiaMaxStack, uint* DiaRelativeVirtualAddress, uint* DiaFrameType, int* DiaAllocatesBasePointer, int* DiaCPlusPlusExceptionHandling, int* DiaSystemExceptionHandling)
+	{
+		return atb((CDiaSession*)pSession, VA, DiaVirtualAddress, DiaAddressOffset, DiaAddressSection, DiaLengthBlock, DiaLengthLocals, DiaLengthParameters, DiaLengthPrologue, DiaLengthSavedRegisters, DiaMaxStack, DiaRelativeVirtualAddress, DiaFrameType, DiaAllocatesBasePointer, DiaCPlusPlusExceptionHandling, DiaSystemExceptionHandling);
+	}
+
+	internal unsafe static int mDiaEnumerateFrameData(void* pSession, ArrayList FrameDataList)
+	{
+		return atg((CDiaSession*)pSession, FrameDataList);
+	}
+
+	/// <summary>
+	/// WantParameters selects parameters over local variables. As with the other counts, existing
+	/// items in the list are counted too.
+	/// </summary>
+	internal unsafe static ulong mDiaParameterOrLocalVarCount(void* pSession, uint FunctionRVA, ArrayList SymbolList, [MarshalAs(UnmanagedType.U1)] bool WantParameters)
+	{
+		atp((CDiaSession*)pSession, FunctionRVA, SymbolList, WantParameters);
+		return (ulong)SymbolList.Count;
+	}
+
+	/// <summary>
+	/// The returned count includes any lines already in the list passed in.
+	/// </summary>
+	internal unsafe static ulong mDiaSourceLinesCount(void* pSession, uint FunctionRVA, ArrayList SourceLinesList)
+	{
+		atq((CDiaSession*)pSession, FunctionRVA, SourceLinesList);
+		return (ulong)SourceLinesList.Count;
+	}
+
+	/// <summary>
+	/// A holder is a single pointer slot. GetSymbol returns its stored value, while
+	/// GetSymbolAddress returns the slot itself so a COM call can write into it.
+	/// </summary>
+	internal unsafe static IDiaSymbol* GetSymbol(DiaSymbolHolder* holder)
+	{
+		return (IDiaSymbol*)*(long*)holder;
+	}
+
+	internal unsafe static IDiaSymbol** GetSymbolAddress(DiaSymbolHolder* holder)
+	{
+		return (IDiaSymbol**)holder;
+	}
+
+	internal unsafe static DiaSymbolPointer* GetSymbolPointer(DiaSymbolHolder* holder)
+	{
+		return (DiaSymbolPointer*)*(long*)holder;
+	}
+
+	/// <summary>
+	/// Each ComHolder is cleared to null so that later cleanup sees an empty holder and does not
+	/// release an interface it never received.
+	/// </summary>
+	internal unsafe static ComHolderA* ClearComHolderA(ComHolderA* holder)
+	{
+		*(long*)holder = 0L;
+		return holder;
+	}
+
+	internal unsafe static IDiaEnumTables** GetEnumTablesAddress(DiaEnumTablesHolder* holder)
+	{
+		return (IDiaEnumTables**)holder;
+	}
+
+	internal unsafe static DiaEnumTablesPointer* GetEnumTablesPointer(DiaEnumTablesHolder* holder)
+	{
+		return (DiaEnumTablesPointer*)*(long*)holder;
+	}
+
+	internal unsafe static ComHolderB* ClearComHolderB(ComHolderB* holder)
+	{
+		*(long*)holder = 0L;
+		return holder;
+	}
+
+	internal unsafe static IDiaTable** GetTableAddress(DiaTableHolder* holder)
+	{
+		return (IDiaTable**)holder;
+	}
+
+	internal unsafe static DiaTablePointer* GetTablePointer(DiaTableHolder* holder)
+	{
+		return (DiaTablePointer*)*(long*)holder;
+	}
+
+	internal unsafe static ComHolderC* ClearComHolderC(ComHolderC* holder)
+	{
+		*(long*)holder = 0L;
+		return holder;
+	}
+
+	internal unsafe static ComHolderD* ClearComHolderD(ComHolderD* holder)
+	{
+		*(long*)holder = 0L;
+		return holder;
+	}
+
+	internal unsafe static IDiaEnumSymbols** GetEnumSymbolsAddress(DiaEnumSymbolsHolder* holder)
+	{
+		return (IDiaEnumSymbols**)holder;
+	}
+
+	internal unsafe static DiaEnumSymbolsPointer* GetEnumSymbolsPointer(DiaEnumSymbolsHolder* holder)
+	{
+		return (DiaEnumSymbolsPointer*)*(long*)holder;
+	}
+
+	/// <summary>
+	/// This passes the call straight through. ContextFlags decides which register groups are
+	/// written back.
+	/// </summary>
+	internal unsafe static int mGetMyThreadContext(void* hThread, _MYCONTEXT* pMyContext)
+	{
+		return GetMyThreadContext(hThread, pMyContext);
+	}
+
+	internal unsafe static int mSetMyThreadContext(void* hThread, _MYCONTEXT* pMyContext, uint ContextFlags)
+	{
+		return SetMyThreadContext(hThread, pMyContext, ContextFlags);
+	}
+
+	internal unsafe static ulong mGetPEBAddress(void* hProcess)
+	{
+		return GetPEBAddress(hProcess);
+	}
+
+	/// <summary>
+	/// This two-argument overload has an empty body, so calling it releases no memory.
+	/// </summary>
+	internal unsafe static void delete(void* pointer, void* place)
+	{
+	}
+
+	internal unsafe static void* mCreateHelper(HINSTANCE__* hModule)
+	{
+		// The 1136-byte allocation has to match the size of the native helper object that
+		// Construct fills in. If the native layout grows and this number does not, Construct
+		// writes past the block.
+		CPEBrowse64Helper* ptr = (CPEBrowse64Helper*)@new(1136uL);
+		CPEBrowse64Helper* result;
+		bool flag = false;
+		// The flag is set only after Construct returns. If Construct throws, the finally block
+		// frees the raw memory, so a failed construction neither leaks nor hands back a half-built
+		// object.
+		try
+		{
+			if (ptr != null)
+			{
+				result = Construct(ptr, hModule);
+				flag = true;
+			}
+			else
+			{
+				// If the allocation fails, the caller gets null instead of an exception, so
+				// callers must check the result before using it.
+				result = null;
+				flag = true;
+			}
+		}
+		finally
+		{
+			if (!flag)
+			{
+				delete(ptr);
+			}
+		}
+		return result;
+	}
+
+	internal unsafe static void* mCreateHelperEx(HINSTANCE__* hModule, [MarshalAs(UnmanagedType.U1)] bool MemoryMapped)
+	{
+		// This needs the same 1136-byte size as mCreateHelper, because both constructor overloads
+		// build the same native object.
+		CPEBrowse64Helper* ptr = (CPEBrowse64Helper*)@new(1136uL);
+		CPEBrowse64Helper* result;
+		bool flag = false;
+		try
+		{
+			if (ptr != null)
+			{
+				// MemoryMapped goes straight to the native constructor. This wrapper does not
+				// interpret it.
+				result = Construct(ptr, hModule, MemoryMapped);
+				flag = true;
+			}
+			else
+			{
+				result = null;
+				flag = true;
+			}
+		}
+		finally
+		{
+			if (!flag)
+			{
+				delete(ptr);
+			}
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Destruct must run before delete so the helper can release what it owns while its memory is
+	/// still valid. A null helper is ignored, so calling this twice with a pointer that has been
+	/// set to null does nothing.
+	/// </summary>
+	internal unsafe static void mDestroyHelper(void* pHelper)
+	{
+		if (pHelper != null)
+		{
+			Destruct((CPEBrowse64Helper*)pHelper);
+			delete(pHelper);
+		}
+	}
+
+	internal unsafe static void* mMappedAddress(void* pHelper)
+	{
+		return GetMappedAddress((CPEBrowse64Helper*)pHelper);
+	}
+
+	internal unsafe static _IMAGE_DOS_HEADER* mGetDOSHeader(void* pHelper)
+	{
+		return GetDOSHeader((CPEBrowse64Helper*)pHelper);
+	}
+
+	internal unsafe static _IMAGE_FILE_HEADER* mGetFileHeader(void* pHelper)
+	{
+		return GetFileHeader((CPEBrowse64Helper*)pHelper);
+	}
+
+	internal unsafe static ushort mNumberOfSections(void* pHelper)
+	{
+		return GetNumberOfSections((CPEBrowse64Helper*)pHelper);
+	}
+
+	internal unsafe static _IMAGE_OPTIONAL_HEADER64* mGetOptionalHeader(void* pHelper)
+	{
+		return GetOptionalHeader((CPEBrowse64Helper*)pHelper);
+	}
+
+	internal unsafe static ulong mImageBase(void* pHelper)
+	{
+		return GetImageBase((CPEBrowse64Helper*)pHelper);
+	}
+
+	/// <summary>
+	/// This forwards to SetPseudoImageBase. Addresses from later calls that depend on it change,
+	/// not the image itself.
+	/// </summary>
+	internal unsafe static void mSetPseudoImageBase(void* pHelper, ulong NewPseudoImageBase)
+	{
+		SetPseudoImageBase((CPEBrowse64Helper*)pHelper, NewPseudoImageBase);
+	}
+
+	internal unsafe static uint mSizeOfImage(void* pHelper)
+	{
+		return GetSizeOfImage((CPEBrowse64Helper*)pHelper);
+	}
+
+	/// <summary>
+	/// This widens the entry-point value from 32 to 64 bits. It stays relative to the image, not an
+	/// absolute address.
+	/// </summary>
+	internal unsafe static ulong mAddressOfEntryPoint(void* pHelper)
+	{
+		return GetAddressOfEntryPoint((CPEBrowse64Helper*)pHelper);
+	}
+
+	internal unsafe static uint mDataDirectorySize(void* pHelper, int Index)
+	{
+		return GetDataDirectorySize((CPEBrowse64Helper*)pHelper, Index);
+	}
+
+	internal unsafe static uint mDataDirectoryVirtualAddress(void* pHelper, int Index)
+	{
+		return GetDataDirectoryVirtualAddress((CPEBrowse64Helper*)pHelper, Index);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool mRVAInKnownTable(void* pHelper, uint RVA, uint* TableSize)
+	{
+		return RVAInKnownTable((CPEBrowse64Helper*)pHelper, RVA, TableSize);
+	}
+
+	internal unsafe static _IMAGE_SECTION_HEADER* mGetSectionHeader(void* pHelper, int Index)
+	{
+		return GetSectionHeader((CPEBrowse64Helper*)pHelper, Index);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool mIsCodeRVA(void* pHelper, uint RVA)
+	{
+		return IsCodeRVA((CPEBrowse64Helper*)pHelper, RVA);
+	}
+
+	internal unsafe static uint mSectionVirtualSize(void* pHelper, int Index)
+	{
+		return SectionVirtualSize((CPEBrowse64Helper*)pHelper, Index);
+	}
+
+	internal unsafe static uint mSectionVirtualAddress(void* pHelper, int Index)
+	{
+		return SectionVirtualAddress((CPEBrowse64Helper*)pHelper, Index);
+	}
+
+	internal unsafe static sbyte* mSectionName(void* pHelper, int Index)
+	{
+		return SectionName((CPEBrowse64Helper*)pHelper, Index);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool mIsValidPEFile(void* pHelper)
+	{
+		// GetSignature's value is compared with 17744 (0x4550); any other value, including zero
+		// from an unreadable header, reports the file as not valid.
+		return 17744 == GetSignature((CPEBrowse64Helper*)pHelper);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool mIs64Bit(void* pHelper)
+	{
+		return Is64Bit((CPEBrowse64Helper*)pHelper);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool mIsDotNET(void* pHelper)
+	{
+		return IsDotNET((CPEBrowse64Helper*)pHelper);
+	}
+
+	internal unsafe static uint mEntryPointToken(void* pHelper)
+	{
+		return GetEntryPointToken((CPEBrowse64Helper*)pHelper);
+	}
+
+	internal unsafe static int mSectionIndexGivenVA(void* pHelper, uint VA)
+	{
+		return SectionIndexGivenVA((CPEBrowse64Helper*)pHelper, VA);
+	}
+
+	internal unsafe static ulong mExportsCount(void* pHelper)
+	{
+		return ExportsCount((CPEBrowse64Helper*)pHelper);
+	}
+
+	internal unsafe static _EXPORT_ITEM* mExportGivenName(void* pHelper, sbyte* Name)
+	{
+		return ExportGivenName((CPEBrowse64Helper*)pHelper, Name);
+	}
+
+	/// <summary>
+	/// The caller supplies the array and its capacity in ArraySize. SizeUsed reports how many slots
+	/// were filled. All the Get...Array wrappers below follow the same pattern.
+	/// </summary>
+	internal unsafe static ulong mGetExportsArray(void* pHelper, _EXPORT_ITEM* pExportArray, uint ArraySize, uint* SizeUsed)
+	{
+		return GetExportsArray((CPEBrowse64Helper*)pHelper, pExportArray, ArraySize, SizeUsed);
+	}
+
+	internal unsafe static ulong mImportLibraryCount(void* pHelper)
+	{
+		return ImportLibraryCount((CPEBrowse64Helper*)pHelper);
+	}
+
+	internal unsafe static sbyte* mImportLibraryName(void* pHelper, int Index)
+	{
+		return ImportLibraryName((CPEBrowse64Helper*)pHelper, Index);
+	}
+
+	/// <summary>
+	/// Index selects which import library's functions are returned, counting in the order
+	/// ImportLibraryName uses.
+	/// </summary>
+	internal unsafe static ulong mGetImportedFunctionArray(void* pHelper, _IMPORT_ITEM* pImportedFunctionArray, uint ArraySize, int Index, uint* SizeUsed)
+	{
+		return GetImportedFunctionArray((CPEBrowse64Helper*)pHelper, pImportedFunctionArray, ArraySize, Index, SizeUsed);
+	}
+
+	internal unsafe static ulong mDelayImportLibraryCount(void* pHelper)
+	{
+		return DelayImportLibraryCount((CPEBrowse64Helper*)pHelper);
+	}
+
+	internal unsafe static sbyte* mDelayImportLibraryName(void* pHelper, int Index)
+	{
+		return DelayImportLibraryName((CPEBrowse64Helper*)pHelper, Index);
+	}
+
+	/// <summary>
+	/// Index counts delay-import libraries in the order DelayImportLibraryName uses, separately
+	/// from normal imports.
+	/// </summary>
+	internal unsafe static ulong mGetDelayImportedFunctionArray(void* pHelper, _DELAYIMPORT_ITEM* pDelayImportedFunctionArray, uint ArraySize, int Index, uint* SizeUsed)
+	{
+		return GetDelayImportedFunctionArray((CPEBrowse64Helper*)pHelper, pDelayImportedFunctionArray, ArraySize, Index, SizeUsed);
+	}
+
+	internal unsafe static ulong mBaseRelocationsCount(void* pHelper)
+	{
+		return BaseRelocationsCount((CPEBrowse64Helper*)pHelper);
+	}
+
+	internal unsafe static _BASE_RELOCATION_ITEM* mInBaseRelocations(void* pHelper, uint Address)
+	{
+		return InBaseRelocations((CPEBrowse64Helper*)pHelper, Address);
+	}
+
+	internal unsafe static ulong mGetBaseRelocationsArray(void* pHelper, _BASE_RELOCATION_ITEM* pBaseRelocationArray, uint ArraySize, uint* SizeUsed)
+	{
+		return GetBaseRelocationsArray((CPEBrowse64Helper*)pHelper, pBaseRelocationArray, ArraySize, SizeUsed);
+	}
+
+	internal unsafe static ulong mResourcesCount(void* pHelper)
+	{
+		return ResourcesCount((CPEBrowse64Helper*)pHelper);
+	}
+
+	internal unsafe static ulong mGetResourcesArray(void* pHelper, _RESOURCE_ITEM* pResourceArray, uint ArraySize, uint* SizeUsed)
+	{
+		return GetResourcesArray((CPEBrowse64Helper*)pHelper, pResourceArray, ArraySize, SizeUsed);
+	}
+
+	internal unsafe static ulong mFunctionsCount(void* pHelper)
+	{
+		return FunctionsCount((CPEBrowse64Helper*)pHelper);
+	}
+
+	internal unsafe static ulong mGetFunctionsArray(void* pHelper, ulong* pFunctionArray, uint ArraySize, uint* SizeUsed)
+	{
+		return GetFunctionsArray((CPEBrowse64Helper*)pHelper, pFunctionArray, ArraySize, SizeUsed);
+	}
+
+	internal unsafe static ulong mGetInstructionsForFunction(void* pHelper, ulong FunctionEntryPoint, _INSTRUCTION_ITEM* pInstructionArray, uint ArraySize, uint* SizeUsed)
+	{
+		return GetInstructionsForFunction((CPEBrowse64Helper*)pHelper, FunctionEntryPoint, pInstructionArray, ArraySize, SizeUsed);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	internal unsafe static bool mInInstructionListForFunction(void* pHelper, ulong FunctionEntryPoint, ulong VA)
+	{
+		// The address is narrowed to 32 bits here, so only the low 32 bits of VA take part in the
+		// lookup.
+		return InInstructionListForFunction((CPEBrowse64Helper*)pHelper, FunctionEntryPoint, (uint)VA);
+	}
+
+	internal unsafe static _IMAGE_DEBUG_DIRECTORY* mImageDebugDirectory(void* pHelper, uint Type)
+	{
+		return ImageDebugDirectory((CPEBrowse64Helper*)pHelper, Type);
+	}
+
+	/// <summary>
+	/// Each FreeAuxContainer frees the block whose pointer is stored in the first eight bytes of
+	/// the container. It does not clear that field.
+	/// </summary>
+	internal unsafe static void FreeAuxContainer(fi* t)
+	{
+		delete((void*)*(long*)t);
+	}
+
+	internal unsafe static void FreeAuxContainer(fk* t)
+	{
+		delete((void*)*(long*)t);
+	}
+
+	internal unsafe static void FreeAuxContainer(fm* t)
+	{
+		delete((void*)*(long*)t);
+	}
+
+	internal unsafe static void FreeAuxContainer(fo* t)
+	{
+		delete((void*)*(long*)t);
+	}
+
+	internal unsafe static void FreeAuxContainer(fq* t)
+	{
+		delete((void*)*(long*)t);
+	}
+
+	internal unsafe static void FreeAuxContainer(fs* t)
+	{
+		delete((void*)*(long*)t);
+	}
+
+	internal unsafe static void FreeAuxContainer(fu* t)
+	{
+		delete((void*)*(long*)t);
+	}
+
+	internal unsafe static void FreeAuxContainer(fw* t)
+	{
+		delete((void*)*(long*)t);
+	}
+
+	internal unsafe static void FreeAuxContainer(fy* t)
+	{
+		delete((void*)*(long*)t);
+	}
+
+	internal unsafe static void FreeAuxContainer(ga* t)
+	{
+		delete((void*)*(long*)t);
+	}
+
+	/// <summary>
+	/// An eight-byte block is allocated to hold a back pointer to the container, and the
+	/// container's first field is then set to point at that block.
+	/// </summary>
+	internal unsafe static fi* InitAuxContainer(fi* t, TrivialHandleRecord* _Al)
+	{
+		void* ptr = @new(8uL);
+		_Aux_cont* result;
+		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
+		bool flag = false;
+		try
+		{
+			if (ptr != null)
+			{
+				*(long*)ptr = (long)t;
+				result = (_Aux_cont*)ptr;
+				flag = true;
+			}
+			else
+			{
+				result = null;
+				flag = true;
+			}
+		}
+		finally
+		{
+			// The cleanup uses the two-argument delete, whose body is empty. A throw here
+			// therefore frees nothing.
+			if (!flag)
+			{
+				delete(ptr2, ptr);
+			}
+		}
+		*(long*)t = (long)result;
+		return t;
+	}
+
+	/// <summary>
+	/// The count argument is ignored. Each node is freed on its own, whatever count is passed.
+	/// </summary>
+	internal unsafe static void DeallocateNode(gl* t, gb._Node* _Ptr, ulong count)
+	{
+		delete(_Ptr);
+	}
+
+	internal unsafe static fk* InitAuxContainer(fk* t, TrivialLockRecord* _Al)
+	{
+		void* ptr = @new(8uL);
+		_Aux_cont* result;
+		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
+		bool flag = false;
+		try
+		{
+			if (ptr != null)
+			{
+				*(long*)ptr = (long)t;
+				result = (_Aux_cont*)ptr;
+				flag = true;
+			}
+			else
+			{
+				result = null;
+				flag = true;
+			}
+		}
+		finally
+		{
+			if (!flag)
+			{
+				delete(ptr2, ptr);
+			}
+		}
+		*(long*)t = (long)result;
+		return t;
+	}
+
+	internal unsafe static void DeallocateNode(gm* t, gc._Node* _Ptr, ulong count)
+	{
+		delete(_Ptr);
+	}
+
+	internal unsafe static fm* InitAuxContainer(fm* t, TrivialListRecord* _Al)
+	{
+		void* ptr = @new(8uL);
+		_Aux_cont* result;
+		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
+		bool flag = false;
+		try
+		{
+			if (ptr != null)
+			{
+				*(long*)ptr = (long)t;
+				result = (_Aux_cont*)ptr;
+				flag = true;
+			}
+			else
+			{
+				result = null;
+				flag = true;
+			}
+		}
+		finally
+		{
+			if (!flag)
+			{
+				delete(ptr2, ptr);
+			}
+		}
+		*(long*)t = (long)result;
+		return t;
+	}
+
+	internal unsafe static void DeallocateNode(gn* t, gd._Node* _Ptr, ulong count)
+	{
+		delete(_Ptr);
+	}
+
+	internal unsafe static fo* InitAuxContainer(fo* t, TrivialNodeRecord* _Al)
+	{
+		void* ptr = @new(8uL);
+		_Aux_cont* result;
+		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
+		bool flag = false;
+		try
+		{
+			if (ptr != null)
+			{
+				*(long*)ptr = (long)t;
+				result = (_Aux_cont*)ptr;
+				flag = true;
+			}
+			else
+			{
+				result = null;
+				flag = true;
+			}
+		}
+		finally
+		{
+			if (!flag)
+			{
+				delete(ptr2, ptr);
+			}
+		}
+		*(long*)t = (long)result;
+		return t;
+	}
+
+	internal unsafe static void DeallocateNode(go* t, ge._Node* _Ptr, ulong count)
+	{
+		delete(_Ptr);
+	}
+
+	internal unsafe static fq* InitAuxContainer(fq* t, TrivialPairRecord* _Al)
+	{
+		void* ptr = @new(8uL);
+		_Aux_cont* result;
+		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
+		bool flag = false;
+		try
+		{
+			if (ptr != null)
+			{
+				*(long*)ptr = (long)t;
+				result = (_Aux_cont*)ptr;
+				flag = true;
+			}
+			else
+			{
+				result = null;
+				flag = true;
+			}
+		}
+		finally
+		{
+			if (!flag)
+			{
+				delete(ptr2, ptr);
+			}
+		}
+		*(long*)t = (long)result;
+		return t;
+	}
+
+	internal unsafe static void DeallocateNode(gp* t, gf._Node* _Ptr, ulong count)
+	{
+		delete(_Ptr);
+	}
+
+	internal unsafe static fs* InitAuxContainer(fs* t, TrivialRangeRecord* _Al)
+	{
+		void* ptr = @new(8uL);
+		_Aux_cont* result;
+		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
+		bool flag = false;
+		try
+		{
+			if (ptr != null)
+			{
+				*(long*)ptr = (long)t;
+				result = (_Aux_cont*)ptr;
+				flag = true;
+			}
+			else
+			{
+				result = null;
+				flag = true;
+			}
+		}
+		finally
+		{
+			if (!flag)
+			{
+				delete(ptr2, ptr);
+			}
+		}
+		*(long*)t = (long)result;
+		return t;
+	}
+
+	internal unsafe static void DeallocateNode(gq* t, gg._Node* _Ptr, ulong count)
+	{
+		delete(_Ptr);
+	}
+
+	internal unsafe static fu* InitAuxContainer(fu* t, TrivialTokenRecord* _Al)
+	{
+		void* ptr = @new(8uL);
+		_Aux_cont* result;
+		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
+		bool flag = false;
+		try
+		{
+			if (ptr != null)
+			{
+				*(long*)ptr = (long)t;
+				result = (_Aux_cont*)ptr;
+				flag = true;
+			}
+			else
+			{
+				result = null;
+				flag = true;
+			}
+		}
+		finally
+		{
+			if (!flag)
+			{
+				delete(ptr2, ptr);
+			}
+		}
+		*(long*)t = (long)result;
+		return t;
+	}
+
+	internal unsafe static void DeallocateNode(gr* t, gh._Node* _Ptr, ulong count)
+	{
+		delete(_Ptr);
+	}
+
+	internal unsafe static fw* InitAuxContainer(fw* t, TrivialValueRecord* _Al)
+	{
+		void* ptr = @new(8uL);
+		_Aux_cont* result;
+		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
+		bool flag = false;
+		try
+		{
+			if (ptr != null)
+			{
+				*(long*)ptr = (long)t;
+				result = (_Aux_cont*)ptr;
+				flag = true;
+			}
+			else
+			{
+				result = null;
+				flag = true;
+			}
+		}
+		finally
+		{
+			if (!flag)
+			{
+				delete(ptr2, ptr);
+			}
+		}
+		*(long*)t = (long)result;
+		return t;
+	}
+
+	internal unsafe static void DeallocateNode(gs* t, gi._Node* _Ptr, ulong count)
+	{
+		delete(_Ptr);
+	}
+
+	internal unsafe static fy* InitAuxContainer(fy* t, TrivialXferRecord* _Al)
+	{
+		void* ptr = @new(8uL);
+		_Aux_cont* result;
+		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
+		bool flag = false;
+		try
+		{
+			if (ptr != null)
+			{
+				*(long*)ptr = (long)t;
+				result = (_Aux_cont*)ptr;
+				flag = true;
+			}
+			else
+			{
+				result = null;
+				flag = true;
+			}
+		}
+		finally
+		{
+			if (!flag)
+			{
+				delete(ptr2, ptr);
+			}
+		}
+		*(long*)t = (long)result;
+		return t;
+	}
+
+	internal unsafe static void DeallocateNode(gt* t, gj._Node* _Ptr, ulong count)
+	{
+		delete(_Ptr);
+	}
+
+	internal unsafe static ga* InitAuxContainer(ga* t, TrivialZoneRecord* _Al)
+	{
+		void* ptr = @new(8uL);
+		_Aux_cont* result;
+		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
+		bool flag = false;
+		try
+		{
+			if (ptr != null)
+			{
+				*(long*)ptr = (long)t;
+				result = (_Aux_cont*)ptr;
+				flag = true;
+			}
+			else
+			{
+				result = null;
+				flag = true;
+			}
+		}
+		finally
+		{
+			if (!flag)
+			{
+				delete(ptr2, ptr);
+			}
+		}
+		*(long*)t = (long)result;
+		return t;
+	}
+
+	internal unsafe static void DeallocateNode(gu* t, gk._Node* _Ptr, ulong count)
+	{
+		delete(_Ptr);
+	}
+
+	/// <summary>
+	/// A null target slot is skipped. Otherwise the node pointer is copied across unchanged. The
+	/// same rule applies to every ConstructNodePointer overload.
+	/// </summary>
+	internal unsafe static void ConstructNodePointer(gv* t, gb._Node** _Ptr, gb._Node** _Val)
+	{
+		if (_Ptr != null)
+		{
+			*(long*)_Ptr = *(long*)_Val;
+		}
+	}
+
+	internal unsafe static void ConstructNodePointer(gw* t, gc._Node** _Ptr, gc._Node** _Val)
+	{
+		if (_Ptr != null)
+		{
+			*(long*)_Ptr = *(long*)_Val;
+		}
+	}
+
+	internal unsafe static void ConstructNodePointer(gx* t, gd._Node** _Ptr, gd._Node** _Val)
+	{
+		if (_Ptr != null)
+		{
+			*(long*)_Ptr = *(long*)_Val;
+		}
+	}
+
+	internal unsafe static void ConstructNodePointer(gy* t, ge._Node** _Ptr, ge._Node** _Val)
+	{
+		if (_Ptr != null)
+		{
+			*(long*)_Ptr = *(long*)_Val;
+		}
+	}
+
+	internal unsafe static void ConstructNodePointer(gz* t, gf._Node** _Ptr, gf._Node** _Val)
+	{
+		if (_Ptr != null)
+		{
+			*(long*)_Ptr = *(long*)_Val;
+		}
+	}
+
+	internal unsafe static void ConstructNodePointer(ha* t, gg._Node** _Ptr, gg._Node** _Val)
+	{
+		if (_Ptr != null)
+		{
+			*(long*)_Ptr = *(long*)_Val;
+		}
+	}
+
+	internal unsafe static void ConstructNodePointer(hb* t, gh._Node** _Ptr, gh._Node** _Val)
+	{
+		if (_Ptr != null)
+		{
+			*(long*)_Ptr = *(long*)_Val;
+		}
+	}
+
+	internal unsafe static void ConstructNodePointer(hc* t, gi._Node** _Ptr, gi._Node** _Val)
+	{
+		if (_Ptr != null)
+		{
+			*(long*)_Ptr = *(long*)_Val;
+		}
+	}
+
+	internal unsafe static void ConstructNodePointer(hd* t, gj._Node** _Ptr, gj._Node** _Val)
+	{
+		if (_Ptr != null)
+		{
+			*(long*)_Ptr = *(long*)_Val;
+		}
+	}
+
+	internal unsafe static void ConstructNodePointer(he* t, gk._Node** _Ptr, gk._Node** _Val)
+	{
+		if (_Ptr != null)
+		{
+			*(long*)_Ptr = *(long*)_Val;
+		}
+	}
+}
