@@ -1,3 +1,6 @@
+// MainForm calls the helper's entry points through the name Importer.
+global using Importer = global::Module1;
+
 using System;
 
 using System.Collections;
@@ -12,42 +15,18 @@ using System.Runtime.InteropServices;
 /// routines take an opaque helper pointer from mCreateHelperEx; it is only valid until it is passed
 /// to mDestroyHelper.
 /// </summary>
-internal unsafe class Module1
+internal unsafe partial class Module1
 {
-	/// <summary>
-	/// These three declarations use the default platform calling convention, unlike the Cdecl
-	/// declarations below. The native side fills the managed ArrayList, so the list must be created
-	/// before the call. The returned count is a UInt64 and needs a checked cast before use as an
-	/// int index.
-	/// </summary>
-	[DllImport("PEBrowse64Helper.dll")]
-	public extern static UInt64 mDiaSourceLinesCount(void* diaSession, UInt32 relativeOffset, ArrayList sourceLines);
-
-	[DllImport("PEBrowse64Helper.dll")]
-	public extern static UInt64 mDiaParameterOrLocalVarCount(void* diaSession, UInt32 relativeOffset, ArrayList results, bool localVariable);
-
-	[DllImport("PEBrowse64Helper.dll")]
-	public extern static UInt64 mDiaSymbolsCount(void* diaSession, ArrayList results);
-
-	/// <summary>
-	/// SuppressUnmanagedCodeSecurity skips the per-call stack walk for the unmanaged-code
-	/// permission, so any managed caller that can reach these members can reach native code. Keep
-	/// the class internal.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static void Sleep(uint milliseconds);
-
 	/// <summary>
 	/// On return, end points at the first character not consumed. Radix 0 picks the base from the
 	/// prefix: "0x1A" gives 26 and "017" gives 15. A null end is allowed when the caller does not
 	/// need the stop position.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("msvcrt.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int wcstol(char* text, char** end, int radix);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("msvcrt.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static double wcstod(char* text, char** end);
 
@@ -55,7 +34,7 @@ internal unsafe class Module1
 	/// Values above uint.MaxValue saturate under the C runtime rules instead of wrapping. Use
 	/// _wcstoui64 when 64-bit addresses are parsed.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("msvcrt.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint wcstoul(char* text, char** end, int radix);
 
@@ -63,27 +42,16 @@ internal unsafe class Module1
 	/// The returned pointer points into the mapped view, not into a loaded image. It is only valid
 	/// while that view stays mapped and the helper is alive.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static byte* mImageRvaToVa(void* helper, uint rva);
-
-	/// <summary>
-	/// index is a data directory slot of the optional header. A size of zero means the directory is
-	/// absent, and its virtual address should then not be dereferenced.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static uint mDataDirectorySize(void* helper, int index);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static uint mDataDirectoryVirtualAddress(void* helper, int index);
+	public static byte* mImageRvaToVa(void* helper, uint rva)
+	{
+		throw new NotImplementedException();
+	}
 
 	/// <summary>
 	/// Each LoadDotNETMetadata must be matched by UnloadDotNETMetadata before another file is
 	/// loaded. Metadata interface pointers obtained in between must not be used afterwards.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static void UnloadDotNETMetadata();
 
@@ -92,7 +60,7 @@ internal unsafe class Module1
 	/// over a string. The int result follows the HRESULT convention, where a negative value is a
 	/// failure.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int LoadDotNETMetadata(char* fileName);
 
@@ -100,11 +68,11 @@ internal unsafe class Module1
 	/// The signature pointer returned through signature points into metadata owned by the native
 	/// side. Copy the bytes before UnloadDotNETMetadata is called.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetTypeSpecProperties(IMetaDataImport* metaDataImport, uint token, byte** signature, uint* signatureLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetTypeRefProperties(IMetaDataImport* metaDataImport, uint token, uint* resolutionScope, char* name);
 
@@ -112,19 +80,19 @@ internal unsafe class Module1
 	/// The Decode* routines write a readable text form of the flag bits into buffer. bufferLength
 	/// counts characters, not bytes: a char[256] buffer passes 256, not 512.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static UInt64 DecodeTypeDefAttr(uint flags, char* buffer, uint bufferLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetTypeDefProperties(IMetaDataImport* metaDataImport, uint token, char* name, uint* flags, uint* extends);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetSignatureProperties(IMetaDataImport* metaDataImport, uint token, byte** signature, uint* signatureLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static UInt64 DecodePropertyAttr(uint flags, char* buffer, uint bufferLength);
 
@@ -132,110 +100,102 @@ internal unsafe class Module1
 	/// otherMethods must have room for maxOtherMethods entries. otherMethodCount receives how many
 	/// were written, which is never more than maxOtherMethods.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetPropertyProperties(IMetaDataImport* metaDataImport, uint token, uint* typeDef, char* name, uint* flags, byte** signature, uint* signatureLength, uint* defaultValueType, void* defaultValue, uint* defaultValueLength, uint* setter, uint* getter, uint* otherMethods, uint maxOtherMethods, uint* otherMethodCount);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetPermissionSetProperties(IMetaDataImport* metaDataImport, uint token, uint* action, void* permission, uint* permissionLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static UInt64 DecodeParamAttr(uint flags, char* buffer, uint bufferLength);
 
 	/// <summary>
 	/// sequence 0 denotes the return value, and parameters start at 1.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetParameterProperties(IMetaDataImport* metaDataImport, uint token, uint* method, uint* sequence, char* name, uint* flags, uint* defaultValueType, void* defaultValue, uint* defaultValueLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetModuleRefProperties(IMetaDataImport* metaDataImport, uint token, char* name);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static UInt64 DecodeMethodImplAttr(uint flags, char* buffer, uint bufferLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static UInt64 DecodeMethodAttr(uint flags, char* buffer, uint bufferLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetMethodProperties(IMetaDataImport* metaDataImport, uint token, uint* typeDef, char* name, uint* flags, byte** signature, uint* signatureLength, uint* rva, uint* implFlags);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetMemberRefProperties(IMetaDataImport* metaDataImport, uint token, uint* parent, char* name, byte** signature, uint* signatureLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static UInt64 DecodeManifestResourceFlags(uint flags, char* buffer, uint bufferLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetManifestResourceProperties(IMetaDataAssemblyImport* assemblyImport, uint token, char* name, uint* implementation, uint* offset, uint* flags);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static UInt64 DecodeFileFlags(uint flags, char* buffer, uint bufferLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetFileProperties(IMetaDataAssemblyImport* assemblyImport, uint token, char* name, void* hashValue, uint* hashLength, uint* flags);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static UInt64 DecodeDefType(uint type, char* buffer, uint bufferLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static UInt64 DecodeFieldAttr(uint flags, char* buffer, uint bufferLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetFieldProperties(IMetaDataImport* metaDataImport, uint token, uint* typeDef, char* name, uint* flags, uint* valueType, byte** signature, uint* signatureLength, void* value, uint* valueLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetExportedTypeProperties(IMetaDataAssemblyImport* assemblyImport, uint token, char* name, uint* implementation, uint* typeDef, uint* flags);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static UInt64 DecodeEventAttr(uint flags, char* buffer, uint bufferLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetEventProperties(IMetaDataImport* metaDataImport, uint token, uint* typeDef, char* name, uint* flags, uint* eventType, uint* addOn, uint* removeOn, uint* fire, uint* otherMethods, uint* otherMethodCount);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetCustomAttributeProperties(IMetaDataImport* metaDataImport, uint token, uint* parent, uint* type, void* blob, uint* blobLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetAssemblyRefProperties(IMetaDataAssemblyImport* assemblyImport, uint token, void* publicKey, uint* publicKeyLength, char* name, ASSEMBLYMETADATA* metaData, void* hashValue, uint* hashLength, uint* flags);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static UInt64 DecodeAssemblyFlags(uint flags, char* buffer, uint bufferLength);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetAssemblyProperties(IMetaDataAssemblyImport* assemblyImport, uint token, void* publicKey, uint* publicKeyLength, uint* hashAlgorithm, char* name, ASSEMBLYMETADATA* metaData, uint* flags);
 
-	/// <summary>
-	/// This routine has no length argument, so buffer must be large enough for the longest decoded
-	/// item. The UInt64 result is used to step through the signature.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 DecodeCorSigItem(IMetaDataImport* metaDataImport, byte* signature, char* buffer);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetUserStringProperties(IMetaDataImport* metaDataImport, uint token, char* text);
 
@@ -243,114 +203,38 @@ internal unsafe class Module1
 	/// Returns the assembly-level interface for the metadata currently loaded. It is only
 	/// meaningful between LoadDotNETMetadata and UnloadDotNETMetadata.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static IMetaDataAssemblyImport* GetMetaDataAssemblyImport();
 
-	/// <summary>
-	/// metaDataImport is untyped here, unlike the other metadata calls, but it must still be the
-	/// pointer returned by GetMetaDataImport.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 TokenName(void* metaDataImport, uint token, char* name);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static IMetaDataImport* GetMetaDataImport();
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetInterfaceImplProperties(IMetaDataImport* metaDataImport, uint token, uint* typeDef, uint* interfaceToken);
-
-	/// <summary>
-	/// index selects one entry in the debug directory. The returned structure lives in the mapped
-	/// view.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static _IMAGE_DEBUG_DIRECTORY* mImageDebugDirectory(void* helper, uint index);
 
 	/// <summary>
 	/// Counts bytes up to the terminator in an 8-bit string, such as section or import names
 	/// returned as sbyte*.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("msvcrt.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static UInt64 strlen(sbyte* text);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static void* mMappedAddress(void* helper);
-
-	/// <summary>
-	/// Section names are 8-byte fields that need not be null-terminated. Bound any copy by 8
-	/// instead of relying on strlen alone.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static sbyte* mSectionName(void* helper, int section);
-
-	/// <summary>
-	/// The result is a section index usable with the other mSection* calls. Check it for a negative
-	/// value before indexing.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static int mSectionIndexGivenVA(void* helper, uint virtualAddress);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static _IMAGE_SECTION_HEADER* mGetSectionHeader(void* helper, int section);
-
-	/// <summary>
-	/// The header is declared through the 64-bit layout even though mIs64Bit can report a 32-bit
-	/// file. Check mIs64Bit before reading fields whose offsets differ between the two layouts.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static _IMAGE_OPTIONAL_HEADER64* mGetOptionalHeader(void* helper);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static _IMAGE_FILE_HEADER* mGetFileHeader(void* helper);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static _IMAGE_DOS_HEADER* mGetDOSHeader(void* helper);
 
 	/// <summary>
 	/// Counts UTF-16 characters, not bytes, up to the terminator.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("msvcrt.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static UInt64 wcslen(char* text);
 
-	/// <summary>
-	/// The native bool is one byte, so the return is marshaled as U1. The default four-byte BOOL
-	/// marshaling would read undefined upper bytes.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[return: MarshalAs(UnmanagedType.U1)]
-	public extern static bool mIsCodeRVA(void* helper, uint rva);
-
-	/// <summary>
-	/// Returns an address, not a count, so it is kept as UInt64 to cover 64-bit images.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 mAddressOfEntryPoint(void* helper);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static uint mSectionVirtualAddress(void* helper, int section);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetRVA(IMetaDataImport* metaDataImport, uint token, uint* rva, uint* implFlags);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int IsUnmanagedMethod(IMetaDataImport* metaDataImport, uint token);
 
@@ -359,86 +243,42 @@ internal unsafe class Module1
 	/// The two may differ when the code is read from a mapped view. mnemonic and operands are
 	/// caller-owned text buffers that receive separate parts of one instruction.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static int mDisassembler(byte* code, UInt64 address, _DISASSEMBLER_INFO* info, char* mnemonic, char* operands);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 mImageBase(void* helper);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static void delete(void* memory);
-
-	/// <summary>
-	/// The @ prefix is needed because new is a C# keyword. size is a byte count: 100 items of a
-	/// 16-byte structure need 1600.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static void* @new(UInt64 size);
-
-	/// <summary>
-	/// items must hold maxItems entries. itemCount receives the number actually written, so read
-	/// only that many.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 mGetInstructionsForFunction(void* helper, UInt64 address, _INSTRUCTION_ITEM* items, uint maxItems, uint* itemCount);
+	public static int mDisassembler(byte* code, UInt64 address, _DISASSEMBLER_INFO* info, char* mnemonic, char* operands)
+	{
+		throw new NotImplementedException();
+	}
 
 	/// <summary>
 	/// Call this after every session from mCreateDiaSession has been passed to mDestroyDiaSession.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static void mDiaUninitialize();
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static void mDestroyDiaSession(void* diaSession);
-
-	/// <summary>
-	/// Every output pointer must point at valid storage. The int result is nonzero when frame data
-	/// was found for virtualAddress.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static int mDiaFrameDataFromVA(void* diaSession, UInt64 virtualAddress, UInt64* start, uint* lengthBlock, uint* lengthLocals, uint* lengthParams, uint* maxStack, uint* lengthProlog, uint* lengthSavedRegisters, uint* type, uint* relativeVirtualAddress, uint* addressOffset, uint* addressSection, int* hasStructuredExceptionHandling, int* hasCppExceptionHandling, int* isFunctionStart);
+	public static void mDiaUninitialize()
+	{
+		throw new NotImplementedException();
+	}
 
 	/// <summary>
 	/// Requires a prior successful mDiaInitialize call. loadAddress is the base used to turn symbol
 	/// offsets into virtual addresses, so it should agree with mImageBase or with the pseudo base
 	/// set on the helper.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static void* mCreateDiaSession(char* fileName, char* searchPath, UInt64 loadAddress);
+	public static void* mCreateDiaSession(char* fileName, char* searchPath, UInt64 loadAddress)
+	{
+		throw new NotImplementedException();
+	}
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static int mDiaInitialize();
+	public static int mDiaInitialize()
+	{
+		throw new NotImplementedException();
+	}
 
 	/// <summary>
 	/// count is in bytes, and destination must have at least that many writable bytes.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("msvcrt.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static void* memset(void* destination, int value, UInt64 count);
 
-	/// <summary>
-	/// Call mFunctionsCount first to size the functions array. Its UInt64 result must fit in the
-	/// uint passed as maxFunctions.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 mGetFunctionsArray(void* helper, UInt64* functions, uint maxFunctions, uint* functionCount);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 mFunctionsCount(void* helper);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("msvcrt.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static UInt64 _wcstoui64(char* text, char** end, int radix);
 
@@ -447,59 +287,27 @@ internal unsafe class Module1
 	/// call instead of caching them. text receives the instruction text, and instructionSize is the
 	/// byte length of the decoded instruction.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static int IlDisassemble(uint* offset, uint* codeSize, byte* code, char* text, uint* opcode, uint* operand, uint* operandSize, uint* instructionSize, uint* flags);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 DecodeCorCallingConvention(byte* signature, char* buffer, uint bufferLength);
+	public static int IlDisassemble(uint* offset, uint* codeSize, byte* code, char* text, uint* opcode, uint* operand, uint* operandSize, uint* instructionSize, uint* flags)
+	{
+		throw new NotImplementedException();
+	}
 
 	/// <summary>
 	/// header points at the start of an IL method body, reached by converting the method RVA with
 	/// mImageRvaToVa. extraSections is nonzero when exception clauses or other data follow the
 	/// code.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static int GetMethodHeaderInfo(void* header, uint* flags, uint* headerSize, uint* maxStack, uint* codeSize, uint* localVarSignatureToken, uint* extraSections);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static uint mSectionVirtualSize(void* helper, int section);
-
-	/// <summary>
-	/// Makes later address results use imageBase in place of the base in the file header. This lets
-	/// disassembly show addresses of a relocated module.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static void mSetPseudoImageBase(void* helper, UInt64 imageBase);
-
-	/// <summary>
-	/// instance is a module handle, and option is marshaled as a one-byte bool. The returned helper
-	/// must be passed to mDestroyHelper exactly once.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static void* mCreateHelperEx(HINSTANCE__* instance, [MarshalAs(UnmanagedType.U1)] bool option);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[return: MarshalAs(UnmanagedType.U1)]
-	public extern static bool mIs64Bit(void* helper);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[return: MarshalAs(UnmanagedType.U1)]
-	public extern static bool mIsValidPEFile(void* helper);
+	public static int GetMethodHeaderInfo(void* header, uint* flags, uint* headerSize, uint* maxStack, uint* codeSize, uint* localVarSignatureToken, uint* extraSections)
+	{
+		throw new NotImplementedException();
+	}
 
 	/// <summary>
 	/// Returns only the low 32 bits of the size. The high 32 bits go to fileSizeHigh; for example,
 	/// a 5 GB file returns 0x40000000 with a high part of 1. A result of 0xFFFFFFFF is only an
 	/// error when GetLastError is nonzero.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("kernel32.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint GetFileSize(void* file, uint* fileSizeHigh);
 
@@ -507,39 +315,39 @@ internal unsafe class Module1
 	/// The Enum* routines return how many tokens were written, at most maxTokens. The tokens buffer
 	/// must hold maxTokens entries. A return equal to maxTokens may mean more tokens were left out.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumExportedTypes(IMetaDataAssemblyImport* assemblyImport, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumManifestResources(IMetaDataAssemblyImport* assemblyImport, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumFiles(IMetaDataAssemblyImport* assemblyImport, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumUserStrings(IMetaDataImport* metaDataImport, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumTypeSpecs(IMetaDataImport* metaDataImport, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumSignatures(IMetaDataImport* metaDataImport, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumModuleRefs(IMetaDataImport* metaDataImport, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumAssemblyRefs(IMetaDataAssemblyImport* assemblyImport, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumTypeDefs(IMetaDataImport* metaDataImport, uint* tokens, uint maxTokens);
 
@@ -547,19 +355,19 @@ internal unsafe class Module1
 	/// token is the owner whose permission sets are listed, and action filters them by security
 	/// action.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumPermissionSets(IMetaDataImport* metaDataImport, uint token, uint action, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int GetAssemblyFromScope(IMetaDataAssemblyImport* assemblyImport, uint* token);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumTypeRefs(IMetaDataImport* metaDataImport, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumInterfaceImpls(IMetaDataImport* metaDataImport, uint typeDef, uint* tokens, uint maxTokens);
 
@@ -567,27 +375,27 @@ internal unsafe class Module1
 	/// bodies and declarations are parallel arrays. Entry i of each describes the same override,
 	/// and both must hold maxTokens entries.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumMethodImpls(IMetaDataImport* metaDataImport, uint typeDef, uint* bodies, uint* declarations, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumEvents(IMetaDataImport* metaDataImport, uint typeDef, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumProperties(IMetaDataImport* metaDataImport, uint typeDef, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumMethods(IMetaDataImport* metaDataImport, uint typeDef, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumFields(IMetaDataImport* metaDataImport, uint typeDef, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumMemberRefs(IMetaDataImport* metaDataImport, uint parent, uint* tokens, uint maxTokens);
 
@@ -595,107 +403,43 @@ internal unsafe class Module1
 	/// type filters by attribute type. Per the metadata convention a nil token lists all attributes
 	/// on the owner.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumCustomAttributes(IMetaDataImport* metaDataImport, uint token, uint type, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumMethodSemantics(IMetaDataImport* metaDataImport, uint method, uint* tokens, uint maxTokens);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("PEBrowse64Helper.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint EnumParams(IMetaDataImport* metaDataImport, uint method, uint* tokens, uint maxTokens);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	[return: MarshalAs(UnmanagedType.U1)]
-	public extern static bool mIsDotNET(void* helper);
 
 	/// <summary>
 	/// This reads the calling thread's last error. It is only meaningful right after a failing call
 	/// on the same thread, before any other native call can overwrite it.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("kernel32.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static uint GetLastError();
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 mGetResourcesArray(void* helper, _RESOURCE_ITEM* items, uint maxItems, uint* itemCount);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 mResourcesCount(void* helper);
-
-	/// <summary>
-	/// library is a zero-based index below mDelayImportLibraryCount. items must hold maxItems
-	/// entries.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 mGetDelayImportedFunctionArray(void* helper, _DELAYIMPORT_ITEM* items, uint maxItems, int library, uint* itemCount);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static sbyte* mDelayImportLibraryName(void* helper, int library);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 mDelayImportLibraryCount(void* helper);
-
-	/// <summary>
-	/// library is a zero-based index below mImportLibraryCount, and only itemCount entries of items
-	/// are filled.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 mGetImportedFunctionArray(void* helper, _IMPORT_ITEM* items, uint maxItems, int library, uint* itemCount);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static sbyte* mImportLibraryName(void* helper, int library);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 mImportLibraryCount(void* helper);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 mGetExportsArray(void* helper, _EXPORT_ITEM* items, uint maxItems, uint* itemCount);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static UInt64 mExportsCount(void* helper);
-
-	/// <summary>
-	/// Section indices used by the mSection* calls run from 0 to this count minus 1.
-	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static ushort mNumberOfSections(void* helper);
 
 	/// <summary>
 	/// Releases handles from CreateFileW and CreateFileMappingW. Unmap any view first, then close
 	/// the mapping, then close the file.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("kernel32.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int CloseHandle(void* handle);
 
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("kernel32.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static int UnmapViewOfFile(void* baseAddress);
-
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
-	[MethodImpl(MethodImplOptions.Unmanaged)]
-	public extern static void mDestroyHelper(void* helper);
 
 	/// <summary>
 	/// Passing 0 for bytesToMap maps the whole mapping from the given offset. The offset is split
 	/// into high and low 32-bit halves.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("kernel32.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static void* MapViewOfFile(void* fileMapping, uint desiredAccess, uint fileOffsetHigh, uint fileOffsetLow, UInt64 bytesToMap);
 
@@ -703,7 +447,7 @@ internal unsafe class Module1
 	/// maximumSizeHigh and maximumSizeLow of 0 size the mapping to the current file size, which
 	/// fails for an empty file. name may be null for an unnamed mapping.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("kernel32.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static void* CreateFileMappingW(void* file, _SECURITY_ATTRIBUTES* attributes, uint protect, uint maximumSizeHigh, uint maximumSizeLow, char* name);
 
@@ -711,7 +455,7 @@ internal unsafe class Module1
 	/// CreateFileW signals failure with INVALID_HANDLE_VALUE (-1), not null, so compare against
 	/// that before mapping.
 	/// </summary>
-	[DllImport("", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
+	[DllImport("kernel32.dll", CharSet = CharSet.None, ExactSpelling = false, SetLastError = true, PreserveSig = true, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity()]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	public extern static void* CreateFileW(char* fileName, uint desiredAccess, uint shareMode, _SECURITY_ATTRIBUTES* securityAttributes, uint creationDisposition, uint flagsAndAttributes, void* templateFile);
 
@@ -720,7 +464,7 @@ internal unsafe class Module1
 	/// the clipboard and drag and drop.
 	/// </summary>
 	[STAThread]
-	internal static int main(string[] args)
+	internal static int Main(string[] args)
 	{
 		// This must run before any control is created, or those controls keep the classic look.
 		Application.EnableVisualStyles();

@@ -1,5 +1,31 @@
+// MainForm names the node types without their class.
+global using tNodeType = NodeData.tNodeType;
+
 internal class NodeData
 {
+    // Views a node offers, combined in NodeViewSet
+    public const uint vmNone = 0;
+    public const uint vmMemory = 1;
+    public const uint vmDetail = 2;
+    public const uint vmDisassembly = 4;
+
+    // ntDataDirectory and ntDataDirectories, ntSectionEntry and ntSectionHeader each name one node
+    public enum tNodeType
+    {
+        ntNone,
+        ntDOSHeader,
+        ntFileHeader,
+        ntOptionalHeader,
+        ntDataDirectory,
+        ntDataDirectories = ntDataDirectory,
+        ntSectionEntry,
+        ntSectionHeader = ntSectionEntry,
+        ntDebug,
+        ntDotNET,
+        ntIL,
+        ntNative
+    }
+
     public tNodeType NodeType;
     public uint NodeViewSet;
     public ulong NodeHelper;

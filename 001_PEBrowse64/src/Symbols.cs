@@ -581,6 +581,11 @@ public unsafe partial class Symbols: IDisposable
 		ExportsList.Sort( new Symbols.ExportSymbolsByVA() );
 	}
 
+	public void	BuildRunTimeFunctionList( void* pHelper )
+	{
+		throw new NotImplementedException();
+	}
+
 	public RunTimeFunctionItem	VAInRunTimeFunctionList( void* pHelper, ulong Address)
 	{
 		RunTimeFunctionItem	ReturnValue;

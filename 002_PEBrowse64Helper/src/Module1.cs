@@ -78,7 +78,7 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe static extern void* _getFiberPtrId();
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "_amsg_exit")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public extern static void _amsg_exit(int code);
@@ -87,167 +87,167 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe static extern void __security_init_cookie();
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("kernel32.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "Sleep")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public extern static void Sleep(uint milliseconds);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcm90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "ThrowModuleLoadException")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public extern static void ThrowModuleLoadException(string message, Exception innerException);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcm90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "ThrowModuleLoadException")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public extern static void ThrowModuleLoadException(string message);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcm90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "AbortModuleStartup")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public extern static void AbortModuleStartup();
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcm90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "ThrowNestedModuleLoadException")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public extern static void ThrowNestedModuleLoadException(Exception outerException, Exception innerException);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcm90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "RegisterModuleUninitializer")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public extern static void RegisterModuleUninitializer(EventHandler handler);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "_cexit")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public extern static void _cexit();
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "terminate")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public extern static void terminate();
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "_encode_pointer")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void* _encode_pointer(void* pointer);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "_decode_pointer")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void* _decode_pointer(void* pointer);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "_encoded_null")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void* _encoded_null();
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcp90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "ConstructString")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static r* ConstructString(r* target, r* source);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcp90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "DestroyString")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void DestroyString(r* target);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcp90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetStringChars")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static sbyte* GetStringChars(r* target);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcp90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "new")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void* @new(ulong size);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcp90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "delete")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void delete(void* pointer);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcp90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "DeleteArray")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void DeleteArray(void* pointer);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcp90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "ConstructException")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static exception* ConstructException(exception* target, exception* source);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcp90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "DestroyException")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void DestroyException(exception* target);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "__FrameUnwindFilter")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static int __FrameUnwindFilter(_EXCEPTION_POINTERS* exceptionPointers);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxQueryExceptionSize")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public extern static int __CxxQueryExceptionSize();
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxDetectRethrow")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static int __CxxDetectRethrow(void* exceptionPointers);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("kernel32.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "DeleteCriticalSection")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void DeleteCriticalSection(_RTL_CRITICAL_SECTION* criticalSection);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("oleaut32.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "SysFreeString")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void SysFreeString(char* value);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "_CxxThrowException")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void _CxxThrowException(void* exceptionObject, _s__ThrowInfo* throwInfo);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxUnregisterExceptionObject")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void __CxxUnregisterExceptionObject(void* storage, int rethrow);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxExceptionFilter")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static int __CxxExceptionFilter(void* exceptionPointers, void* type, int adjectives, void* buildObject);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("ole32.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "CoInitialize")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static int CoInitialize(void* pvReserved);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("kernel32.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetProcessHeap")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void* GetProcessHeap();
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxRegisterExceptionObject")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static int __CxxRegisterExceptionObject(void* exceptionPointers, void* storage);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("kernel32.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "HeapFree")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static int HeapFree(void* heap, uint flags, void* memory);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("ole32.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "CoUninitialize")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public extern static void CoUninitialize();
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("ole32.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "CoCreateInstance")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static int CoCreateInstance(_GUID* rclsid, IUnknown* pUnkOuter, uint clsContext, _GUID* riid, void** ppv);
@@ -286,7 +286,7 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void DoGenReg32WithSegReg(byte* pBuffer, _DISASSEMBLER_INFO* pDisassembly, _INSTRUCTION_ENTRY* pTableEntry, ulong address, uint Prefixes, sbyte* pResults, sbyte* pResultsHex);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "_vswprintf_c_l")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static int _vswprintf_c_l(char* buffer, ulong bufferCount, char* format, localeinfo_struct* locale, sbyte* argList);
@@ -395,7 +395,7 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void DecodeImmediateData(byte* pBuffer, ulong Offset, enuDataType Type, uint Prefixes, int bImmediate2, int bDoTarget64, int bDoTarget32, int nOpcodeNumber, _DISASSEMBLER_INFO* pDisassembly, sbyte* pResults);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "_strupr")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static sbyte* _strupr(sbyte* value);
@@ -436,12 +436,12 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static int GetScopeProps(IMetaDataImport* zMetaDataImport, char* pResults, char* szResults);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("ole32.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "CoInitializeEx")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static int CoInitializeEx(void* pvReserved, uint coInit);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "_vswprintf")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static int _vswprintf(char* buffer, char* format, sbyte* argList);
@@ -466,17 +466,17 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static ulong GetPEBAddress(void* hProcess);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("kernel32.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetModuleHandleW")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static HINSTANCE__* GetModuleHandleW(char* lpModuleName);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("kernel32.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "SetThreadContext")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static int SetThreadContext(void* hThread, _CONTEXT* lpContext);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("kernel32.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "GetThreadContext")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static int GetThreadContext(void* hThread, _CONTEXT* lpContext);
@@ -804,27 +804,27 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static void SetPseudoImageBase(CPEBrowse64Helper* helper, ulong newPseudoImageBase);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcp90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "ConstructString")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static r* ConstructString(r* target, sbyte* source);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "_invalid_parameter_noinfo")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public extern static void _invalid_parameter_noinfo();
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "strncpy")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static sbyte* strncpy(sbyte* destination, sbyte* source, ulong count);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcr90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "strncmp")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static int strncmp(sbyte* first, sbyte* second, ulong count);
 
-	[DllImport("", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "")]
+	[DllImport("msvcp90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "ConstructException")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static exception* ConstructException(exception* target);

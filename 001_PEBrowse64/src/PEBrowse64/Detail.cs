@@ -215,6 +215,91 @@ namespace PEBrowse64
 		}
 
 
+		private unsafe void DisplayDOSHeaderDetail()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplayFileHeaderDetail()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplayOptionalHeaderDetail()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplaySectionHeaderDetail()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplayExportDirectory()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplayImportDirectory()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplayExceptionDirectory()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplayBaseRelocDirectory()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplayDebugDirectory()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplayTLSDirectory()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplayLoadConfigDirectory()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplayBoundImportDirectory()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplayIATDirectory()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplayDelayImportDirectory()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplayComDescriptorDirectory()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplayDebugDirectoryDetail()
+		{
+			throw new NotImplementedException();
+		}
+
+		private unsafe void DisplayDotNETMetaData()
+		{
+			throw new NotImplementedException();
+		}
+
 		private void Detail_Load(object sender, EventArgs e)
 		{
 			NodeData Node = null;

@@ -284,6 +284,36 @@ namespace PEBrowse64
 			LocalSymbolList.Add(NewItem);
 		}
 		
+		private void Disassembly_Load(object sender, System.EventArgs e)
+		{
+			throw new NotImplementedException();
+		}
+
+		private void DisplayAnalysis()
+		{
+			throw new NotImplementedException();
+		}
+
+		private void DisplayToolTip(DisassemblyListingItem SelectedListingItem, StringBuilder ToolTipText)
+		{
+			throw new NotImplementedException();
+		}
+
+		private void DisassemblyGoToMenuItem_Click(object sender, System.EventArgs e)
+		{
+			throw new NotImplementedException();
+		}
+
+		private void DisassemblyLocateStartingAddressMenuItem_Click(object sender, System.EventArgs e)
+		{
+			throw new NotImplementedException();
+		}
+
+		private void LocalSymbolsListBox_DoubleClick(object sender, System.EventArgs e)
+		{
+			throw new NotImplementedException();
+		}
+
 		private void Disassembly_Shown(object sender, EventArgs e)
 		{
 			Size FormSize;

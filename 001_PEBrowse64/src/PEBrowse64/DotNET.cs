@@ -1066,6 +1066,16 @@ namespace PEBrowse64
 			}
 		}
 
+		private unsafe uint AdvanceToNextRecord(ulong TableMask, ref byte* p)
+		{
+			throw new NotImplementedException();
+		}
+
+		public unsafe string GetDotNETTokenName(void* pHelper, ulong TableMask, uint Token)
+		{
+			throw new NotImplementedException();
+		}
+
 		private unsafe string GetMemberRefParentName(void* pHelper, uint ClassRef)
 		{
 			uint tag = ClassRef & 7u;

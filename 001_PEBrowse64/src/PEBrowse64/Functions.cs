@@ -50,6 +50,11 @@ namespace PEBrowse64
         /// Size is applied on Shown rather than in the constructor so the saved settings override
         /// the designer's default client size.
         /// </summary>
+        private unsafe void Functions_Load(object sender, EventArgs e)
+        {
+        	throw new NotImplementedException();
+        }
+
         private void Functions_Shown(object sender, EventArgs e)
         {
             // Set dialog window size.

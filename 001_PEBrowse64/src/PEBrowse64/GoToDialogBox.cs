@@ -38,5 +38,20 @@ namespace PEBrowse64
                 }
             }
         }
+
+        private void GoToOkButton_Click(object sender, EventArgs e)
+        {
+            // The mask allows any 16 letters or digits; only hex digits make a value, else the
+            // dialog stays open.
+            if (Int64.TryParse(GoToDialogTextBox.Text.Trim(), System.Globalization.NumberStyles.HexNumber, null, out HexValue))
+            {
+                this.DialogResult = DialogResult.OK;
+                this.Close();
+            }
+            else
+            {
+                this.DialogResult = DialogResult.None;
+            }
+        }
     }
 }

@@ -152,6 +152,16 @@ namespace PEBrowse64
         #endregion
 
         #region Form events
+        private unsafe void ILDisassembly_Load(object sender, EventArgs e)
+        {
+        	throw new NotImplementedException();
+        }
+
+        private void ILDisassemblyDisplayObjectCodeMenuItem_Click(object sender, EventArgs e)
+        {
+        	throw new NotImplementedException();
+        }
+
         private void ILDisassembly_Shown(object sender, EventArgs e)
         {
             // Set dialog window size.

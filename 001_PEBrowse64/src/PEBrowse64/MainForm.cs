@@ -707,6 +707,56 @@ public partial class MainForm : System.Windows.Forms.Form
 	}
 	#endregion
 	#region Class methods
+	unsafe bool MemoryMapExecutable( String ModuleName )
+	{
+		throw new NotImplementedException();
+	}
+
+	unsafe void ClearLoadedModule()
+	{
+		throw new NotImplementedException();
+	}
+
+	void BuildDOSHeaderNode()
+	{
+		throw new NotImplementedException();
+	}
+
+	unsafe void BuildFileImageNode()
+	{
+		throw new NotImplementedException();
+	}
+
+	unsafe void BuildExportNode()
+	{
+		throw new NotImplementedException();
+	}
+
+	unsafe void BuildImportNode()
+	{
+		throw new NotImplementedException();
+	}
+
+	unsafe void BuildResourcesNode()
+	{
+		throw new NotImplementedException();
+	}
+
+	unsafe void BuildDebugNode()
+	{
+		throw new NotImplementedException();
+	}
+
+	unsafe void BuildDotNETMethodsNode()
+	{
+		throw new NotImplementedException();
+	}
+
+	unsafe void BuildDotNETNode()
+	{
+		throw new NotImplementedException();
+	}
+
 	void EncodeTreeNodePath( TreeNode Node, StringBuilder sb )
 	{
 		if ( Node == null )
@@ -1301,7 +1351,7 @@ public partial class MainForm : System.Windows.Forms.Form
 			return false;
 		}
 
-		pHelper = Importer.mCreateHelperEx( pMappedBase, true );
+		pHelper = Importer.mCreateHelperEx( (HINSTANCE__*)pMappedBase, true );
 
 		if ( pHelper != null )
 		{
@@ -1335,6 +1385,84 @@ public partial class MainForm : System.Windows.Forms.Form
 	#endregion
 
 	#region Form event handlers
+	void MainForm_Load( object sender, EventArgs e )
+	{
+		int i;
+		System.Collections.Specialized.NameValueCollection Saved = null;
+
+		ProgramName = Text;
+		pSettings = new Settings( ProgramName );
+		pSymbols = new Symbols();
+		pDotNET = new DotNET();
+
+		// Restore what SaveSettings stored in the program's configuration file
+
+		Saved = System.Configuration.ConfigurationManager.AppSettings;
+
+		for ( i = 0; Saved[ "RecentModule" + i.ToString() ] != null; i ++ )
+		{
+			pSettings.RecentModulesList.Add( Saved[ "RecentModule" + i.ToString() ] );
+		}
+
+		if ( Saved[ "MainWindowMaximized" ] != null ) pSettings.MainWindowMaximized = ( Saved[ "MainWindowMaximized" ] == "True" );
+		if ( Saved[ "MainSplitterSplitPosition" ] != null ) pSettings.MainSplitterSplitPosition = int.Parse( Saved[ "MainSplitterSplitPosition" ] );
+		if ( Saved[ "MainFormSizeWidth" ] != null ) pSettings.MainFormSizeWidth = int.Parse( Saved[ "MainFormSizeWidth" ] );
+		if ( Saved[ "MainFormSizeHeight" ] != null ) pSettings.MainFormSizeHeight = int.Parse( Saved[ "MainFormSizeHeight" ] );
+		if ( Saved[ "DisassemblyFormSizeWidth" ] != null ) pSettings.DisassemblyFormSizeWidth = int.Parse( Saved[ "DisassemblyFormSizeWidth" ] );
+		if ( Saved[ "DisassemblyFormSizeHeight" ] != null ) pSettings.DisassemblyFormSizeHeight = int.Parse( Saved[ "DisassemblyFormSizeHeight" ] );
+		if ( Saved[ "DetailFormSizeWidth" ] != null ) pSettings.DetailFormSizeWidth = int.Parse( Saved[ "DetailFormSizeWidth" ] );
+		if ( Saved[ "DetailFormSizeHeight" ] != null ) pSettings.DetailFormSizeHeight = int.Parse( Saved[ "DetailFormSizeHeight" ] );
+		if ( Saved[ "MemoryFormSizeWidth" ] != null ) pSettings.MemoryFormSizeWidth = int.Parse( Saved[ "MemoryFormSizeWidth" ] );
+		if ( Saved[ "MemoryFormSizeHeight" ] != null ) pSettings.MemoryFormSizeHeight = int.Parse( Saved[ "MemoryFormSizeHeight" ] );
+		if ( Saved[ "FunctionsFormSizeWidth" ] != null ) pSettings.FunctionsFormSizeWidth = int.Parse( Saved[ "FunctionsFormSizeWidth" ] );
+		if ( Saved[ "FunctionsFormSizeHeight" ] != null ) pSettings.FunctionsFormSizeHeight = int.Parse( Saved[ "FunctionsFormSizeHeight" ] );
+		if ( Saved[ "ClassesFormSizeWidth" ] != null ) pSettings.ClassesFormSizeWidth = int.Parse( Saved[ "ClassesFormSizeWidth" ] );
+		if ( Saved[ "ClassesFormSizeHeight" ] != null ) pSettings.ClassesFormSizeHeight = int.Parse( Saved[ "ClassesFormSizeHeight" ] );
+		if ( Saved[ "ILDisassemblyFormSizeWidth" ] != null ) pSettings.ILDisassemblyFormSizeWidth = int.Parse( Saved[ "ILDisassemblyFormSizeWidth" ] );
+		if ( Saved[ "ILDisassemblyFormSizeHeight" ] != null ) pSettings.ILDisassemblyFormSizeHeight = int.Parse( Saved[ "ILDisassemblyFormSizeHeight" ] );
+		if ( Saved[ "ScratchPadFormSizeWidth" ] != null ) pSettings.ScratchPadFormSizeWidth = int.Parse( Saved[ "ScratchPadFormSizeWidth" ] );
+		if ( Saved[ "ScratchPadFormSizeHeight" ] != null ) pSettings.ScratchPadFormSizeHeight = int.Parse( Saved[ "ScratchPadFormSizeHeight" ] );
+		if ( Saved[ "UseRVAs" ] != null ) pSettings.UseRVAs = ( Saved[ "UseRVAs" ] == "True" );
+		if ( Saved[ "DisplayUndecoratedName" ] != null ) pSettings.DisplayUndecoratedName = ( Saved[ "DisplayUndecoratedName" ] == "True" );
+		if ( Saved[ "SortSymbolsBy" ] != null ) pSettings.SortSymbolsBy = uint.Parse( Saved[ "SortSymbolsBy" ] );
+		if ( Saved[ "DisplayFontName" ] != null ) pSettings.DisplayFontName = Saved[ "DisplayFontName" ];
+		if ( Saved[ "DisplayFontSize" ] != null ) pSettings.DisplayFontSize = float.Parse( Saved[ "DisplayFontSize" ] );
+		if ( Saved[ "MaxHistory" ] != null ) pSettings.MaxHistory = int.Parse( Saved[ "MaxHistory" ] );
+		if ( Saved[ "DisplayObjCode" ] != null ) pSettings.DisplayObjCode = ( Saved[ "DisplayObjCode" ] == "True" );
+		if ( Saved[ "UseUppercase" ] != null ) pSettings.UseUppercase = ( Saved[ "UseUppercase" ] == "True" );
+		if ( Saved[ "EmbedSymbols" ] != null ) pSettings.EmbedSymbols = ( Saved[ "EmbedSymbols" ] == "True" );
+		if ( Saved[ "RecursiveAnalysis" ] != null ) pSettings.RecursiveAnalysis = ( Saved[ "RecursiveAnalysis" ] == "True" );
+		if ( Saved[ "MaxInstructions" ] != null ) pSettings.MaxInstructions = int.Parse( Saved[ "MaxInstructions" ] );
+		if ( Saved[ "MaxDisassemblyToolTipCount" ] != null ) pSettings.MaxDisassemblyToolTipCount = int.Parse( Saved[ "MaxDisassemblyToolTipCount" ] );
+		if ( Saved[ "DisassemblySplitterDistance" ] != null ) pSettings.DisassemblySplitterDistance = int.Parse( Saved[ "DisassemblySplitterDistance" ] );
+		if ( Saved[ "CallColor" ] != null ) pSettings.CallColor = Color.FromArgb( int.Parse( Saved[ "CallColor" ] ) );
+		if ( Saved[ "JumpColor" ] != null ) pSettings.JumpColor = Color.FromArgb( int.Parse( Saved[ "JumpColor" ] ) );
+		if ( Saved[ "ReturnColor" ] != null ) pSettings.ReturnColor = Color.FromArgb( int.Parse( Saved[ "ReturnColor" ] ) );
+		if ( Saved[ "NonCodeColor" ] != null ) pSettings.NonCodeColor = Color.FromArgb( int.Parse( Saved[ "NonCodeColor" ] ) );
+		if ( Saved[ "HighlightRegisterColor" ] != null ) pSettings.HighlightRegisterColor = Color.FromArgb( int.Parse( Saved[ "HighlightRegisterColor" ] ) );
+		if ( Saved[ "HighlightJumpTargetColor" ] != null ) pSettings.HighlightJumpTargetColor = Color.FromArgb( int.Parse( Saved[ "HighlightJumpTargetColor" ] ) );
+		if ( Saved[ "MaxMemoryDump" ] != null ) pSettings.MaxMemoryDump = uint.Parse( Saved[ "MaxMemoryDump" ] );
+
+		// Brushes used to draw the disassembly rows
+
+		pSettings.CachedCallColorBrush = new SolidBrush( pSettings.CallColor );
+		pSettings.CachedJumpColorBrush = new SolidBrush( pSettings.JumpColor );
+		pSettings.CachedReturnColorBrush = new SolidBrush( pSettings.ReturnColor );
+		pSettings.CachedNonCodeColorBrush = new SolidBrush( pSettings.NonCodeColor );
+		pSettings.CachedDefaultColorBrush = new SolidBrush( SystemColors.WindowText );
+
+		// Show status string
+
+		if ( pSettings.UseRVAs )
+		{
+			MainStatusLabel1.Text = "Use RVAs";
+		}
+		else
+		{
+			MainStatusLabel1.Text = "Use VAs";
+		}
+	}
+
 	void MainForm_Shown( object sender, EventArgs e )
 	{
 		// Restore window size and position

@@ -259,6 +259,11 @@ namespace PEBrowse64
 
 		}
 
+		private unsafe void Memory_Load(object sender, EventArgs e)
+		{
+			throw new NotImplementedException();
+		}
+
 		/// <summary>
 		/// The saved size is applied on Shown rather than Load, so it overrides any size the layout
 		/// sets before the form first appears.

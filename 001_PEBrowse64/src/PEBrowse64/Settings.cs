@@ -630,9 +630,10 @@ namespace PEBrowse64
 			if (!currentPrincipal.IsInRole( "Administrators" ) )
 			{
 				// This is a substring test, so any main module path that contains the Program
-				// Files folder path counts. Returning here writes nothing and also skips
-				// rebuilding the cached brushes.
-				if ( currentProcess.MainModule.FileName.IndexOf( Environment.GetFolderPath( Environment.SpecialFolder.ProgramFiles ) ) >= 0 )
+				// Files folder path counts; where the system has no such folder, none does.
+				// Returning here writes nothing and also skips rebuilding the cached brushes.
+				string ProgramFilesFolder = Environment.GetFolderPath( Environment.SpecialFolder.ProgramFiles );
+				if ( ProgramFilesFolder.Length > 0 && currentProcess.MainModule.FileName.IndexOf( ProgramFilesFolder ) >= 0 )
 				{
 					string MsgText;
 					string MsgTitle;
