@@ -44,7 +44,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	public static byte* mImageRvaToVa(void* helper, uint rva)
 	{
-		throw new NotImplementedException();
+		return (byte*)GetPointerFromRVA((CPEBrowse64Helper*)helper, rva, null);
 	}
 
 	/// <summary>

@@ -23,7 +23,8 @@ internal class NodeData
         ntDebug,
         ntDotNET,
         ntIL,
-        ntNative
+        ntNative,
+        ntFileImage
     }
 
     public tNodeType NodeType;

@@ -583,7 +583,40 @@ public unsafe partial class Symbols: IDisposable
 
 	public void	BuildRunTimeFunctionList( void* pHelper )
 	{
-		throw new NotImplementedException();
+		RunTimeFunctionItem	newRunTimeFunctionItem = null;
+		uint*	pRunTimeFunction;
+		byte*	pUnwindInfo;
+		uint	Count;
+		ulong	ImageBase;
+
+		// The exception directory: RUNTIME_FUNCTION entries of BeginAddress, EndAddress and
+		// UnwindInfoAddress, each an RVA
+		this.RunTimeFunctionList.Clear();
+		pRunTimeFunction = (uint*)Importer.mImageRvaToVa( pHelper, Importer.mDataDirectoryVirtualAddress( pHelper, 3 ) );
+		if ( pRunTimeFunction == null )
+			return;
+		Count = Importer.mDataDirectorySize( pHelper, 3 ) / 12;
+		ImageBase = Importer.mImageBase( pHelper );
+
+		for ( uint i = 0; i < Count; i++, pRunTimeFunction += 3 )
+		{
+			newRunTimeFunctionItem = new Symbols.RunTimeFunctionItem();
+			newRunTimeFunctionItem.FunctionStart = ImageBase + pRunTimeFunction[ 0 ];
+			newRunTimeFunctionItem.FunctionEnd = ImageBase + pRunTimeFunction[ 1 ];
+
+			// UNWIND_INFO: version and flags, prologue size, count of codes, frame register and offset
+			pUnwindInfo = Importer.mImageRvaToVa( pHelper, pRunTimeFunction[ 2 ] );
+			if ( pUnwindInfo != null )
+			{
+				newRunTimeFunctionItem.Version = (byte)( pUnwindInfo[ 0 ] & 0x07 );
+				newRunTimeFunctionItem.Flags = (byte)( pUnwindInfo[ 0 ] >> 3 );
+				newRunTimeFunctionItem.SizeOfPrologue = pUnwindInfo[ 1 ];
+				newRunTimeFunctionItem.FrameRegister = (byte)( pUnwindInfo[ 3 ] & 0x0F );
+				newRunTimeFunctionItem.FrameOffset = (byte)( pUnwindInfo[ 3 ] >> 4 );
+			}
+			this.RunTimeFunctionList.Add( newRunTimeFunctionItem );
+		}
+		SortRunTimeFunctionsByFunctionStart();
 	}
 
 	public RunTimeFunctionItem	VAInRunTimeFunctionList( void* pHelper, ulong Address)

@@ -11,6 +11,26 @@ using System.Runtime.InteropServices;    // for [StructLayout...]
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size=1136)]
 [UnsafeValueType]
-internal struct CPEBrowse64Helper
+internal unsafe struct CPEBrowse64Helper
 {
+    // The module: an image loaded by the system, or a file mapped as it is on disk
+    public byte* m_pModule;
+
+    // The sections stand at their file offsets, not at their RVAs
+    public bool m_bMemoryMapped;
+
+    // The image base addresses are shown at; 0 keeps the one in the optional header
+    public ulong m_PseudoImageBase;
+
+    // The last section name asked for, with its terminator
+    public fixed sbyte m_SectionName[9];
+
+    // The last export and base relocation found by ExportGivenName and InBaseRelocations
+    public _EXPORT_ITEM m_ExportItem;
+    public _BASE_RELOCATION_ITEM m_BaseRelocationItem;
+
+    // Where the resource walk puts what it finds: at most m_ResourceArraySize items, all counted
+    public _RESOURCE_ITEM* m_pResourceArray;
+    public uint m_ResourceArraySize;
+    public uint m_ResourceCount;
 }

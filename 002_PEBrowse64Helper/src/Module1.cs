@@ -157,15 +157,19 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static sbyte* GetStringChars(r* target);
 
-	[DllImport("msvcp90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "new")]
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static void* @new(ulong size);
+	public unsafe static void* @new(ulong size)
+	{
+		// Native memory, so the helper object never moves while callers hold its address
+		return Marshal.AllocHGlobal((IntPtr)(long)size).ToPointer();
+	}
 
-	[DllImport("msvcp90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "delete")]
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static void delete(void* pointer);
+	public unsafe static void delete(void* pointer)
+	{
+		if (pointer != null)
+		{
+			Marshal.FreeHGlobal((IntPtr)pointer);
+		}
+	}
 
 	[DllImport("msvcp90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "DeleteArray")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
@@ -501,46 +505,80 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	public unsafe extern static bool SortFunctionItemsByEntryPoint(_FUNCTION_ITEM** p1, _FUNCTION_ITEM** p2);
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static uint GetSignature(CPEBrowse64Helper* helper);
+	public unsafe static uint GetSignature(CPEBrowse64Helper* helper)
+	{
+		// 0 where the DOS header does not lead to one
+		if (GetDOSHeader(helper)->e_magic != 0x5A4D || GetDOSHeader(helper)->e_lfanew <= 0)
+		{
+			return 0u;
+		}
+		return GetNtHeaders(helper)->Signature;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _IMAGE_NT_HEADERS64* GetNtHeaders64(CPEBrowse64Helper* helper);
+	public unsafe static _IMAGE_NT_HEADERS64* GetNtHeaders64(CPEBrowse64Helper* helper)
+	{
+		return (_IMAGE_NT_HEADERS64*)(helper->m_pModule + GetDOSHeader(helper)->e_lfanew);
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _IMAGE_NT_HEADERS* GetNtHeaders32(CPEBrowse64Helper* helper);
+	public unsafe static _IMAGE_NT_HEADERS* GetNtHeaders32(CPEBrowse64Helper* helper)
+	{
+		return (_IMAGE_NT_HEADERS*)(helper->m_pModule + GetDOSHeader(helper)->e_lfanew);
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _IMAGE_NT_HEADERS64* GetNtHeaders(CPEBrowse64Helper* helper);
+	public unsafe static _IMAGE_NT_HEADERS64* GetNtHeaders(CPEBrowse64Helper* helper)
+	{
+		return GetNtHeaders64(helper);
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _IMAGE_OPTIONAL_HEADER64* GetOptionalHeaderInternal(CPEBrowse64Helper* helper);
+	public unsafe static _IMAGE_OPTIONAL_HEADER64* GetOptionalHeaderInternal(CPEBrowse64Helper* helper)
+	{
+		return &GetNtHeaders(helper)->OptionalHeader;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _IMAGE_DATA_DIRECTORY* GetDataDirectory(CPEBrowse64Helper* helper, int index);
+	public unsafe static _IMAGE_DATA_DIRECTORY* GetDataDirectory(CPEBrowse64Helper* helper, int index)
+	{
+		_IMAGE_OPTIONAL_HEADER64* optionalHeader = GetOptionalHeader(helper);
+		if (index < 0 || index >= 16 || (uint)index >= optionalHeader->NumberOfRvaAndSizes)
+		{
+			return null;
+		}
+		return (_IMAGE_DATA_DIRECTORY*)optionalHeader->DataDirectory + index;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _IMAGE_SECTION_HEADER* GetFirstSectionHeader(CPEBrowse64Helper* helper);
+	public unsafe static _IMAGE_SECTION_HEADER* GetFirstSectionHeader(CPEBrowse64Helper* helper)
+	{
+		return (_IMAGE_SECTION_HEADER*)((byte*)GetOptionalHeader(helper) + GetFileHeader(helper)->SizeOfOptionalHeader);
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _IMAGE_SECTION_HEADER* SectionHeaderAt(CPEBrowse64Helper* helper, int index);
+	public unsafe static _IMAGE_SECTION_HEADER* SectionHeaderAt(CPEBrowse64Helper* helper, int index)
+	{
+		// index counts from 0
+		if (index < 0 || index >= GetNumberOfSections(helper))
+		{
+			return null;
+		}
+		return GetFirstSectionHeader(helper) + index;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	public unsafe extern static bool RvaInImage(CPEBrowse64Helper* helper, uint rva);
+	public unsafe static bool RvaInImage(CPEBrowse64Helper* helper, uint rva)
+	{
+		return rva < GetSizeOfImage(helper);
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _IMAGE_SECTION_HEADER* GetEnclosingSectionHeader(CPEBrowse64Helper* helper, uint rva);
+	public unsafe static _IMAGE_SECTION_HEADER* GetEnclosingSectionHeader(CPEBrowse64Helper* helper, uint rva)
+	{
+		_IMAGE_SECTION_HEADER* section = GetFirstSectionHeader(helper);
+		for (int i = 0; i < GetNumberOfSections(helper); i++, section++)
+		{
+			uint size = section->VirtualSize != 0 ? section->VirtualSize : section->SizeOfRawData;
+			if (rva >= section->VirtualAddress && rva < section->VirtualAddress + size)
+			{
+				return section;
+			}
+		}
+		return null;
+	}
 
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -558,21 +596,62 @@ internal partial class Module1
 	[SuppressUnmanagedCodeSecurity]
 	public unsafe extern static ulong LoadTable4(CPEBrowse64Helper* helper);
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static void ProcessResourceEntry(CPEBrowse64Helper* helper, _IMAGE_RESOURCE_DIRECTORY* directory, _IMAGE_RESOURCE_DIRECTORY_ENTRY* entry, uint type, int level);
+	public unsafe static void ProcessResourceEntry(CPEBrowse64Helper* helper, _IMAGE_RESOURCE_DIRECTORY* directory, _IMAGE_RESOURCE_DIRECTORY_ENTRY* entry, uint type, int level)
+	{
+		// A type: its names below it, or straight away its data
+		if ((entry->OffsetToData & 0x80000000u) != 0)
+		{
+			ProcessResourceDirectory(helper, ResourceDirectoryAt(helper, entry->OffsetToData), type, 0u, 0u, level + 1);
+		}
+		else
+		{
+			ProcessResourceDataEntry(helper, directory, entry, type, 0u, 0u, level);
+		}
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static void ProcessResourceDataEntry(CPEBrowse64Helper* helper, _IMAGE_RESOURCE_DIRECTORY* directory, _IMAGE_RESOURCE_DIRECTORY_ENTRY* entry, uint type, uint name, uint language, int level);
+	public unsafe static void ProcessResourceDataEntry(CPEBrowse64Helper* helper, _IMAGE_RESOURCE_DIRECTORY* directory, _IMAGE_RESOURCE_DIRECTORY_ENTRY* entry, uint type, uint name, uint language, int level)
+	{
+		// IMAGE_RESOURCE_DATA_ENTRY: OffsetToData (an RVA), Size, CodePage
+		uint* dataEntry = (uint*)ResourceDirectoryAt(helper, entry->OffsetToData);
+		if (helper->m_ResourceCount < helper->m_ResourceArraySize)
+		{
+			_RESOURCE_ITEM* item = helper->m_pResourceArray + helper->m_ResourceCount;
+			item->Type = ResourceNameOrId(helper, type, item->TypeName);
+			item->Name = ResourceNameOrId(helper, name, item->NameString);
+			item->Language = language;
+			item->DataRVA = dataEntry[0];
+			item->DataSize = dataEntry[1];
+			item->CodePage = dataEntry[2];
+		}
+		helper->m_ResourceCount++;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static void ProcessResourceDirectory(CPEBrowse64Helper* helper, _IMAGE_RESOURCE_DIRECTORY* directory, uint type, uint name, uint language, int level);
+	public unsafe static void ProcessResourceDirectory(CPEBrowse64Helper* helper, _IMAGE_RESOURCE_DIRECTORY* directory, uint type, uint name, uint language, int level)
+	{
+		// The entries follow the directory: the named ones, then those with ids
+		_IMAGE_RESOURCE_DIRECTORY_ENTRY* entry = (_IMAGE_RESOURCE_DIRECTORY_ENTRY*)(directory + 1);
+		int count = directory->NumberOfNamedEntries + directory->NumberOfIdEntries;
+		for (int i = 0; i < count && level < 3; i++, entry++)
+		{
+			if (level == 0)
+			{
+				ProcessResourceEntry(helper, directory, entry, entry->Name, level);
+			}
+			else if ((entry->OffsetToData & 0x80000000u) != 0)
+			{
+				ProcessResourceDirectory(helper, ResourceDirectoryAt(helper, entry->OffsetToData), type, level == 1 ? entry->Name : name, language, level + 1);
+			}
+			else
+			{
+				ProcessResourceDataEntry(helper, directory, entry, type, level == 1 ? entry->Name : name, level == 2 ? entry->Name : language, level);
+			}
+		}
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong DirectoryValue(CPEBrowse64Helper* helper, int index);
+	public unsafe static ulong DirectoryValue(CPEBrowse64Helper* helper, int index)
+	{
+		return GetDataDirectoryVirtualAddress(helper, index);
+	}
 
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -620,157 +699,404 @@ internal partial class Module1
 	/// Construct only initializes memory that the caller has already allocated. mCreateHelper
 	/// supplies that memory and frees it if construction fails.
 	/// </summary>
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static CPEBrowse64Helper* Construct(CPEBrowse64Helper* helper, HINSTANCE__* hModule);
+	public unsafe static CPEBrowse64Helper* Construct(CPEBrowse64Helper* helper, HINSTANCE__* hModule)
+	{
+		// A module handle is an image loaded by the system, its sections at their RVAs.
+		return Construct(helper, hModule, false);
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static CPEBrowse64Helper* Construct(CPEBrowse64Helper* helper, HINSTANCE__* hModule, [MarshalAs(UnmanagedType.U1)] bool memoryMapped);
+	public unsafe static CPEBrowse64Helper* Construct(CPEBrowse64Helper* helper, HINSTANCE__* hModule, [MarshalAs(UnmanagedType.U1)] bool memoryMapped)
+	{
+		helper->m_pModule = (byte*)hModule;
+		helper->m_bMemoryMapped = memoryMapped;
+		helper->m_PseudoImageBase = 0uL;
+		helper->m_SectionName[0] = 0;
+		return helper;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static void Destruct(CPEBrowse64Helper* helper);
+	public unsafe static void Destruct(CPEBrowse64Helper* helper)
+	{
+		// The module belongs to the caller, who unmaps it.
+		helper->m_pModule = null;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static void* GetMappedAddress(CPEBrowse64Helper* helper);
+	public unsafe static void* GetMappedAddress(CPEBrowse64Helper* helper)
+	{
+		return helper->m_pModule;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _IMAGE_DOS_HEADER* GetDOSHeader(CPEBrowse64Helper* helper);
+	public unsafe static _IMAGE_DOS_HEADER* GetDOSHeader(CPEBrowse64Helper* helper)
+	{
+		return (_IMAGE_DOS_HEADER*)helper->m_pModule;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _IMAGE_FILE_HEADER* GetFileHeader(CPEBrowse64Helper* helper);
+	public unsafe static _IMAGE_FILE_HEADER* GetFileHeader(CPEBrowse64Helper* helper)
+	{
+		return &GetNtHeaders(helper)->FileHeader;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ushort GetNumberOfSections(CPEBrowse64Helper* helper);
+	public unsafe static ushort GetNumberOfSections(CPEBrowse64Helper* helper)
+	{
+		return GetFileHeader(helper)->NumberOfSections;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _IMAGE_OPTIONAL_HEADER64* GetOptionalHeader(CPEBrowse64Helper* helper);
+	public unsafe static _IMAGE_OPTIONAL_HEADER64* GetOptionalHeader(CPEBrowse64Helper* helper)
+	{
+		return GetOptionalHeaderInternal(helper);
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong GetImageBase(CPEBrowse64Helper* helper);
+	public unsafe static ulong GetImageBase(CPEBrowse64Helper* helper)
+	{
+		if (helper->m_PseudoImageBase != 0uL)
+		{
+			return helper->m_PseudoImageBase;
+		}
+		return GetOptionalHeader(helper)->ImageBase;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static uint GetSizeOfImage(CPEBrowse64Helper* helper);
+	public unsafe static uint GetSizeOfImage(CPEBrowse64Helper* helper)
+	{
+		return GetOptionalHeader(helper)->SizeOfImage;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static uint GetAddressOfEntryPoint(CPEBrowse64Helper* helper);
+	public unsafe static uint GetAddressOfEntryPoint(CPEBrowse64Helper* helper)
+	{
+		return GetOptionalHeader(helper)->AddressOfEntryPoint;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static uint GetDataDirectorySize(CPEBrowse64Helper* helper, int index);
+	public unsafe static uint GetDataDirectorySize(CPEBrowse64Helper* helper, int index)
+	{
+		_IMAGE_DATA_DIRECTORY* directory = GetDataDirectory(helper, index);
+		return directory != null ? directory->Size : 0u;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static uint GetDataDirectoryVirtualAddress(CPEBrowse64Helper* helper, int index);
+	public unsafe static uint GetDataDirectoryVirtualAddress(CPEBrowse64Helper* helper, int index)
+	{
+		_IMAGE_DATA_DIRECTORY* directory = GetDataDirectory(helper, index);
+		return directory != null ? directory->VirtualAddress : 0u;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	public unsafe extern static bool Is64Bit(CPEBrowse64Helper* helper);
+	public unsafe static bool Is64Bit(CPEBrowse64Helper* helper)
+	{
+		// IMAGE_NT_OPTIONAL_HDR64_MAGIC
+		return GetOptionalHeader(helper)->Magic == 0x20B;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	public unsafe extern static bool IsDotNET(CPEBrowse64Helper* helper);
+	public unsafe static bool IsDotNET(CPEBrowse64Helper* helper)
+	{
+		// A CLR header in the COM descriptor directory
+		return GetDataDirectoryVirtualAddress(helper, 14) != 0 && GetDataDirectorySize(helper, 14) != 0;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static uint GetEntryPointToken(CPEBrowse64Helper* helper);
+	public unsafe static uint GetEntryPointToken(CPEBrowse64Helper* helper)
+	{
+		// IMAGE_COR20_HEADER: cb, the runtime version, MetaData and Flags come before EntryPointToken
+		byte* clrHeader = (byte*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 14), null);
+		if (!IsDotNET(helper) || clrHeader == null)
+		{
+			return 0u;
+		}
+		return *(uint*)(clrHeader + 20);
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	public unsafe extern static bool RVAInKnownTable(CPEBrowse64Helper* helper, uint rva, uint* tableSize);
+	public unsafe static bool RVAInKnownTable(CPEBrowse64Helper* helper, uint rva, uint* tableSize)
+	{
+		// Whether rva falls in one of the data directories, and that directory's size
+		for (int i = 0; i < 16; i++)
+		{
+			uint start = GetDataDirectoryVirtualAddress(helper, i);
+			uint size = GetDataDirectorySize(helper, i);
+			// The security directory holds a file offset, not an RVA
+			if (i != 4 && size != 0 && rva >= start && rva < start + size)
+			{
+				if (tableSize != null)
+				{
+					*tableSize = size;
+				}
+				return true;
+			}
+		}
+		return false;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _IMAGE_SECTION_HEADER* GetSectionHeader(CPEBrowse64Helper* helper, int index);
+	public unsafe static _IMAGE_SECTION_HEADER* GetSectionHeader(CPEBrowse64Helper* helper, int index)
+	{
+		// The browser counts sections from 1
+		return SectionHeaderAt(helper, index - 1);
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	public unsafe extern static bool IsCodeRVA(CPEBrowse64Helper* helper, uint rva);
+	public unsafe static bool IsCodeRVA(CPEBrowse64Helper* helper, uint rva)
+	{
+		// IMAGE_SCN_CNT_CODE or IMAGE_SCN_MEM_EXECUTE
+		_IMAGE_SECTION_HEADER* section = GetEnclosingSectionHeader(helper, rva);
+		return section != null && (section->Characteristics & 0x20000020u) != 0;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static uint SectionVirtualSize(CPEBrowse64Helper* helper, int index);
+	public unsafe static uint SectionVirtualSize(CPEBrowse64Helper* helper, int index)
+	{
+		_IMAGE_SECTION_HEADER* section = GetSectionHeader(helper, index);
+		return section != null ? section->VirtualSize : 0u;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static uint SectionVirtualAddress(CPEBrowse64Helper* helper, int index);
+	public unsafe static uint SectionVirtualAddress(CPEBrowse64Helper* helper, int index)
+	{
+		_IMAGE_SECTION_HEADER* section = GetSectionHeader(helper, index);
+		return section != null ? section->VirtualAddress : 0u;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static sbyte* SectionName(CPEBrowse64Helper* helper, int index);
+	public unsafe static sbyte* SectionName(CPEBrowse64Helper* helper, int index)
+	{
+		// The name field need not be terminated: it is copied with a terminator.
+		_IMAGE_SECTION_HEADER* section = GetSectionHeader(helper, index);
+		int i;
+		for (i = 0; i < 8 && section != null && section->Name[i] != 0; i++)
+		{
+			helper->m_SectionName[i] = (sbyte)section->Name[i];
+		}
+		helper->m_SectionName[i] = 0;
+		return helper->m_SectionName;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static int SectionIndexGivenVA(CPEBrowse64Helper* helper, uint va);
+	public unsafe static int SectionIndexGivenVA(CPEBrowse64Helper* helper, uint va)
+	{
+		// va is relative to the image; the index counts from 1, -1 outside every section
+		_IMAGE_SECTION_HEADER* section = GetEnclosingSectionHeader(helper, va);
+		if (section == null)
+		{
+			return -1;
+		}
+		return (int)(section - GetFirstSectionHeader(helper)) + 1;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong ExportsCount(CPEBrowse64Helper* helper);
+	public unsafe static ulong ExportsCount(CPEBrowse64Helper* helper)
+	{
+		// IMAGE_EXPORT_DIRECTORY: the functions with an address
+		uint* exportDirectory = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 0), null);
+		uint* functions;
+		ulong count = 0uL;
+		if (GetDataDirectorySize(helper, 0) == 0 || exportDirectory == null)
+		{
+			return 0uL;
+		}
+		functions = (uint*)GetPointerFromRVA(helper, exportDirectory[7], null);
+		for (uint i = 0; functions != null && i < exportDirectory[5]; i++)
+		{
+			if (functions[i] != 0)
+			{
+				count++;
+			}
+		}
+		return count;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong GetExportsArray(CPEBrowse64Helper* helper, _EXPORT_ITEM* exportArray, uint ArraySize, uint* sizeUsed);
+	public unsafe static ulong GetExportsArray(CPEBrowse64Helper* helper, _EXPORT_ITEM* exportArray, uint ArraySize, uint* sizeUsed)
+	{
+		// IMAGE_EXPORT_DIRECTORY: Name, Base, NumberOfFunctions, NumberOfNames and the three tables
+		// stand at its uint offsets 3 to 9
+		uint* exportDirectory = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 0), null);
+		uint start = GetDataDirectoryVirtualAddress(helper, 0);
+		uint end = start + GetDataDirectorySize(helper, 0);
+		uint* functions;
+		uint* names;
+		ushort* ordinals;
+		uint used = 0;
+		*sizeUsed = 0;
+		if (start == end || exportDirectory == null)
+		{
+			return 0uL;
+		}
+		functions = (uint*)GetPointerFromRVA(helper, exportDirectory[7], null);
+		names = (uint*)GetPointerFromRVA(helper, exportDirectory[8], null);
+		ordinals = (ushort*)GetPointerFromRVA(helper, exportDirectory[9], null);
+		for (uint i = 0; functions != null && i < exportDirectory[5] && used < ArraySize; i++)
+		{
+			if (functions[i] == 0)
+			{
+				continue;
+			}
+			exportArray[used].Ordinal = exportDirectory[4] + i;
+			exportArray[used].AddressRVA = functions[i];
+			exportArray[used].Name = null;
+			exportArray[used].Forwarder = null;
+			for (uint j = 0; names != null && ordinals != null && j < exportDirectory[6]; j++)
+			{
+				if (ordinals[j] == i)
+				{
+					exportArray[used].Name = (sbyte*)GetPointerFromRVA(helper, names[j], null);
+					break;
+				}
+			}
+			// An address inside the export directory is the name of the function it forwards to
+			if (functions[i] >= start && functions[i] < end)
+			{
+				exportArray[used].Forwarder = (sbyte*)GetPointerFromRVA(helper, functions[i], null);
+			}
+			used++;
+		}
+		*sizeUsed = used;
+		return used;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _EXPORT_ITEM* ExportGivenName(CPEBrowse64Helper* helper, sbyte* name);
+	public unsafe static _EXPORT_ITEM* ExportGivenName(CPEBrowse64Helper* helper, sbyte* name)
+	{
+		ulong count = ExportsCount(helper);
+		_EXPORT_ITEM* exports = (_EXPORT_ITEM*)@new(count * (ulong)sizeof(_EXPORT_ITEM) + 1);
+		_EXPORT_ITEM* found = null;
+		uint used;
+		GetExportsArray(helper, exports, (uint)count, &used);
+		for (uint i = 0; i < used && found == null; i++)
+		{
+			if (exports[i].Name != null && CompareNames(exports[i].Name, name) == 0)
+			{
+				helper->m_ExportItem = exports[i];
+				found = &helper->m_ExportItem;
+			}
+		}
+		delete(exports);
+		return found;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong ImportLibraryCount(CPEBrowse64Helper* helper);
+	public unsafe static ulong ImportLibraryCount(CPEBrowse64Helper* helper)
+	{
+		// IMAGE_IMPORT_DESCRIPTOR: 20 bytes each, up to one that is all zero
+		uint* descriptor = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 1), null);
+		ulong count = 0uL;
+		if (GetDataDirectorySize(helper, 1) == 0)
+		{
+			return 0uL;
+		}
+		for (; descriptor != null && (descriptor[0] != 0 || descriptor[3] != 0 || descriptor[4] != 0); descriptor += 5)
+		{
+			count++;
+		}
+		return count;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static sbyte* ImportLibraryName(CPEBrowse64Helper* helper, int index);
+	public unsafe static sbyte* ImportLibraryName(CPEBrowse64Helper* helper, int index)
+	{
+		// index counts from 0; Name stands at the descriptor's uint offset 3
+		uint* descriptor = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 1), null);
+		if (descriptor == null || index < 0 || (ulong)index >= ImportLibraryCount(helper))
+		{
+			return null;
+		}
+		return (sbyte*)GetPointerFromRVA(helper, descriptor[5 * index + 3], null);
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong GetImportedFunctionArray(CPEBrowse64Helper* helper, _IMPORT_ITEM* importArray, uint ArraySize, int Index, uint* sizeUsed);
+	public unsafe static ulong GetImportedFunctionArray(CPEBrowse64Helper* helper, _IMPORT_ITEM* importArray, uint ArraySize, int Index, uint* sizeUsed)
+	{
+		// The lookup table (OriginalFirstThunk, else FirstThunk) names each function; its slot in
+		// the import address table (FirstThunk) is where the address goes
+		uint* descriptor = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 1), null);
+		*sizeUsed = 0;
+		if (descriptor == null || Index < 0 || (ulong)Index >= ImportLibraryCount(helper))
+		{
+			return 0uL;
+		}
+		descriptor += 5 * Index;
+		*sizeUsed = FillImportItems(helper, (_IMPORT_ITEM*)importArray, ArraySize, descriptor[0] != 0 ? descriptor[0] : descriptor[4], descriptor[4]);
+		return *sizeUsed;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static sbyte* DelayImportLibraryName(CPEBrowse64Helper* helper, int index);
+	public unsafe static sbyte* DelayImportLibraryName(CPEBrowse64Helper* helper, int index)
+	{
+		uint* descriptor = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 13), null);
+		if (descriptor == null || index < 0 || (ulong)index >= DelayImportLibraryCount(helper))
+		{
+			return null;
+		}
+		descriptor += 8 * index;
+		return (sbyte*)GetPointerFromRVA(helper, DelayImportRVA(helper, descriptor, descriptor[1]), null);
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong GetDelayImportedFunctionArray(CPEBrowse64Helper* helper, _DELAYIMPORT_ITEM* delayImportArray, uint ArraySize, int Index, uint* sizeUsed);
+	public unsafe static ulong GetDelayImportedFunctionArray(CPEBrowse64Helper* helper, _DELAYIMPORT_ITEM* delayImportArray, uint ArraySize, int Index, uint* sizeUsed)
+	{
+		// DllNameRVA, ModuleHandleRVA, ImportAddressTableRVA and ImportNameTableRVA follow the
+		// Attributes
+		uint* descriptor = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 13), null);
+		*sizeUsed = 0;
+		if (descriptor == null || Index < 0 || (ulong)Index >= DelayImportLibraryCount(helper))
+		{
+			return 0uL;
+		}
+		descriptor += 8 * Index;
+		*sizeUsed = FillImportItems(helper, (_IMPORT_ITEM*)delayImportArray, ArraySize, DelayImportRVA(helper, descriptor, descriptor[4]), DelayImportRVA(helper, descriptor, descriptor[3]));
+		return *sizeUsed;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong DelayImportLibraryCount(CPEBrowse64Helper* helper);
+	public unsafe static ulong DelayImportLibraryCount(CPEBrowse64Helper* helper)
+	{
+		// IMAGE_DELAYLOAD_DESCRIPTOR: 32 bytes each, up to one without a DLL name
+		uint* descriptor = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 13), null);
+		ulong count = 0uL;
+		if (GetDataDirectorySize(helper, 13) == 0)
+		{
+			return 0uL;
+		}
+		for (; descriptor != null && descriptor[1] != 0; descriptor += 8)
+		{
+			count++;
+		}
+		return count;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong BaseRelocationsCount(CPEBrowse64Helper* helper);
+	public unsafe static ulong BaseRelocationsCount(CPEBrowse64Helper* helper)
+	{
+		uint used;
+		return WalkBaseRelocations(helper, null, 0u, &used);
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _BASE_RELOCATION_ITEM* InBaseRelocations(CPEBrowse64Helper* helper, uint address);
+	public unsafe static _BASE_RELOCATION_ITEM* InBaseRelocations(CPEBrowse64Helper* helper, uint address)
+	{
+		ulong count = BaseRelocationsCount(helper);
+		_BASE_RELOCATION_ITEM* relocations = (_BASE_RELOCATION_ITEM*)@new(count * (ulong)sizeof(_BASE_RELOCATION_ITEM) + 1);
+		_BASE_RELOCATION_ITEM* found = null;
+		uint used;
+		WalkBaseRelocations(helper, relocations, (uint)count, &used);
+		for (uint i = 0; i < used && found == null; i++)
+		{
+			if (relocations[i].RVA == address)
+			{
+				helper->m_BaseRelocationItem = relocations[i];
+				found = &helper->m_BaseRelocationItem;
+			}
+		}
+		delete(relocations);
+		return found;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong GetBaseRelocationsArray(CPEBrowse64Helper* helper, _BASE_RELOCATION_ITEM* relocationArray, uint ArraySize, uint* sizeUsed);
+	public unsafe static ulong GetBaseRelocationsArray(CPEBrowse64Helper* helper, _BASE_RELOCATION_ITEM* relocationArray, uint ArraySize, uint* sizeUsed)
+	{
+		*sizeUsed = 0;
+		WalkBaseRelocations(helper, relocationArray, ArraySize, sizeUsed);
+		return *sizeUsed;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong GetResourcesArray(CPEBrowse64Helper* helper, _RESOURCE_ITEM* resourceArray, uint ArraySize, uint* sizeUsed);
+	public unsafe static ulong GetResourcesArray(CPEBrowse64Helper* helper, _RESOURCE_ITEM* resourceArray, uint ArraySize, uint* sizeUsed)
+	{
+		// Walks the resource tree (type, name, language); returns how many resources it holds
+		_IMAGE_RESOURCE_DIRECTORY* root = (_IMAGE_RESOURCE_DIRECTORY*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 2), null);
+		helper->m_pResourceArray = resourceArray;
+		helper->m_ResourceArraySize = ArraySize;
+		helper->m_ResourceCount = 0;
+		if (GetDataDirectorySize(helper, 2) != 0 && root != null)
+		{
+			ProcessResourceDirectory(helper, root, 0u, 0u, 0u, 0);
+		}
+		*sizeUsed = Math.Min(helper->m_ResourceCount, ArraySize);
+		helper->m_pResourceArray = null;
+		return helper->m_ResourceCount;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong ResourcesCount(CPEBrowse64Helper* helper);
+	public unsafe static ulong ResourcesCount(CPEBrowse64Helper* helper)
+	{
+		uint used;
+		return GetResourcesArray(helper, null, 0u, &used);
+	}
 
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -789,20 +1115,47 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	public unsafe extern static bool InInstructionListForFunction(CPEBrowse64Helper* helper, ulong FunctionEntryPoint, uint VA);
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _IMAGE_DEBUG_DIRECTORY* ImageDebugDirectory(CPEBrowse64Helper* helper, uint type);
+	public unsafe static _IMAGE_DEBUG_DIRECTORY* ImageDebugDirectory(CPEBrowse64Helper* helper, uint type)
+	{
+		// type selects the entry by its position in the debug directory; null past the last
+		_IMAGE_DEBUG_DIRECTORY* debugDirectory = (_IMAGE_DEBUG_DIRECTORY*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 6), null);
+		if (debugDirectory == null || GetDataDirectorySize(helper, 6) == 0 || type >= GetDataDirectorySize(helper, 6) / (uint)sizeof(_IMAGE_DEBUG_DIRECTORY))
+		{
+			return null;
+		}
+		return debugDirectory + type;
+	}
 
 	/// <summary>
 	/// If the section header argument is not null, the enclosing section is also written to it.
 	/// </summary>
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static void* GetPointerFromRVA(CPEBrowse64Helper* helper, uint rva, _IMAGE_SECTION_HEADER** sectionHeader);
+	public unsafe static void* GetPointerFromRVA(CPEBrowse64Helper* helper, uint rva, _IMAGE_SECTION_HEADER** sectionHeader)
+	{
+		_IMAGE_SECTION_HEADER* section = GetEnclosingSectionHeader(helper, rva);
+		if (sectionHeader != null)
+		{
+			*sectionHeader = section;
+		}
+		if (!helper->m_bMemoryMapped)
+		{
+			return RvaInImage(helper, rva) ? helper->m_pModule + rva : null;
+		}
+		// Mapped as a file: the headers stand at the start, a section's bytes at its file offset
+		if (section == null)
+		{
+			return rva < GetOptionalHeader(helper)->SizeOfHeaders ? helper->m_pModule + rva : null;
+		}
+		if (rva - section->VirtualAddress >= section->SizeOfRawData)
+		{
+			return null;
+		}
+		return helper->m_pModule + section->PointerToRawData + (rva - section->VirtualAddress);
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static void SetPseudoImageBase(CPEBrowse64Helper* helper, ulong newPseudoImageBase);
+	public unsafe static void SetPseudoImageBase(CPEBrowse64Helper* helper, ulong newPseudoImageBase)
+	{
+		helper->m_PseudoImageBase = newPseudoImageBase;
+	}
 
 	[DllImport("msvcp90.dll", ExactSpelling = false, SetLastError = true, CallingConvention = CallingConvention.Cdecl, EntryPoint = "ConstructString")]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]

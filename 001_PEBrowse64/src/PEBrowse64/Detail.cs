@@ -217,22 +217,123 @@ namespace PEBrowse64
 
 		private unsafe void DisplayDOSHeaderDetail()
 		{
-			throw new NotImplementedException();
+			_IMAGE_DOS_HEADER* pDOSHeader = Importer.mGetDOSHeader(pHelper);
+
+			AddField("e_magic", pDOSHeader->e_magic);
+			AddField("e_cblp", pDOSHeader->e_cblp);
+			AddField("e_cp", pDOSHeader->e_cp);
+			AddField("e_crlc", pDOSHeader->e_crlc);
+			AddField("e_cparhdr", pDOSHeader->e_cparhdr);
+			AddField("e_minalloc", pDOSHeader->e_minalloc);
+			AddField("e_maxalloc", pDOSHeader->e_maxalloc);
+			AddField("e_ss", pDOSHeader->e_ss);
+			AddField("e_sp", pDOSHeader->e_sp);
+			AddField("e_csum", pDOSHeader->e_csum);
+			AddField("e_ip", pDOSHeader->e_ip);
+			AddField("e_cs", pDOSHeader->e_cs);
+			AddField("e_lfarlc", pDOSHeader->e_lfarlc);
+			AddField("e_ovno", pDOSHeader->e_ovno);
+			AddField("e_oemid", pDOSHeader->e_oemid);
+			AddField("e_oeminfo", pDOSHeader->e_oeminfo);
+			AddField("e_lfanew", (uint)pDOSHeader->e_lfanew);
 		}
 
 		private unsafe void DisplayFileHeaderDetail()
 		{
-			throw new NotImplementedException();
+			_IMAGE_FILE_HEADER* pFileHeader = Importer.mGetFileHeader(pHelper);
+
+			AddField("Machine", pFileHeader->Machine);
+			AddField("NumberOfSections", pFileHeader->NumberOfSections);
+			AddField("TimeDateStamp", pFileHeader->TimeDateStamp);
+			DetailListBox.Items.Add("    " + new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(pFileHeader->TimeDateStamp).ToString("u"));
+			AddField("PointerToSymbolTable", pFileHeader->PointerToSymbolTable);
+			AddField("NumberOfSymbols", pFileHeader->NumberOfSymbols);
+			AddField("SizeOfOptionalHeader", pFileHeader->SizeOfOptionalHeader);
+			AddField("Characteristics", pFileHeader->Characteristics);
 		}
 
 		private unsafe void DisplayOptionalHeaderDetail()
 		{
-			throw new NotImplementedException();
+			int i;
+			_IMAGE_OPTIONAL_HEADER64* pOptionalHeader = Importer.mGetOptionalHeader(pHelper);
+			string[] DirectoryNames = { "Export", "Import", "Resource", "Exception", "Security", "Base Relocations", "Debug", "Architecture", "GlobalPtr", "TLS", "Load Config", "Bound Import", "IAT", "Delay Import", "CLR Header", "Reserved" };
+
+			AddField("Magic", pOptionalHeader->Magic);
+			AddField("MajorLinkerVersion", pOptionalHeader->MajorLinkerVersion);
+			AddField("MinorLinkerVersion", pOptionalHeader->MinorLinkerVersion);
+			AddField("SizeOfCode", pOptionalHeader->SizeOfCode);
+			AddField("SizeOfInitializedData", pOptionalHeader->SizeOfInitializedData);
+			AddField("SizeOfUninitializedData", pOptionalHeader->SizeOfUninitializedData);
+			DetailListBox.Items.Add("AddressOfEntryPoint: " + FormatAddress(pOptionalHeader->AddressOfEntryPoint));
+			DetailListBox.Items.Add("BaseOfCode: " + FormatAddress(pOptionalHeader->BaseOfCode));
+			DetailListBox.Items.Add("ImageBase: 0x" + pOptionalHeader->ImageBase.ToString("X16"));
+			AddField("SectionAlignment", pOptionalHeader->SectionAlignment);
+			AddField("FileAlignment", pOptionalHeader->FileAlignment);
+			AddField("MajorOperatingSystemVersion", pOptionalHeader->MajorOperatingSystemVersion);
+			AddField("MinorOperatingSystemVersion", pOptionalHeader->MinorOperatingSystemVersion);
+			AddField("MajorImageVersion", pOptionalHeader->MajorImageVersion);
+			AddField("MinorImageVersion", pOptionalHeader->MinorImageVersion);
+			AddField("MajorSubsystemVersion", pOptionalHeader->MajorSubsystemVersion);
+			AddField("MinorSubsystemVersion", pOptionalHeader->MinorSubsystemVersion);
+			AddField("Win32VersionValue", pOptionalHeader->Win32VersionValue);
+			AddField("SizeOfImage", pOptionalHeader->SizeOfImage);
+			AddField("SizeOfHeaders", pOptionalHeader->SizeOfHeaders);
+			AddField("CheckSum", pOptionalHeader->CheckSum);
+			AddField("Subsystem", pOptionalHeader->Subsystem);
+			AddField("DllCharacteristics", pOptionalHeader->DllCharacteristics);
+			DetailListBox.Items.Add("SizeOfStackReserve: 0x" + pOptionalHeader->SizeOfStackReserve.ToString("X"));
+			DetailListBox.Items.Add("SizeOfStackCommit: 0x" + pOptionalHeader->SizeOfStackCommit.ToString("X"));
+			DetailListBox.Items.Add("SizeOfHeapReserve: 0x" + pOptionalHeader->SizeOfHeapReserve.ToString("X"));
+			DetailListBox.Items.Add("SizeOfHeapCommit: 0x" + pOptionalHeader->SizeOfHeapCommit.ToString("X"));
+			AddField("LoaderFlags", pOptionalHeader->LoaderFlags);
+			AddField("NumberOfRvaAndSizes", pOptionalHeader->NumberOfRvaAndSizes);
+
+			// The security directory holds a file offset, the others an address in the image
+			for (i = 0; i < 16 && i < pOptionalHeader->NumberOfRvaAndSizes; i++)
+			{
+				uint VirtualAddress = pOptionalHeader->DataDirectory[2 * i];
+				uint Size = pOptionalHeader->DataDirectory[2 * i + 1];
+				if (VirtualAddress == 0 || i == Constants.DataSecurityDirectory)
+				{
+					DetailListBox.Items.Add(DirectoryNames[i] + " Directory: 0x" + VirtualAddress.ToString("X8") + ", Size: 0x" + Size.ToString("X"));
+				}
+				else
+				{
+					DetailListBox.Items.Add(DirectoryNames[i] + " Directory: " + FormatAddress(VirtualAddress) + ", Size: 0x" + Size.ToString("X"));
+				}
+			}
 		}
 
 		private unsafe void DisplaySectionHeaderDetail()
 		{
-			throw new NotImplementedException();
+			NodeData ndData = (NodeData)this.Node.Tag;
+			_IMAGE_SECTION_HEADER* pSectionHeader = Importer.mGetSectionHeader(pHelper, (int)ndData.NodeHelper);
+
+			DetailListBox.Items.Add("Name: " + new string(Importer.mSectionName(pHelper, (int)ndData.NodeHelper)));
+			AddField("VirtualSize", pSectionHeader->VirtualSize);
+			DetailListBox.Items.Add("VirtualAddress: " + FormatAddress(pSectionHeader->VirtualAddress));
+			AddField("SizeOfRawData", pSectionHeader->SizeOfRawData);
+			AddField("PointerToRawData", pSectionHeader->PointerToRawData);
+			AddField("PointerToRelocations", pSectionHeader->PointerToRelocations);
+			AddField("PointerToLinenumbers", pSectionHeader->PointerToLinenumbers);
+			AddField("NumberOfRelocations", pSectionHeader->NumberOfRelocations);
+			AddField("NumberOfLinenumbers", pSectionHeader->NumberOfLinenumbers);
+			AddField("Characteristics", pSectionHeader->Characteristics);
+		}
+
+		private void AddField(string Name, uint Value)
+		{
+			DetailListBox.Items.Add(Name + ": 0x" + Value.ToString("X") + " (" + Value.ToString() + ")");
+		}
+
+		// An address in the image, shown as an RVA or as a VA as the settings say
+		private unsafe string FormatAddress(uint RVA)
+		{
+			if (pSettings.UseRVAs)
+			{
+				return "0x" + RVA.ToString("X8");
+			}
+			return "0x" + (Importer.mImageBase(pHelper) + RVA).ToString("X16");
 		}
 
 		private unsafe void DisplayExportDirectory()

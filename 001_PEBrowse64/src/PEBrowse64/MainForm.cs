@@ -210,7 +210,7 @@ public partial class MainForm : System.Windows.Forms.Form
 				this.HelpMenuItem});
 		this.MainFormMenuStrip.Location = new System.Drawing.Point(0, 0);
 		this.MainFormMenuStrip.MdiWindowListItem = this.WindowsMenuItem;
-		this.MainFormMenuStrip.Name = "MainFormMenuStrip";
+		this.MainFormMenuStrip.Name = "MainMenuStrip";
 		this.MainFormMenuStrip.Size = new System.Drawing.Size(492, 24);
 		this.MainFormMenuStrip.TabIndex = 1;
 		this.MainFormMenuStrip.Text = "MainMenuStrip";
@@ -709,51 +709,363 @@ public partial class MainForm : System.Windows.Forms.Form
 	#region Class methods
 	unsafe bool MemoryMapExecutable( String ModuleName )
 	{
-		throw new NotImplementedException();
+		// Open the file and map all of it read-only
+
+		fixed ( char* pModuleName = ModuleName )
+		{
+			// GENERIC_READ, FILE_SHARE_READ, OPEN_EXISTING, FILE_ATTRIBUTE_NORMAL
+			MemoryMappedFileHandle = Importer.CreateFileW( pModuleName, 0x80000000, 1, null, 3, 0x80, null );
+		}
+		if ( MemoryMappedFileHandle == (void*)-1 )
+		{
+			MemoryMappedFileHandle = null;
+			return false;
+		}
+
+		// PAGE_READONLY, the whole file
+		MemoryMappingFileHandle = Importer.CreateFileMappingW( MemoryMappedFileHandle, null, 2, 0, 0, null );
+		if ( MemoryMappingFileHandle != null )
+		{
+			// FILE_MAP_READ
+			pMappedBase = Importer.MapViewOfFile( MemoryMappingFileHandle, 4, 0, 0, 0 );
+		}
+		if ( pMappedBase == null )
+		{
+			ClearLoadedModule();
+			return false;
+		}
+
+		ExecutableFileName = ModuleName;
+		Text = ProgramName + " - " + ModuleName;
+
+		return true;
 	}
 
 	unsafe void ClearLoadedModule()
 	{
-		throw new NotImplementedException();
+		// Close the windows and the index, then release the helper and the file
+
+		CloseAllWindows();
+		ClearModuleIndex();
+
+		if ( pHelper != null )
+		{
+			Importer.mDestroyHelper( pHelper );
+			pHelper = null;
+		}
+		if ( pMappedBase != null )
+		{
+			Importer.UnmapViewOfFile( pMappedBase );
+			pMappedBase = null;
+		}
+		if ( MemoryMappingFileHandle != null )
+		{
+			Importer.CloseHandle( MemoryMappingFileHandle );
+			MemoryMappingFileHandle = null;
+		}
+		if ( MemoryMappedFileHandle != null )
+		{
+			Importer.CloseHandle( MemoryMappedFileHandle );
+			MemoryMappedFileHandle = null;
+		}
+
+		ExecutableFileName = null;
+		Text = ProgramName;
+
+		ViewSearchIndexMenuItem.Enabled = false;
+		ViewFindNextMenuItem.Enabled = false;
+		ViewDumpAtMenuItem.Enabled = false;
+		ViewDisassembleAtMenuItem.Enabled = false;
+		ViewRefreshMenuItem.Enabled = false;
 	}
 
 	void BuildDOSHeaderNode()
 	{
-		throw new NotImplementedException();
+		TreeNode DOSHeaderNode = null;
+		NodeData ndData = null;
+
+		ndData = new NodeData( tNodeType.ntDOSHeader, NodeData.vmMemory | NodeData.vmDetail, 0, 64 );
+		ndData.NodeString = "DOS Header";
+
+		DOSHeaderNode = new TreeNode( ndData.NodeString );
+		DOSHeaderNode.ImageIndex = 9;
+		DOSHeaderNode.Tag = ndData;
+		MainTreeView.Nodes.Add( DOSHeaderNode );
 	}
 
 	unsafe void BuildFileImageNode()
 	{
-		throw new NotImplementedException();
+		TreeNode FileImageNode = null;
+		NodeData ndData = null;
+		uint FileSizeHigh = 0;
+		ulong FileSize;
+
+		FileSize = Importer.GetFileSize( MemoryMappedFileHandle, &FileSizeHigh );
+		FileSize |= (ulong)FileSizeHigh << 32;
+
+		ndData = new NodeData( tNodeType.ntFileImage, NodeData.vmMemory, 0, FileSize );
+		ndData.NodeString = "File Image";
+
+		FileImageNode = new TreeNode( ndData.NodeString );
+		FileImageNode.ImageIndex = 9;
+		FileImageNode.Tag = ndData;
+		MainTreeView.Nodes.Add( FileImageNode );
 	}
 
 	unsafe void BuildExportNode()
 	{
-		throw new NotImplementedException();
+		uint i;
+		uint Count = 0;
+		NodeData ndData = null;
+		TreeNode ExportsNode = null;
+		TreeNode ExportNode = null;
+		_EXPORT_ITEM* pExports = null;
+		ulong ImageBase = Importer.mImageBase( pHelper );
+
+		ulong ExportsCount = Importer.mExportsCount( pHelper );
+		if ( ExportsCount < 1 )
+		{
+			return;
+		}
+
+		ndData = new NodeData( tNodeType.ntNone, 0, 0, 0 );
+		ndData.NodeString = "Exports";
+
+		ExportsNode = new TreeNode( ndData.NodeString );
+		ExportsNode.ImageIndex = 17;
+		ExportsNode.Tag = ndData;
+		MainTreeView.Nodes.Add( ExportsNode );
+
+		pExports = (_EXPORT_ITEM*)Importer.@new( ExportsCount * (ulong)sizeof( _EXPORT_ITEM ) );
+		Importer.mGetExportsArray( pHelper, pExports, (uint)ExportsCount, &Count );
+
+		for ( i = 0; i < Count; i ++ )
+		{
+			// Each export offers its bytes, and its code where it is code; a forwarded one only names
+			// the function it forwards to
+
+			ndData = new NodeData( tNodeType.ntNone, NodeData.vmNone, pExports[ i ].AddressRVA, 0 );
+			ndData.NodeString = pExports[ i ].Name != null ? new string( pExports[ i ].Name ) : "Ordinal " + pExports[ i ].Ordinal.ToString();
+
+			ExportNode = new TreeNode( ndData.NodeString );
+			if ( pExports[ i ].Forwarder != null )
+			{
+				ExportNode.Text = ndData.NodeString + " -> " + new string( pExports[ i ].Forwarder );
+				ExportNode.ImageIndex = 16;
+			}
+			else if ( Importer.mIsCodeRVA( pHelper, pExports[ i ].AddressRVA ) )
+			{
+				ndData.NodeViewSet = NodeData.vmMemory | NodeData.vmDisassembly;
+				ExportNode.ImageIndex = 10;
+				pSymbols.AddExportSymbol( ImageBase + pExports[ i ].AddressRVA, ndData.NodeString );
+			}
+			else
+			{
+				ndData.NodeViewSet = NodeData.vmMemory;
+				ExportNode.ImageIndex = 9;
+				pSymbols.AddExportSymbol( ImageBase + pExports[ i ].AddressRVA, ndData.NodeString );
+			}
+			ExportNode.Tag = ndData;
+			ExportsNode.Nodes.Add( ExportNode );
+		}
+
+		Importer.delete( pExports );
+		pSymbols.SortExportSymbolsByVA();
 	}
 
 	unsafe void BuildImportNode()
 	{
-		throw new NotImplementedException();
+		int i;
+		TreeNode ImportsNode = null;
+
+		// Imports, then delay imports: a node per library with a node per function
+
+		ulong LibraryCount = Importer.mImportLibraryCount( pHelper );
+		if ( LibraryCount > 0 )
+		{
+			ImportsNode = CreateDotNETSubHeaderNode( "Imports" );
+			MainTreeView.Nodes.Add( ImportsNode );
+			for ( i = 0; i < (int)LibraryCount; i ++ )
+			{
+				AddImportLibraryNode( ImportsNode, new string( Importer.mImportLibraryName( pHelper, i ) ), i, false );
+			}
+		}
+
+		LibraryCount = Importer.mDelayImportLibraryCount( pHelper );
+		if ( LibraryCount > 0 )
+		{
+			ImportsNode = CreateDotNETSubHeaderNode( "Delay Imports" );
+			MainTreeView.Nodes.Add( ImportsNode );
+			for ( i = 0; i < (int)LibraryCount; i ++ )
+			{
+				AddImportLibraryNode( ImportsNode, new string( Importer.mDelayImportLibraryName( pHelper, i ) ), i, true );
+			}
+		}
+
+		pSymbols.SortImportSymbolsByVA();
+	}
+
+	unsafe void AddImportLibraryNode( TreeNode ImportsNode, string LibraryName, int Index, bool DelayImport )
+	{
+		uint i;
+		uint Count = 0;
+		NodeData ndData = null;
+		TreeNode LibraryNode = null;
+		TreeNode FunctionNode = null;
+		_IMPORT_ITEM* pImports = null;
+		ulong ImageBase = Importer.mImageBase( pHelper );
+
+		LibraryNode = CreateDotNETSubHeaderNode( LibraryName );
+		ImportsNode.Nodes.Add( LibraryNode );
+
+		// A library imports at most as many functions as its lookup table has room for
+
+		pImports = (_IMPORT_ITEM*)Importer.@new( 65536 * (ulong)sizeof( _IMPORT_ITEM ) );
+		if ( DelayImport )
+		{
+			Importer.mGetDelayImportedFunctionArray( pHelper, (_DELAYIMPORT_ITEM*)pImports, 65536, Index, &Count );
+		}
+		else
+		{
+			Importer.mGetImportedFunctionArray( pHelper, pImports, 65536, Index, &Count );
+		}
+
+		for ( i = 0; i < Count; i ++ )
+		{
+			// The node shows the function's slot in the import address table
+
+			ndData = new NodeData( tNodeType.ntNone, NodeData.vmMemory, pImports[ i ].IATAddressRVA, 8 );
+			ndData.NodeString = pImports[ i ].Name != null ? new string( pImports[ i ].Name ) : "Ordinal " + pImports[ i ].Ordinal.ToString();
+
+			FunctionNode = new TreeNode( ndData.NodeString );
+			FunctionNode.ImageIndex = 9;
+			FunctionNode.Tag = ndData;
+			LibraryNode.Nodes.Add( FunctionNode );
+
+			pSymbols.AddImportSymbol( ImageBase + pImports[ i ].IATAddressRVA, LibraryName, ndData.NodeString );
+		}
+
+		Importer.delete( pImports );
 	}
 
 	unsafe void BuildResourcesNode()
 	{
-		throw new NotImplementedException();
+		uint i;
+		uint Count = 0;
+		NodeData ndData = null;
+		TreeNode ResourcesNode = null;
+		TreeNode TypeNode = null;
+		TreeNode NameNode = null;
+		TreeNode LanguageNode = null;
+		_RESOURCE_ITEM* pResources = null;
+		string TypeName, ResourceName;
+		// Standard resource types by id, and the image that shows each
+		string[] TypeNames = { "", "Cursor", "Bitmap", "Icon", "Menu", "Dialog", "String", "FontDir", "Font", "Accelerator", "RCData", "MessageTable", "Group Cursor", "", "Group Icon", "", "Version", "DlgInclude", "", "PlugPlay", "VXD", "AniCursor", "AniIcon", "HTML", "Manifest" };
+		int[] TypeImages = { 6, 2, 1, 4, 5, 3, 7, 6, 6, 0, 6, 7, 2, 6, 4, 6, 8, 6, 6, 6, 6, 2, 4, 6, 6 };
+
+		ulong ResourcesCount = Importer.mResourcesCount( pHelper );
+		if ( ResourcesCount < 1 )
+		{
+			return;
+		}
+
+		ResourcesNode = CreateDotNETSubHeaderNode( "Resources" );
+		MainTreeView.Nodes.Add( ResourcesNode );
+
+		pResources = (_RESOURCE_ITEM*)Importer.@new( ResourcesCount * (ulong)sizeof( _RESOURCE_ITEM ) );
+		Importer.mGetResourcesArray( pHelper, pResources, (uint)ResourcesCount, &Count );
+
+		for ( i = 0; i < Count; i ++ )
+		{
+			// Type, then name, then language; the resource's bytes hang on the language
+
+			if ( pResources[ i ].Type == 0xFFFFFFFF )
+			{
+				TypeName = new string( pResources[ i ].TypeName );
+			}
+			else if ( pResources[ i ].Type < TypeNames.Length && TypeNames[ pResources[ i ].Type ].Length > 0 )
+			{
+				TypeName = TypeNames[ pResources[ i ].Type ];
+			}
+			else
+			{
+				TypeName = "Type " + pResources[ i ].Type.ToString();
+			}
+			ResourceName = pResources[ i ].Name == 0xFFFFFFFF ? new string( pResources[ i ].NameString ) : pResources[ i ].Name.ToString();
+
+			if ( TypeNode == null || TypeNode.Text != TypeName )
+			{
+				TypeNode = CreateDotNETSubHeaderNode( TypeName );
+				TypeNode.ImageIndex = pResources[ i ].Type < TypeImages.Length ? TypeImages[ pResources[ i ].Type ] : 6;
+				ResourcesNode.Nodes.Add( TypeNode );
+				NameNode = null;
+			}
+			if ( NameNode == null || NameNode.Text != ResourceName )
+			{
+				NameNode = CreateDotNETSubHeaderNode( ResourceName );
+				NameNode.ImageIndex = TypeNode.ImageIndex;
+				TypeNode.Nodes.Add( NameNode );
+			}
+
+			ndData = new NodeData( tNodeType.ntNone, NodeData.vmMemory, pResources[ i ].DataRVA, pResources[ i ].DataSize );
+			ndData.NodeString = TypeName + " " + ResourceName + " Language 0x" + pResources[ i ].Language.ToString( "X4" );
+
+			LanguageNode = new TreeNode( "Language 0x" + pResources[ i ].Language.ToString( "X4" ) );
+			LanguageNode.ImageIndex = TypeNode.ImageIndex;
+			LanguageNode.Tag = ndData;
+			NameNode.Nodes.Add( LanguageNode );
+		}
+
+		Importer.delete( pResources );
 	}
 
 	unsafe void BuildDebugNode()
 	{
-		throw new NotImplementedException();
+		uint i;
+		NodeData ndData = null;
+		TreeNode DebugNode = null;
+		TreeNode EntryNode = null;
+		_IMAGE_DEBUG_DIRECTORY* pDebugDirectory = null;
+		// Debug entry types by number
+		string[] DebugTypes = { "Unknown", "COFF", "CodeView", "FPO", "Misc", "Exception", "Fixup", "OMAP To Source", "OMAP From Source", "Borland", "Reserved", "CLSID", "VC Feature", "POGO", "ILTCG", "MPX", "Repro", "", "", "", "Extended DLL Characteristics" };
+
+		if ( Importer.mImageDebugDirectory( pHelper, 0 ) == null )
+		{
+			return;
+		}
+
+		DebugNode = CreateDotNETSubHeaderNode( "Debug" );
+		MainTreeView.Nodes.Add( DebugNode );
+
+		// One node for each entry of the debug directory
+
+		for ( i = 0; ( pDebugDirectory = Importer.mImageDebugDirectory( pHelper, i ) ) != null; i ++ )
+		{
+			ndData = new NodeData( tNodeType.ntDebug, NodeData.vmDetail, i, (ulong)sizeof( _IMAGE_DEBUG_DIRECTORY ) );
+			ndData.NodeString = "Debug " + ( pDebugDirectory->Type < DebugTypes.Length && DebugTypes[ pDebugDirectory->Type ].Length > 0 ? DebugTypes[ pDebugDirectory->Type ] : "Type " + pDebugDirectory->Type.ToString() );
+
+			EntryNode = new TreeNode( ndData.NodeString );
+			EntryNode.ImageIndex = 14;
+			EntryNode.Tag = ndData;
+			DebugNode.Nodes.Add( EntryNode );
+		}
 	}
 
 	unsafe void BuildDotNETMethodsNode()
 	{
+		if ( !Importer.mIsDotNET( pHelper ) )
+		{
+			return;
+		}
 		throw new NotImplementedException();
 	}
 
 	unsafe void BuildDotNETNode()
 	{
+		if ( !Importer.mIsDotNET( pHelper ) )
+		{
+			return;
+		}
 		throw new NotImplementedException();
 	}
 

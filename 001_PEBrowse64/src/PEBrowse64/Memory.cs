@@ -261,7 +261,150 @@ namespace PEBrowse64
 
 		private unsafe void Memory_Load(object sender, EventArgs e)
 		{
-			throw new NotImplementedException();
+			NodeData ndData = null;
+			_IMAGE_SECTION_HEADER* pSection = null;
+			ulong ImageBase = Importer.mImageBase(pHelper);
+			ulong Address = 0;
+			uint RVA = 0;
+			bool AtFileOffset = false;
+
+			MemoryListBox.Font = new Font(pSettings.DisplayFontName, pSettings.DisplayFontSize);
+			pMemory = null;
+			MemorySize = 0;
+
+			if (Node == null)
+			{
+				// Dump Memory At: a virtual address, at most MaxMemoryDump bytes
+				Text = "Memory at 0x" + DisplayStartingAddress.ToString("X16");
+				if (DisplayStartingAddress >= ImageBase && DisplayStartingAddress - ImageBase < Importer.mGetOptionalHeader(pHelper)->SizeOfImage)
+				{
+					RVA = (uint)(DisplayStartingAddress - ImageBase);
+					pMemory = Importer.mImageRvaToVa(pHelper, RVA);
+					MemorySize = pSettings.MaxMemoryDump;
+				}
+			}
+			else
+			{
+				ndData = (NodeData)Node.Tag;
+				Text = "Memory for " + ndData.NodeString;
+
+				switch (ndData.NodeType)
+				{
+					case tNodeType.ntFileImage:
+						// The file as it is on disk, at its file offsets
+						AtFileOffset = true;
+						pMemory = (byte*)Importer.mMappedAddress(pHelper);
+						MemorySize = ndData.NodeSize;
+						break;
+
+					case tNodeType.ntDOSHeader:
+						RVA = 0;
+						break;
+
+					case tNodeType.ntFileHeader:
+						RVA = (uint)((byte*)Importer.mGetFileHeader(pHelper) - (byte*)Importer.mMappedAddress(pHelper));
+						break;
+
+					case tNodeType.ntOptionalHeader:
+						RVA = (uint)((byte*)Importer.mGetOptionalHeader(pHelper) - (byte*)Importer.mMappedAddress(pHelper));
+						break;
+
+					case tNodeType.ntSectionEntry:
+						// The section's bytes in the file
+						pSection = Importer.mGetSectionHeader(pHelper, (int)ndData.NodeHelper);
+						RVA = pSection->VirtualAddress;
+						MemorySize = pSection->SizeOfRawData;
+						break;
+
+					case tNodeType.ntDataDirectory:
+						RVA = Importer.mDataDirectoryVirtualAddress(pHelper, (int)ndData.NodeHelper);
+						MemorySize = Importer.mDataDirectorySize(pHelper, (int)ndData.NodeHelper);
+						if ((int)ndData.NodeHelper == Constants.DataSecurityDirectory)
+						{
+							// The certificates stand at a file offset, outside the image
+							AtFileOffset = true;
+							pMemory = (byte*)Importer.mMappedAddress(pHelper) + RVA;
+						}
+						break;
+
+					default:
+						// Any other node names the RVA of its bytes and their size
+						RVA = (uint)ndData.NodeHelper;
+						break;
+				}
+				if (!AtFileOffset)
+				{
+					pMemory = Importer.mImageRvaToVa(pHelper, RVA);
+					if (MemorySize == 0)
+					{
+						MemorySize = ndData.NodeSize != 0 ? ndData.NodeSize : pSettings.MaxMemoryDump;
+					}
+				}
+			}
+
+			if (pMemory == null)
+			{
+				MemoryListBox.Items.Add("No bytes of the file stand at this address.");
+				return;
+			}
+
+			if (AtFileOffset)
+			{
+				Address = RVA;
+			}
+			else
+			{
+				// Only what the file holds is shown
+				MemorySize = Math.Min(MemorySize, BytesInFileAt(RVA));
+				Address = pSettings.UseRVAs ? RVA : ImageBase + RVA;
+			}
+
+			Cursor.Current = Cursors.WaitCursor;
+			MemoryListBox.BeginUpdate();
+			for (ulong Offset = 0; Offset < MemorySize; Offset += 16)
+			{
+				MemoryListBox.Items.Add(FormatMemoryLine(Address + Offset, pMemory + Offset, (int)Math.Min(16, MemorySize - Offset)));
+			}
+			MemoryListBox.EndUpdate();
+			Cursor.Current = Cursors.Default;
+		}
+
+		// How many bytes from RVA on the file holds: the rest of its section's raw data, or of the
+		// headers
+		private unsafe ulong BytesInFileAt(uint RVA)
+		{
+			int Index = Importer.mSectionIndexGivenVA(pHelper, RVA);
+			_IMAGE_SECTION_HEADER* pSection = Index > 0 ? Importer.mGetSectionHeader(pHelper, Index) : null;
+			uint End;
+
+			End = pSection != null ? pSection->VirtualAddress + pSection->SizeOfRawData : Importer.mGetOptionalHeader(pHelper)->SizeOfHeaders;
+			return RVA < End ? End - RVA : 0;
+		}
+
+		// One row as the offset label lays it out: address, 16 bytes in hex, then as text
+		private unsafe string FormatMemoryLine(ulong Address, byte* pBytes, int Count)
+		{
+			StringBuilder Line = new StringBuilder(Address.ToString("X16"));
+			int i;
+
+			Line.Append("   ");
+			for (i = 0; i < 16; i++)
+			{
+				Line.Append(i < Count ? pBytes[i].ToString("X2") + " " : "   ");
+				if (i == 7)
+				{
+					Line.Append(" ");
+				}
+			}
+			for (i = 0; i < Count; i++)
+			{
+				Line.Append(pBytes[i] >= 0x20 && pBytes[i] < 0x7F ? (char)pBytes[i] : '.');
+				if (i == 7)
+				{
+					Line.Append(" ");
+				}
+			}
+			return Line.ToString();
 		}
 
 		/// <summary>
