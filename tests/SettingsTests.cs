@@ -12,6 +12,7 @@ namespace PEBrowse64.Tests
         {
             MainForm first = Program.LoadedMainForm();
             Settings saved = Program.Field<Settings>(first, "pSettings");
+            saved.RecentModulesList.Clear();
             saved.RecentModulesList.Add("/tmp/one.dll");
             saved.RecentModulesList.Add("/tmp/two.dll");
             saved.MaxHistory = 7;
@@ -21,6 +22,7 @@ namespace PEBrowse64.Tests
             saved.MainFormSizeWidth = 640;
             saved.MaxMemoryDump = 512;
             saved.SaveSettings();
+            first.Dispose();
             Program.RereadConfiguration();
 
             MainForm second = Program.LoadedMainForm();
@@ -37,7 +39,7 @@ namespace PEBrowse64.Tests
 
             restored.SetDefaults();
             restored.RecentModulesList.Clear();
-            restored.SaveSettings();
+            second.Dispose();
             Program.RereadConfiguration();
         }
     }
