@@ -7,7 +7,7 @@ using PEBrowse64;
 
 namespace PEBrowse64.Tests
 {
-    public class HeaderViewTests
+    public class HeaderViewTests : FormTest
     {
         static readonly byte[] Image = File.ReadAllBytes(Program.DataFile("sample.dll"));
 
@@ -35,7 +35,6 @@ namespace PEBrowse64.Tests
             string[] text = Program.Lines(Program.OpenView(form, Program.Node(form, "Sections", ".text"), "ViewDetailMenuItem_Click"), "DetailListBox");
             Assert.Contains("VirtualAddress: 0x00001000", text);
             Assert.Contains("PointerToRawData: 0x400 (1024)", text);
-            form.Close();
         }
 
         [Fact]
@@ -52,7 +51,6 @@ namespace PEBrowse64.Tests
             Program.Field<Settings>(form, "pSettings").UseRVAs = false;
             text = Program.Lines(Program.OpenView(form, Program.Node(form, "Sections", ".text"), "ViewMemoryMenuItem_Click"), "MemoryListBox");
             Assert.Equal(Row(0x371151000, 0x400), text[0]);
-            form.Close();
         }
 
         static void AnswerAddress(Form dialog, string hexDigits)
@@ -74,7 +72,6 @@ namespace PEBrowse64.Tests
             Program.AnswerDialogs(() => Program.Call(form, "ViewRebaseImageMenuItem_Click", form, EventArgs.Empty), (dialog, text) => AnswerAddress(dialog, "0000000140000000"));
             string[] text2 = Program.Lines(Program.OpenView(form, Program.Node(form, "Sections", ".text"), "ViewMemoryMenuItem_Click"), "MemoryListBox");
             Assert.Equal(Row(0x140001000, 0x400), text2[0]);
-            form.Close();
         }
 
         [Fact]
@@ -112,7 +109,6 @@ namespace PEBrowse64.Tests
             int count = tree.GetNodeCount(true);
             Program.Call(form, "ViewRefreshMenuItem_Click", form, EventArgs.Empty);
             Assert.Equal(count, tree.GetNodeCount(true));
-            form.Close();
         }
 
         [Fact]
@@ -124,7 +120,6 @@ namespace PEBrowse64.Tests
             Assert.Equal(form.Text, lines[0]);
             Assert.Equal("DOS Header", lines[1]);
             Assert.Contains("\t.text", lines);
-            form.Close();
         }
     }
 }

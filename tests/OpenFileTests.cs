@@ -7,7 +7,7 @@ using PEBrowse64;
 
 namespace PEBrowse64.Tests
 {
-    public class OpenFileTests
+    public class OpenFileTests : FormTest
     {
         [Fact]
         public void OpeningA64BitDllBuildsItsIndex()
@@ -19,7 +19,6 @@ namespace PEBrowse64.Tests
             Assert.Contains(".text", Program.Node(form, "Sections").Nodes.Cast<TreeNode>().Select(node => node.Text));
             Assert.Contains("Import", Program.Node(form, "Optional Header").Nodes.Cast<TreeNode>().Select(node => node.Text));
             Assert.Contains("sample.dll", form.Text);
-            form.Close();
         }
 
         [Fact]
@@ -34,7 +33,6 @@ namespace PEBrowse64.Tests
             // Either is still shown as raw data
             Assert.Equal("File Image", Program.Field<TreeView>(form, "MainTreeView").Nodes.Cast<TreeNode>().Single().Text);
             File.Delete(text);
-            form.Close();
         }
 
         [Fact]
@@ -47,7 +45,6 @@ namespace PEBrowse64.Tests
             var shown = Program.MessageBoxes(() => Program.Call(form, "FileRecentModulesDynamicMenuItem_Click", entry, EventArgs.Empty), DialogResult.Yes);
             Assert.Equal(new[] { "/nowhere/gone.dll was not found; do you wish to remove the menu entry?" }, shown);
             Assert.DoesNotContain("/nowhere/gone.dll", settings.RecentModulesList.Cast<string>());
-            form.Dispose();
         }
 
         [Fact]
@@ -58,7 +55,6 @@ namespace PEBrowse64.Tests
             Program.Call(form, "FileCloseMenuItem_Click", form, EventArgs.Empty);
             Assert.Empty(Program.Field<TreeView>(form, "MainTreeView").Nodes);
             Assert.Empty(form.MdiChildren);
-            form.Close();
         }
     }
 }

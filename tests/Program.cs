@@ -44,12 +44,26 @@ namespace PEBrowse64.Tests
             ConfigurationManager.RefreshSection("appSettings");
         }
 
+        static readonly List<Form> Created = new List<Form>();
+
         // A main window as the program starts it: created and loaded.
         public static MainForm LoadedMainForm()
         {
             MainForm form = new MainForm();
+            Created.Add(form);
             Call(form, "MainForm_Load", form, EventArgs.Empty);
             return form;
+        }
+
+        // Disposes the main windows a test made, whatever became of the test: the tool strips of
+        // one left behind would stand in for the next one's main menu
+        public static void DisposeMainForms()
+        {
+            foreach (Form form in Created)
+            {
+                form.Dispose();
+            }
+            Created.Clear();
         }
 
         public static string DataFile(string name)

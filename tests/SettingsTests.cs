@@ -5,7 +5,7 @@ using PEBrowse64;
 
 namespace PEBrowse64.Tests
 {
-    public class SettingsTests
+    public class SettingsTests : FormTest
     {
         [Fact]
         public void SavedSettingsComeBackWhenTheMainWindowLoads()

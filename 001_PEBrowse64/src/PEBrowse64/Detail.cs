@@ -338,52 +338,258 @@ namespace PEBrowse64
 
 		private unsafe void DisplayExportDirectory()
 		{
-			throw new NotImplementedException();
+			uint i;
+			uint Count = 0;
+			_EXPORT_ITEM* pExports = null;
+			// IMAGE_EXPORT_DIRECTORY
+			uint* pDirectory = (uint*)DirectoryAt(Constants.DataExportDirectory);
+
+			AddField("Characteristics", pDirectory[0]);
+			AddField("TimeDateStamp", pDirectory[1]);
+			AddField("MajorVersion", *(ushort*)&pDirectory[2]);
+			AddField("MinorVersion", *((ushort*)&pDirectory[2] + 1));
+			DetailListBox.Items.Add("Name: " + FormatAddress(pDirectory[3]) + " " + new string((sbyte*)Importer.mImageRvaToVa(pHelper, pDirectory[3])));
+			AddField("Base", pDirectory[4]);
+			AddField("NumberOfFunctions", pDirectory[5]);
+			AddField("NumberOfNames", pDirectory[6]);
+			DetailListBox.Items.Add("AddressOfFunctions: " + FormatAddress(pDirectory[7]));
+			DetailListBox.Items.Add("AddressOfNames: " + FormatAddress(pDirectory[8]));
+			DetailListBox.Items.Add("AddressOfNameOrdinals: " + FormatAddress(pDirectory[9]));
+			DetailListBox.Items.Add("");
+			DetailListBox.Items.Add("Ordinal  Address             Name");
+
+			ulong ExportsCount = Importer.mExportsCount(pHelper);
+			pExports = (_EXPORT_ITEM*)Importer.@new(ExportsCount * (ulong)sizeof(_EXPORT_ITEM) + 1);
+			Importer.mGetExportsArray(pHelper, pExports, (uint)ExportsCount, &Count);
+			for (i = 0; i < Count; i++)
+			{
+				string Name = pExports[i].Name != null ? new string(pExports[i].Name) : "";
+				if (pExports[i].Forwarder != null)
+				{
+					Name = Name + " -> " + new string(pExports[i].Forwarder);
+				}
+				DetailListBox.Items.Add(pExports[i].Ordinal.ToString().PadLeft(7) + "  " + FormatAddress(pExports[i].AddressRVA).PadRight(18) + "  " + Name);
+			}
+			Importer.delete(pExports);
 		}
 
 		private unsafe void DisplayImportDirectory()
 		{
-			throw new NotImplementedException();
+			int i;
+			// IMAGE_IMPORT_DESCRIPTOR: OriginalFirstThunk, TimeDateStamp, ForwarderChain, Name, FirstThunk
+			uint* pDescriptor = (uint*)DirectoryAt(Constants.DataImportDirectory);
+			ulong LibraryCount = Importer.mImportLibraryCount(pHelper);
+
+			for (i = 0; i < (int)LibraryCount; i++, pDescriptor += 5)
+			{
+				DetailListBox.Items.Add(new string(Importer.mImportLibraryName(pHelper, i)));
+				DetailListBox.Items.Add("    OriginalFirstThunk: " + FormatAddress(pDescriptor[0]));
+				DetailListBox.Items.Add("    TimeDateStamp: 0x" + pDescriptor[1].ToString("X8"));
+				DetailListBox.Items.Add("    ForwarderChain: 0x" + pDescriptor[2].ToString("X8"));
+				DetailListBox.Items.Add("    Name: " + FormatAddress(pDescriptor[3]));
+				DetailListBox.Items.Add("    FirstThunk: " + FormatAddress(pDescriptor[4]));
+				AddImportedFunctions(i, false);
+			}
 		}
 
-		private unsafe void DisplayExceptionDirectory()
+		// The functions a library imports: the slot in the import address table, the hint and
+		// the name, or the ordinal
+		private unsafe void AddImportedFunctions(int Index, bool DelayImport)
 		{
-			throw new NotImplementedException();
+			uint i;
+			uint Count = 0;
+			_IMPORT_ITEM* pImports = (_IMPORT_ITEM*)Importer.@new(65536 * (ulong)sizeof(_IMPORT_ITEM));
+
+			if (DelayImport)
+			{
+				Importer.mGetDelayImportedFunctionArray(pHelper, (_DELAYIMPORT_ITEM*)pImports, 65536, Index, &Count);
+			}
+			else
+			{
+				Importer.mGetImportedFunctionArray(pHelper, pImports, 65536, Index, &Count);
+			}
+			for (i = 0; i < Count; i++)
+			{
+				if (pImports[i].Name != null)
+				{
+					DetailListBox.Items.Add("        " + FormatAddress(pImports[i].IATAddressRVA) + "  Hint: 0x" + pImports[i].Hint.ToString("X4") + "  " + new string(pImports[i].Name));
+				}
+				else
+				{
+					DetailListBox.Items.Add("        " + FormatAddress(pImports[i].IATAddressRVA) + "  Ordinal: " + pImports[i].Ordinal.ToString());
+				}
+			}
+			Importer.delete(pImports);
+		}
+
+		private void DisplayExceptionDirectory()
+		{
+			ulong ImageBase = pSymbols.ImageBase;
+
+			// The run-time functions hold VAs; shown as the settings say
+			DetailListBox.Items.Add("Start               End                 Version  Flags  Prologue  FrameRegister  FrameOffset");
+			foreach (Symbols.RunTimeFunctionItem Item in pSymbols.RunTimeFunctionList)
+			{
+				DetailListBox.Items.Add(FormatAddress((uint)(Item.FunctionStart - ImageBase)).PadRight(18) + "  " + FormatAddress((uint)(Item.FunctionEnd - ImageBase)).PadRight(18) + "  " + Item.Version.ToString().PadLeft(7) + "  0x" + Item.Flags.ToString("X2") + "  " + Item.SizeOfPrologue.ToString().PadLeft(8) + "  " + Item.FrameRegister.ToString().PadLeft(13) + "  " + Item.FrameOffset.ToString().PadLeft(11));
+			}
 		}
 
 		private unsafe void DisplayBaseRelocDirectory()
 		{
-			throw new NotImplementedException();
+			uint i;
+			uint Count = 0;
+			_BASE_RELOCATION_ITEM* pRelocations = null;
+			// IMAGE_REL_BASED_* types by number
+			string[] TypeNames = { "Absolute", "High", "Low", "HighLow", "HighAdj", "MIPS_JmpAddr", "Reserved", "Thumb_Mov32", "RISCV_Low12S", "MIPS_JmpAddr16", "Dir64" };
+
+			ulong RelocationsCount = Importer.mBaseRelocationsCount(pHelper);
+			AddField("Relocations", (uint)RelocationsCount);
+			pRelocations = (_BASE_RELOCATION_ITEM*)Importer.@new(RelocationsCount * (ulong)sizeof(_BASE_RELOCATION_ITEM) + 1);
+			Importer.mGetBaseRelocationsArray(pHelper, pRelocations, (uint)RelocationsCount, &Count);
+			for (i = 0; i < Count; i++)
+			{
+				DetailListBox.Items.Add(FormatAddress(pRelocations[i].RVA) + "  " + (pRelocations[i].Type < TypeNames.Length ? TypeNames[pRelocations[i].Type] : "Type " + pRelocations[i].Type.ToString()));
+			}
+			Importer.delete(pRelocations);
 		}
 
 		private unsafe void DisplayDebugDirectory()
 		{
-			throw new NotImplementedException();
+			uint i;
+			_IMAGE_DEBUG_DIRECTORY* pDebugDirectory = null;
+
+			for (i = 0; (pDebugDirectory = Importer.mImageDebugDirectory(pHelper, i)) != null; i++)
+			{
+				DetailListBox.Items.Add("Entry " + i.ToString());
+				AddDebugDirectoryFields(pDebugDirectory, "    ");
+			}
+		}
+
+		private unsafe void AddDebugDirectoryFields(_IMAGE_DEBUG_DIRECTORY* pDebugDirectory, string Indent)
+		{
+			DetailListBox.Items.Add(Indent + "Characteristics: 0x" + pDebugDirectory->Characteristics.ToString("X8"));
+			DetailListBox.Items.Add(Indent + "TimeDateStamp: 0x" + pDebugDirectory->TimeDateStamp.ToString("X8"));
+			DetailListBox.Items.Add(Indent + "Version: " + pDebugDirectory->MajorVersion.ToString() + "." + pDebugDirectory->MinorVersion.ToString());
+			DetailListBox.Items.Add(Indent + "Type: " + pDebugDirectory->Type.ToString());
+			DetailListBox.Items.Add(Indent + "SizeOfData: 0x" + pDebugDirectory->SizeOfData.ToString("X"));
+			DetailListBox.Items.Add(Indent + "AddressOfRawData: " + FormatAddress(pDebugDirectory->AddressOfRawData));
+			DetailListBox.Items.Add(Indent + "PointerToRawData: 0x" + pDebugDirectory->PointerToRawData.ToString("X8"));
 		}
 
 		private unsafe void DisplayTLSDirectory()
 		{
-			throw new NotImplementedException();
+			// IMAGE_TLS_DIRECTORY64: addresses are VAs
+			ulong* pDirectory = (ulong*)DirectoryAt(Constants.DataTLSDirectory);
+			ulong ImageBase = Importer.mGetOptionalHeader(pHelper)->ImageBase;
+			ulong* pCallBack = null;
+
+			DetailListBox.Items.Add("StartAddressOfRawData: 0x" + pDirectory[0].ToString("X16"));
+			DetailListBox.Items.Add("EndAddressOfRawData: 0x" + pDirectory[1].ToString("X16"));
+			DetailListBox.Items.Add("AddressOfIndex: 0x" + pDirectory[2].ToString("X16"));
+			DetailListBox.Items.Add("AddressOfCallBacks: 0x" + pDirectory[3].ToString("X16"));
+			AddField("SizeOfZeroFill", *(uint*)&pDirectory[4]);
+			AddField("Characteristics", *((uint*)&pDirectory[4] + 1));
+
+			// The callbacks: VAs up to a zero one
+			if (pDirectory[3] > ImageBase)
+			{
+				pCallBack = (ulong*)Importer.mImageRvaToVa(pHelper, (uint)(pDirectory[3] - ImageBase));
+			}
+			for (; pCallBack != null && *pCallBack != 0; pCallBack++)
+			{
+				DetailListBox.Items.Add("CallBack: " + FormatAddress((uint)(*pCallBack - ImageBase)));
+			}
 		}
 
 		private unsafe void DisplayLoadConfigDirectory()
 		{
-			throw new NotImplementedException();
+			int i;
+			int Offset = 0;
+			byte* pDirectory = DirectoryAt(Constants.DataLoadConfigDirectory);
+			uint Size = *(uint*)pDirectory;
+			// IMAGE_LOAD_CONFIG_DIRECTORY64: each field's name and size, as far as Size reaches
+			string[] Names = { "Size", "TimeDateStamp", "MajorVersion", "MinorVersion", "GlobalFlagsClear", "GlobalFlagsSet", "CriticalSectionDefaultTimeout", "DeCommitFreeBlockThreshold", "DeCommitTotalFreeThreshold", "LockPrefixTable", "MaximumAllocationSize", "VirtualMemoryThreshold", "ProcessAffinityMask", "ProcessHeapFlags", "CSDVersion", "DependentLoadFlags", "EditList", "SecurityCookie", "SEHandlerTable", "SEHandlerCount", "GuardCFCheckFunctionPointer", "GuardCFDispatchFunctionPointer", "GuardCFFunctionTable", "GuardCFFunctionCount", "GuardFlags" };
+			int[] Sizes = { 4, 4, 2, 2, 4, 4, 4, 8, 8, 8, 8, 8, 8, 4, 2, 2, 8, 8, 8, 8, 8, 8, 8, 8, 4 };
+
+			for (i = 0; i < Names.Length && Offset + Sizes[i] <= Size; Offset += Sizes[i], i++)
+			{
+				switch (Sizes[i])
+				{
+					case 2:
+						AddField(Names[i], *(ushort*)(pDirectory + Offset));
+						break;
+					case 4:
+						AddField(Names[i], *(uint*)(pDirectory + Offset));
+						break;
+					default:
+						DetailListBox.Items.Add(Names[i] + ": 0x" + (*(ulong*)(pDirectory + Offset)).ToString("X16"));
+						break;
+				}
+			}
 		}
 
 		private unsafe void DisplayBoundImportDirectory()
 		{
-			throw new NotImplementedException();
+			// IMAGE_BOUND_IMPORT_DESCRIPTOR: TimeDateStamp, OffsetModuleName, NumberOfModuleForwarderRefs,
+			// each followed by its forwarder references; names count from the directory's start.
+			// The directory stands in the headers, where its address is also its file offset.
+			byte* pDirectory = (byte*)Importer.mMappedAddress(pHelper) + Importer.mDataDirectoryVirtualAddress(pHelper, Constants.DataBoundImportDirectory);
+			byte* pDescriptor = pDirectory;
+
+			while (*(uint*)pDescriptor != 0)
+			{
+				ushort Forwarders = *(ushort*)(pDescriptor + 6);
+				DetailListBox.Items.Add(new string((sbyte*)(pDirectory + *(ushort*)(pDescriptor + 4))) + "  TimeDateStamp: 0x" + (*(uint*)pDescriptor).ToString("X8"));
+				for (int i = 1; i <= Forwarders; i++)
+				{
+					byte* pForwarder = pDescriptor + 8 * i;
+					DetailListBox.Items.Add("    " + new string((sbyte*)(pDirectory + *(ushort*)(pForwarder + 4))) + "  TimeDateStamp: 0x" + (*(uint*)pForwarder).ToString("X8"));
+				}
+				pDescriptor += 8 * (Forwarders + 1);
+			}
 		}
 
 		private unsafe void DisplayIATDirectory()
 		{
-			throw new NotImplementedException();
+			uint i;
+			uint RVA = Importer.mDataDirectoryVirtualAddress(pHelper, Constants.DataIATDirectory);
+			ulong* pSlot = (ulong*)DirectoryAt(Constants.DataIATDirectory);
+			ulong ImageBase = pSymbols.ImageBase;
+
+			// Each slot with the function the loader puts there; zero slots end a library
+			for (i = 0; i < Importer.mDataDirectorySize(pHelper, Constants.DataIATDirectory) / 8; i++, RVA += 8)
+			{
+				string Name = "";
+				foreach (Symbols.ImportItem Item in pSymbols.ImportsList)
+				{
+					if (Item.ImportVA == ImageBase + RVA)
+					{
+						Name = Item.ImportLibraryName + "!" + Item.ImportLibraryAPI;
+						break;
+					}
+				}
+				DetailListBox.Items.Add(FormatAddress(RVA) + "  0x" + pSlot[i].ToString("X16") + "  " + Name);
+			}
 		}
 
 		private unsafe void DisplayDelayImportDirectory()
 		{
-			throw new NotImplementedException();
+			int i;
+			// IMAGE_DELAYLOAD_DESCRIPTOR: Attributes, then the RVAs of the DLL name, its module handle,
+			// import address table, import name table, bound and unload tables, and TimeDateStamp
+			uint* pDescriptor = (uint*)DirectoryAt(Constants.DataDelayImportDirectory);
+			string[] Names = { "Attributes", "DllNameRVA", "ModuleHandleRVA", "ImportAddressTableRVA", "ImportNameTableRVA", "BoundImportAddressTableRVA", "UnloadInformationTableRVA", "TimeDateStamp" };
+			ulong LibraryCount = Importer.mDelayImportLibraryCount(pHelper);
+
+			for (i = 0; i < (int)LibraryCount; i++, pDescriptor += 8)
+			{
+				DetailListBox.Items.Add(new string(Importer.mDelayImportLibraryName(pHelper, i)));
+				for (int j = 0; j < Names.Length; j++)
+				{
+					DetailListBox.Items.Add("    " + Names[j] + ": 0x" + pDescriptor[j].ToString("X8"));
+				}
+				AddImportedFunctions(i, true);
+			}
 		}
 
 		private unsafe void DisplayComDescriptorDirectory()
@@ -393,7 +599,28 @@ namespace PEBrowse64
 
 		private unsafe void DisplayDebugDirectoryDetail()
 		{
-			throw new NotImplementedException();
+			NodeData ndData = (NodeData)this.Node.Tag;
+			_IMAGE_DEBUG_DIRECTORY* pDebugDirectory = Importer.mImageDebugDirectory(pHelper, (uint)ndData.NodeHelper);
+			byte* pData = (byte*)Importer.mMappedAddress(pHelper) + pDebugDirectory->PointerToRawData;
+
+			AddDebugDirectoryFields(pDebugDirectory, "");
+
+			// A CodeView record: 'RSDS', the PDB's GUID and age, then its name
+			if (pDebugDirectory->Type == 2 && pDebugDirectory->SizeOfData >= 24 && *(uint*)pData == 0x53445352)
+			{
+				byte[] Signature = new byte[16];
+				System.Runtime.InteropServices.Marshal.Copy((IntPtr)(pData + 4), Signature, 0, 16);
+				DetailListBox.Items.Add("CodeView Signature: RSDS");
+				DetailListBox.Items.Add("PDB Signature: " + new Guid(Signature).ToString("B").ToUpper());
+				AddField("PDB Age", *(uint*)(pData + 20));
+				DetailListBox.Items.Add("PDB File Name: " + new string((sbyte*)(pData + 24)));
+			}
+		}
+
+		// The bytes a data directory points at
+		private unsafe byte* DirectoryAt(int Index)
+		{
+			return Importer.mImageRvaToVa(pHelper, Importer.mDataDirectoryVirtualAddress(pHelper, Index));
 		}
 
 		private unsafe void DisplayDotNETMetaData()
