@@ -305,7 +305,7 @@ namespace PEBrowse64
 			ScrachPadSaveMenuItem.Enabled = (ScratchPadFileName == null) ? false : true;
 			ScratchPadCopyMenuItem.Enabled = (ScratchPadRichTextBox.SelectionLength > 0) ? true : false;
 			ScratchPadCutMenuItem.Enabled = (ScratchPadRichTextBox.SelectionLength > 0) ? true : false;
-			ScratchPadPasteMenuItem.Enabled = (Clipboard.GetDataObject().GetDataPresent(DataFormats.Text)) ? true : false;
+			ScratchPadPasteMenuItem.Enabled = Clipboard.ContainsText();
 			ScratchPadDeleteMenuItem.Enabled = (ScratchPadRichTextBox.SelectionLength > 0) ? true : false;
 			ScratchPadUndoMenuItem.Enabled = ScratchPadRichTextBox.CanUndo;
 		}
