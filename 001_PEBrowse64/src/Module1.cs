@@ -245,7 +245,27 @@ internal unsafe partial class Module1
 	/// </summary>
 	public static int mDisassembler(byte* code, UInt64 address, _DISASSEMBLER_INFO* info, char* mnemonic, char* operands)
 	{
-		throw new NotImplementedException();
+		// The helper writes the mnemonic, a tab and the operands
+		sbyte* pResults = stackalloc sbyte[256];
+		sbyte* pResultsHex = stackalloc sbyte[64];
+		int Size = Disassembler(code, address, info, pResults, pResultsHex);
+		int i = 0;
+
+		for (; pResults[i] != 0 && pResults[i] != '\t'; i++)
+		{
+			*mnemonic++ = (char)pResults[i];
+		}
+		*mnemonic = '\0';
+		if (pResults[i] == '\t')
+		{
+			i++;
+		}
+		for (; pResults[i] != 0; i++)
+		{
+			*operands++ = (char)pResults[i];
+		}
+		*operands = '\0';
+		return Size;
 	}
 
 	/// <summary>

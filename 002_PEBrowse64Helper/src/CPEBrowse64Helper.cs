@@ -33,4 +33,7 @@ internal unsafe struct CPEBrowse64Helper
     public _RESOURCE_ITEM* m_pResourceArray;
     public uint m_ResourceArraySize;
     public uint m_ResourceCount;
+
+    // GCHandle of the function analysis (Module1.HelperAnalysis)
+    public System.IntPtr m_hAnalysis;
 }

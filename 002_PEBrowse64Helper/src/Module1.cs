@@ -14,6 +14,8 @@ using ATL;
 using b;
 using Microsoft.VisualC;
 using std;
+using Iced.Intel;
+using System.Collections.Generic;
 
 [assembly: AssemblyVersion("0.0.0.0")]
 
@@ -260,13 +262,75 @@ internal partial class Module1
 	/// These disassembler routines write text into pResults, and into pResultsHex where that
 	/// parameter exists. Callers must provide buffers large enough for a full instruction line.
 	/// </summary>
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static int Disassembler(byte* pBuffer, ulong address, _DISASSEMBLER_INFO* pDisassembly, sbyte* pResults, sbyte* pResultsHex);
+	public unsafe static int Disassembler(byte* pBuffer, ulong address, _DISASSEMBLER_INFO* pDisassembly, sbyte* pResults, sbyte* pResultsHex)
+	{
+		// Decodes one x64 instruction: pResults gets its mnemonic, a tab and its operands,
+		// pResultsHex its bytes in hex; returns its size
+		InitializeResults(pDisassembly, pResults, pResultsHex);
+		Decoder decoder = Decoder.Create(64, new PointerCodeReader(pBuffer), address);
+		decoder.Decode(out Instruction instruction);
+		StringOutput output = new StringOutput();
+		string hex = "";
+		for (int i = 0; i < instruction.Length; i++)
+		{
+			hex += pBuffer[i].ToString("X2");
+		}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static void InitializeResults(_DISASSEMBLER_INFO* pDisassembly, sbyte* pResults, sbyte* pResultsHex);
+		pDisassembly->Address = address;
+		pDisassembly->InstructionSize = (uint)instruction.Length;
+		pDisassembly->InstructionType = InstructionType(ref instruction);
+		if (instruction.IsInvalid)
+		{
+			CopyText("db\t0x" + pBuffer[0].ToString("X2"), pResults, 256);
+			CopyText(pBuffer[0].ToString("X2"), pResultsHex, 64);
+			pDisassembly->InstructionSize = 1u;
+			return 1;
+		}
+
+		// The branch target, else the address a RIP-relative operand names
+		if (instruction.FlowControl == FlowControl.Call || instruction.FlowControl == FlowControl.UnconditionalBranch || instruction.FlowControl == FlowControl.ConditionalBranch)
+		{
+			pDisassembly->TargetAddress = instruction.NearBranchTarget;
+		}
+		else if (instruction.IsIPRelativeMemoryOperand)
+		{
+			pDisassembly->TargetAddress = instruction.IPRelativeMemoryAddress;
+		}
+		foreach (UsedRegister used in new InstructionInfoFactory().GetInfo(instruction).GetUsedRegisters())
+		{
+			pDisassembly->RegistersUsed |= RegisterMask(used.Register);
+		}
+		if (instruction.OpCount > 0 && instruction.Op0Kind == OpKind.Register)
+		{
+			pDisassembly->TargetRegister = RegisterMask(instruction.Op0Register);
+		}
+		if (instruction.OpCount > 1 && instruction.Op1Kind == OpKind.Register)
+		{
+			pDisassembly->SourceRegister = RegisterMask(instruction.Op1Register);
+		}
+		for (int i = 0; i < instruction.OpCount; i++)
+		{
+			OpKind kind = instruction.GetOpKind(i);
+			if (kind >= OpKind.Immediate8 && kind <= OpKind.Immediate32to64)
+			{
+				pDisassembly->ImmediateData = (uint)instruction.GetImmediate(i);
+			}
+		}
+
+		Formatter.FormatMnemonic(instruction, output);
+		output.Write("\t", FormatterTextKind.Text);
+		Formatter.FormatAllOperands(instruction, output);
+		CopyText(output.ToStringAndReset(), pResults, 256);
+		CopyText(hex, pResultsHex, 64);
+		return instruction.Length;
+	}
+
+	public unsafe static void InitializeResults(_DISASSEMBLER_INFO* pDisassembly, sbyte* pResults, sbyte* pResultsHex)
+	{
+		*pDisassembly = default(_DISASSEMBLER_INFO);
+		pResults[0] = 0;
+		pResultsHex[0] = 0;
+	}
 
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -653,47 +717,195 @@ internal partial class Module1
 		return GetDataDirectoryVirtualAddress(helper, index);
 	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong ScanFunctions(CPEBrowse64Helper* helper);
+	public unsafe static ulong ScanFunctions(CPEBrowse64Helper* helper)
+	{
+		// The functions: the entry point, the exports that are code, the run-time functions of the
+		// exception directory, and what they call, walked one after another
+		HelperAnalysis analysis = Analysis(helper);
+		ulong imageBase = GetImageBase(helper);
+		uint count = (uint)ExportsCount(helper);
+		uint used;
+		_EXPORT_ITEM* exports = (_EXPORT_ITEM*)@new(count * (ulong)sizeof(_EXPORT_ITEM) + 1);
+		uint* runTimeFunction = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 3), null);
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _FUNCTION_ITEM* CopyFunctionItem(_FUNCTION_ITEM* function);
+		if (GetAddressOfEntryPoint(helper) != 0)
+		{
+			TrackFunction(helper, imageBase + GetAddressOfEntryPoint(helper));
+		}
+		GetExportsArray(helper, exports, count, &used);
+		for (uint i = 0; i < used; i++)
+		{
+			TrackFunction(helper, imageBase + exports[i].AddressRVA);
+		}
+		delete(exports);
+		for (uint i = 0; runTimeFunction != null && i < GetDataDirectorySize(helper, 3) / 12; i++)
+		{
+			TrackFunction(helper, imageBase + runTimeFunction[3 * i]);
+		}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
+		HashSet<ulong> walked = new HashSet<ulong>();
+		List<ulong> toWalk = new List<ulong>(analysis.Functions.Keys);
+		while (toWalk.Count > 0)
+		{
+			foreach (ulong rva in toWalk)
+			{
+				analysis.TrackedAddresses.Clear();
+				analysis.Instructions.Clear();
+				analysis.InstructionLimit = 100000;
+				WalkFunction(helper, imageBase + rva);
+				walked.Add(rva);
+				_FUNCTION_ITEM function = analysis.Functions[rva];
+				foreach (_INSTRUCTION_ITEM instruction in analysis.Instructions)
+				{
+					function.EndAddress = Math.Max(function.EndAddress, instruction.Address + instruction.Size - 1 - imageBase);
+				}
+				analysis.Functions[rva] = function;
+			}
+			toWalk = new List<ulong>();
+			foreach (ulong rva in analysis.Functions.Keys)
+			{
+				if (!walked.Contains(rva))
+				{
+					toWalk.Add(rva);
+				}
+			}
+		}
+		analysis.TrackedAddresses.Clear();
+		analysis.Instructions.Clear();
+		analysis.FunctionsScanned = true;
+		return (ulong)analysis.Functions.Count;
+	}
+
+	public unsafe static _FUNCTION_ITEM* CopyFunctionItem(_FUNCTION_ITEM* function)
+	{
+		// A copy the caller frees with delete
+		_FUNCTION_ITEM* copy = (_FUNCTION_ITEM*)@new((ulong)sizeof(_FUNCTION_ITEM));
+		*copy = *function;
+		return copy;
+	}
+
 	[return: MarshalAs(UnmanagedType.U1)]
-	public unsafe extern static bool IsTrackedFunction(CPEBrowse64Helper* helper, ulong address);
+	public unsafe static bool IsTrackedFunction(CPEBrowse64Helper* helper, ulong address)
+	{
+		return Analysis(helper).Functions.ContainsKey(address - GetImageBase(helper));
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	public unsafe extern static bool IsTrackedAddress(CPEBrowse64Helper* helper, ulong address);
+	public unsafe static bool IsTrackedAddress(CPEBrowse64Helper* helper, ulong address)
+	{
+		return Analysis(helper).TrackedAddresses.Contains(address);
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static void TrackFunction(CPEBrowse64Helper* helper, ulong address);
+	public unsafe static void TrackFunction(CPEBrowse64Helper* helper, ulong address)
+	{
+		// address is a VA; functions are kept by RVA
+		ulong rva = address - GetImageBase(helper);
+		if (!IsTrackedFunction(helper, address) && rva < GetSizeOfImage(helper) && IsCodeRVA(helper, (uint)rva))
+		{
+			_FUNCTION_ITEM function;
+			function.EntryPoint = rva;
+			function.EndAddress = rva;
+			Analysis(helper).Functions.Add(rva, function);
+		}
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static void TrackAddress(CPEBrowse64Helper* helper, ulong address);
+	public unsafe static void TrackAddress(CPEBrowse64Helper* helper, ulong address)
+	{
+		Analysis(helper).TrackedAddresses.Add(address);
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _FUNCTION_ITEM* FindFunction(CPEBrowse64Helper* helper, ulong address);
+	public unsafe static _FUNCTION_ITEM* FindFunction(CPEBrowse64Helper* helper, ulong address)
+	{
+		HelperAnalysis analysis = Analysis(helper);
+		if (!analysis.Functions.TryGetValue(address - GetImageBase(helper), out analysis.FoundFunction))
+		{
+			return null;
+		}
+		fixed (_FUNCTION_ITEM* found = &analysis.FoundFunction)
+		{
+			return CopyFunctionItem(found);
+		}
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static _FUNCTION_ITEM* FindFunctionContaining(CPEBrowse64Helper* helper, ulong address);
+	public unsafe static _FUNCTION_ITEM* FindFunctionContaining(CPEBrowse64Helper* helper, ulong address)
+	{
+		// The function whose instructions reach from its entry to past address
+		HelperAnalysis analysis = Analysis(helper);
+		ulong rva = address - GetImageBase(helper);
+		foreach (_FUNCTION_ITEM function in analysis.Functions.Values)
+		{
+			if (rva >= function.EntryPoint && rva <= function.EndAddress)
+			{
+				analysis.FoundFunction = function;
+				fixed (_FUNCTION_ITEM* found = &analysis.FoundFunction)
+				{
+					return CopyFunctionItem(found);
+				}
+			}
+		}
+		return null;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static uint DisassembleInstruction(CPEBrowse64Helper* helper, _INSTRUCTION_ITEM* instruction);
+	public unsafe static uint DisassembleInstruction(CPEBrowse64Helper* helper, _INSTRUCTION_ITEM* instruction)
+	{
+		// instruction->Address is a VA in the image; fills in its size, type and target
+		_DISASSEMBLER_INFO info;
+		sbyte* pResults = stackalloc sbyte[256];
+		sbyte* pResultsHex = stackalloc sbyte[64];
+		ulong imageBase = GetImageBase(helper);
+		byte* pBuffer = instruction->Address >= imageBase ? (byte*)GetPointerFromRVA(helper, (uint)(instruction->Address - imageBase), null) : null;
+		if (pBuffer == null || !IsCodeRVA(helper, (uint)(instruction->Address - imageBase)))
+		{
+			return 0u;
+		}
+		instruction->Size = (uint)Disassembler(pBuffer, instruction->Address, &info, pResults, pResultsHex);
+		instruction->Type = info.InstructionType;
+		instruction->Target = info.TargetAddress;
+		return instruction->Size;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong WalkFunction(CPEBrowse64Helper* helper, ulong address);
+	public unsafe static ulong WalkFunction(CPEBrowse64Helper* helper, ulong address)
+	{
+		// Follows the code from address: through conditional branches both ways, along direct
+		// jumps, up to returns, indirect jumps and invalid bytes; calls go on to the next
+		// instruction and name their targets as functions. Returns how many instructions it found.
+		HelperAnalysis analysis = Analysis(helper);
+		Stack<ulong> pending = new Stack<ulong>();
+		pending.Push(address);
+		while (pending.Count > 0 && analysis.Instructions.Count < analysis.InstructionLimit)
+		{
+			_INSTRUCTION_ITEM instruction = default(_INSTRUCTION_ITEM);
+			instruction.Address = pending.Pop();
+			if (IsTrackedAddress(helper, instruction.Address) || DisassembleInstruction(helper, &instruction) == 0)
+			{
+				continue;
+			}
+			TrackAddress(helper, instruction.Address);
+			analysis.Instructions.Add(instruction);
+			switch (instruction.Type)
+			{
+				case 9:
+				case 21:
+				case -1:
+					break;
+				case 11:
+					pending.Push(instruction.Target);
+					break;
+				case 13:
+					pending.Push(instruction.Target);
+					pending.Push(instruction.Address + instruction.Size);
+					break;
+				case 10:
+					TrackFunction(helper, instruction.Target);
+					pending.Push(instruction.Address + instruction.Size);
+					break;
+				default:
+					pending.Push(instruction.Address + instruction.Size);
+					break;
+			}
+		}
+		return (ulong)analysis.Instructions.Count;
+	}
 
 	/// <summary>
 	/// Construct only initializes memory that the caller has already allocated. mCreateHelper
@@ -711,6 +923,7 @@ internal partial class Module1
 		helper->m_bMemoryMapped = memoryMapped;
 		helper->m_PseudoImageBase = 0uL;
 		helper->m_SectionName[0] = 0;
+		helper->m_hAnalysis = GCHandle.ToIntPtr(GCHandle.Alloc(new HelperAnalysis()));
 		return helper;
 	}
 
@@ -718,6 +931,8 @@ internal partial class Module1
 	{
 		// The module belongs to the caller, who unmaps it.
 		helper->m_pModule = null;
+		GCHandle.FromIntPtr(helper->m_hAnalysis).Free();
+		helper->m_hAnalysis = IntPtr.Zero;
 	}
 
 	public unsafe static void* GetMappedAddress(CPEBrowse64Helper* helper)
@@ -1098,22 +1313,67 @@ internal partial class Module1
 		return GetResourcesArray(helper, null, 0u, &used);
 	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong FunctionsCount(CPEBrowse64Helper* helper);
+	public unsafe static ulong FunctionsCount(CPEBrowse64Helper* helper)
+	{
+		if (!Analysis(helper).FunctionsScanned)
+		{
+			ScanFunctions(helper);
+		}
+		return (ulong)Analysis(helper).Functions.Count;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong GetFunctionsArray(CPEBrowse64Helper* helper, ulong* functionArray, uint ArraySize, uint* sizeUsed);
+	public unsafe static ulong GetFunctionsArray(CPEBrowse64Helper* helper, ulong* functionArray, uint ArraySize, uint* sizeUsed)
+	{
+		// The functions' RVAs, in order
+		uint used = 0;
+		FunctionsCount(helper);
+		foreach (ulong rva in Analysis(helper).Functions.Keys)
+		{
+			if (used == ArraySize)
+			{
+				break;
+			}
+			functionArray[used++] = rva;
+		}
+		*sizeUsed = used;
+		return used;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
-	public unsafe extern static ulong GetInstructionsForFunction(CPEBrowse64Helper* helper, ulong FunctionEntryPoint, _INSTRUCTION_ITEM* InstructionArray, uint ArraySize, uint* sizeUsed);
+	public unsafe static ulong GetInstructionsForFunction(CPEBrowse64Helper* helper, ulong FunctionEntryPoint, _INSTRUCTION_ITEM* InstructionArray, uint ArraySize, uint* sizeUsed)
+	{
+		// The instructions reached from the entry point (a VA), in address order, at most ArraySize
+		HelperAnalysis analysis = Analysis(helper);
+		analysis.TrackedAddresses.Clear();
+		analysis.Instructions.Clear();
+		analysis.InstructionLimit = (int)ArraySize;
+		WalkFunction(helper, FunctionEntryPoint);
+		analysis.Instructions.Sort((first, second) => first.Address.CompareTo(second.Address));
+		for (int i = 0; i < analysis.Instructions.Count; i++)
+		{
+			InstructionArray[i] = analysis.Instructions[i];
+		}
+		*sizeUsed = (uint)analysis.Instructions.Count;
+		return *sizeUsed;
+	}
 
-	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	[SuppressUnmanagedCodeSecurity]
 	[return: MarshalAs(UnmanagedType.U1)]
-	public unsafe extern static bool InInstructionListForFunction(CPEBrowse64Helper* helper, ulong FunctionEntryPoint, uint VA);
+	public unsafe static bool InInstructionListForFunction(CPEBrowse64Helper* helper, ulong FunctionEntryPoint, uint VA)
+	{
+		// Whether the function's walk reaches VA (its low 32 bits)
+		HelperAnalysis analysis = Analysis(helper);
+		analysis.TrackedAddresses.Clear();
+		analysis.Instructions.Clear();
+		analysis.InstructionLimit = 100000;
+		WalkFunction(helper, FunctionEntryPoint);
+		foreach (_INSTRUCTION_ITEM instruction in analysis.Instructions)
+		{
+			if ((uint)instruction.Address == VA)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
 
 	public unsafe static _IMAGE_DEBUG_DIRECTORY* ImageDebugDirectory(CPEBrowse64Helper* helper, uint type)
 	{

@@ -36,6 +36,7 @@ namespace PEBrowse64
 			public uint InstructionImmediateData;
 			public enuInstructionType itInstructionType;
 			public ArrayList InstructionObjectCode;
+			public String InstructionText;
 		}
 		
 		private void* pHelper;
@@ -286,32 +287,322 @@ namespace PEBrowse64
 		
 		private void Disassembly_Load(object sender, System.EventArgs e)
 		{
-			throw new NotImplementedException();
+			NodeData ndData = null;
+			ulong ImageBase = Importer.mImageBase(pHelper);
+
+			DisassemblyListBox.Font = new Font(pSettings.DisplayFontName, pSettings.DisplayFontSize);
+			DisassemblyDisplayObjectCodeMenuItem.Checked = pSettings.DisplayObjCode;
+			DisassemblyUseUppercaseMenuItem.Checked = pSettings.UseUppercase;
+			DisassemblyEmbedSymbolsMenuItem.Checked = pSettings.EmbedSymbols;
+			DisassemblyAnalyzeMenuItem.Checked = pSettings.RecursiveAnalysis;
+			SectionDisassembly = false;
+
+			if (Node != null)
+			{
+				ndData = (NodeData)Node.Tag;
+				switch (ndData.NodeType)
+				{
+					case tNodeType.ntOptionalHeader:
+						// The entry point
+						DisplayStartingAddress = ImageBase + Importer.mAddressOfEntryPoint(pHelper);
+						break;
+
+					case tNodeType.ntSectionEntry:
+						// The whole section, from its start
+						DisplayStartingAddress = ImageBase + Importer.mSectionVirtualAddress(pHelper, (int)ndData.NodeHelper);
+						SectionDisassembly = true;
+						break;
+
+					default:
+						// Exports and code symbols name the RVA of their code
+						DisplayStartingAddress = ImageBase + ndData.NodeHelper;
+						break;
+				}
+				Text = "Disassembly for " + ndData.NodeString;
+			}
+			else
+			{
+				Text = "Disassembly at 0x" + DisplayStartingAddress.ToString("X16");
+			}
+
+			DisplayAnalysis();
 		}
 
 		private void DisplayAnalysis()
 		{
-			throw new NotImplementedException();
+			ulong ImageBase = Importer.mImageBase(pHelper);
+			ulong Address;
+			ulong PreviousEnd = 0;
+			ulong[] Addresses;
+			String SymbolName;
+			InstructionItem Item = null;
+
+			Cursor.Current = Cursors.WaitCursor;
+			DisassemblyListBox.BeginUpdate();
+			DisassemblyListBox.Items.Clear();
+			DisassemblyListing.Clear();
+			InstructionList.Clear();
+			LocalSymbolList.Clear();
+			LocalSymbolsListBox.Items.Clear();
+
+			// A section, or without Analyze, is listed in a line from its start; a function with
+			// Analyze as the helper follows it from its entry
+			if (SectionDisassembly || !DisassemblyAnalyzeMenuItem.Checked)
+			{
+				Addresses = LinearInstructionAddresses(ImageBase);
+			}
+			else
+			{
+				Addresses = AnalyzedInstructionAddresses();
+			}
+
+			foreach (ulong InstructionAddress in Addresses)
+			{
+				Address = InstructionAddress;
+				if (PreviousEnd != 0 && Address != PreviousEnd)
+				{
+					DisassemblyListing.Add(AddDisassemblyListingItem(GapSeparator));
+				}
+				if (DisassemblyEmbedSymbolsMenuItem.Checked)
+				{
+					SymbolName = pSymbols.SymbolNameAtAddress((long)Address);
+					if (SymbolName.Length > 0)
+					{
+						DisassemblyListing.Add(AddDisassemblyListingItem(SymbolName + ":"));
+					}
+				}
+
+				Item = DisassembleInstruction(Address);
+				InstructionList.Add(Item);
+				if (Item.InstructionAddressTarget != 0 && DisassemblyEmbedSymbolsMenuItem.Checked)
+				{
+					SymbolName = pSymbols.SymbolNameAtAddress((long)Item.InstructionAddressTarget);
+					if (SymbolName.Length > 0)
+					{
+						AddLocalSymbolItem(Address, Item.InstructionAddressTarget, SymbolName, false);
+					}
+				}
+				DisassemblyListing.Add(AddDisassemblyListingItem(Address, Item.InstructionAddressTarget, Item.InstructionRegistersUsed, Item.itInstructionType, FormatInstruction(Item, ImageBase)));
+				PreviousEnd = Address + Item.InstructionSize;
+
+				// After a return or a jump the code does not go on
+				if (Item.itInstructionType == enuInstructionType.itUnconditionalBranchInstruction || Item.itInstructionType == enuInstructionType.itUnconditionalJumpInstruction || Item.itInstructionType == enuInstructionType.itIndirectJumpInstruction)
+				{
+					DisassemblyListing.Add(AddDisassemblyListingItem(JumpSeparator));
+				}
+			}
+
+			// The symbols the code names, by name
+			LocalSymbolList.Sort(new LocalSymbolsByName());
+			foreach (LocalSymbolItem LocalSymbol in LocalSymbolList)
+			{
+				LocalSymbolsListBox.Items.Add(LocalSymbol.SymbolName);
+			}
+
+			DisassemblyListBox.HorizontalExtent = HorizontalExtent;
+			DisassemblyListBox.EndUpdate();
+			Cursor.Current = Cursors.Default;
+		}
+
+		// Consecutive instructions from the starting address, at most MaxInstructions, within its
+		// section and the code
+		private ulong[] LinearInstructionAddresses(ulong ImageBase)
+		{
+			ArrayList Addresses = new ArrayList();
+			ulong Address = DisplayStartingAddress;
+			uint RVA = (uint)(Address - ImageBase);
+			int Index = Importer.mSectionIndexGivenVA(pHelper, RVA);
+			_IMAGE_SECTION_HEADER* pSection = Index > 0 ? Importer.mGetSectionHeader(pHelper, Index) : null;
+			ulong End = pSection != null ? ImageBase + pSection->VirtualAddress + Math.Min(pSection->VirtualSize, pSection->SizeOfRawData) : 0;
+
+			while (Addresses.Count < pSettings.MaxInstructions && Address < End && Importer.mIsCodeRVA(pHelper, (uint)(Address - ImageBase)))
+			{
+				InstructionItem Item = DisassembleInstruction(Address);
+				Addresses.Add(Address);
+				Address += Item.InstructionSize;
+			}
+			return (ulong[])Addresses.ToArray(typeof(ulong));
+		}
+
+		// The instructions the helper finds from the starting address, in address order
+		private ulong[] AnalyzedInstructionAddresses()
+		{
+			uint i;
+			uint Count = 0;
+			_INSTRUCTION_ITEM* pItems = (_INSTRUCTION_ITEM*)Importer.@new((ulong)pSettings.MaxInstructions * (ulong)sizeof(_INSTRUCTION_ITEM) + 1);
+			ulong[] Addresses;
+
+			Importer.mGetInstructionsForFunction(pHelper, DisplayStartingAddress, pItems, (uint)pSettings.MaxInstructions, &Count);
+			Addresses = new ulong[Count];
+			for (i = 0; i < Count; i++)
+			{
+				Addresses[i] = pItems[i].Address;
+			}
+			Importer.delete(pItems);
+			return Addresses;
+		}
+
+		private InstructionItem DisassembleInstruction(ulong Address)
+		{
+			_DISASSEMBLER_INFO Info;
+			char* Mnemonic = stackalloc char[256];
+			char* Operands = stackalloc char[256];
+			byte* pCode = Importer.mImageRvaToVa(pHelper, (uint)(Address - Importer.mImageBase(pHelper)));
+			InstructionItem Item = new InstructionItem();
+
+			Importer.mDisassembler(pCode, Address, &Info, Mnemonic, Operands);
+			Item.InstructionAddress = Address;
+			Item.InstructionAddressTarget = Info.TargetAddress;
+			Item.InstructionRegistersUsed = Info.RegistersUsed;
+			Item.InstructionSourceRegister = Info.SourceRegister;
+			Item.InstructionTargetRegister = Info.TargetRegister;
+			Item.InstructionSize = Info.InstructionSize;
+			Item.InstructionImmediateData = Info.ImmediateData;
+			Item.itInstructionType = (enuInstructionType)Info.InstructionType;
+			Item.InstructionObjectCode = new ArrayList();
+			for (uint i = 0; i < Info.InstructionSize; i++)
+			{
+				Item.InstructionObjectCode.Add(pCode[i]);
+			}
+			Item.InstructionText = new String(Mnemonic).PadRight(InstructionPadding.Length - 1) + " " + new String(Operands);
+			return Item;
+		}
+
+		// One row: the address (an RVA or a VA), the object code, then the instruction, with the
+		// name of what it targets in place of the address
+		private String FormatInstruction(InstructionItem Item, ulong ImageBase)
+		{
+			StringBuilder Row = new StringBuilder();
+			String Instruction = Item.InstructionText;
+			String SymbolName = null;
+			String TargetText = "0x" + Item.InstructionAddressTarget.ToString("X");
+			int TargetIndex = -1;
+
+			Row.Append(pSettings.UseRVAs ? (Item.InstructionAddress - ImageBase).ToString("X8") : Item.InstructionAddress.ToString("X16"));
+			Row.Append("  ");
+			if (DisassemblyDisplayObjectCodeMenuItem.Checked)
+			{
+				StringBuilder ObjectCode = new StringBuilder();
+				foreach (byte Code in Item.InstructionObjectCode)
+				{
+					ObjectCode.Append(Code.ToString("X2"));
+					ObjectCode.Append(" ");
+				}
+				Row.Append(ObjectCode.ToString().PadRight(ObjCodePadding.Length));
+			}
+
+			if (Item.InstructionAddressTarget != 0 && DisassemblyEmbedSymbolsMenuItem.Checked)
+			{
+				SymbolName = pSymbols.SymbolNameAtAddress((long)Item.InstructionAddressTarget);
+				if (SymbolName.Length > 0)
+				{
+					TargetIndex = Instruction.IndexOf(TargetText, StringComparison.Ordinal);
+				}
+			}
+
+			if (TargetIndex >= 0)
+			{
+				Row.Append(ChangeCase(Instruction.Substring(0, TargetIndex)));
+				Row.Append(SymbolName);
+				Row.Append(ChangeCase(Instruction.Substring(TargetIndex + TargetText.Length)));
+			}
+			else
+			{
+				Row.Append(ChangeCase(Instruction));
+				if (SymbolName != null && SymbolName.Length > 0)
+				{
+					Row.Append("  ; ");
+					Row.Append(SymbolName);
+				}
+			}
+			return Row.ToString();
+		}
+
+		private String ChangeCase(String Text)
+		{
+			return DisassemblyUseUppercaseMenuItem.Checked ? Text.ToUpperInvariant() : Text.ToLowerInvariant();
 		}
 
 		private void DisplayToolTip(DisassemblyListingItem SelectedListingItem, StringBuilder ToolTipText)
 		{
-			throw new NotImplementedException();
+			ulong ImageBase = Importer.mImageBase(pHelper);
+			ulong Address = SelectedListingItem.JumpTarget;
+			String SymbolName = pSymbols.SymbolNameAtAddress((long)Address);
+
+			// The target's name, then its first instructions
+			if (SymbolName.Length > 0)
+			{
+				ToolTipText.AppendLine(SymbolName + ":");
+			}
+			for (int i = 0; i < pSettings.MaxDisassemblyToolTipCount && Address > ImageBase && Importer.mIsCodeRVA(pHelper, (uint)(Address - ImageBase)); i++)
+			{
+				InstructionItem Item = DisassembleInstruction(Address);
+				ToolTipText.AppendLine(FormatInstruction(Item, ImageBase));
+				Address += Item.InstructionSize;
+			}
 		}
 
 		private void DisassemblyGoToMenuItem_Click(object sender, System.EventArgs e)
 		{
-			throw new NotImplementedException();
+			int Index;
+			ulong ImageBase = Importer.mImageBase(pHelper);
+			DisassemblyListingItem SelectedListingItem = null;
+
+			if (DisassemblyListBox.SelectedItem == null)
+			{
+				return;
+			}
+
+			// The target's row where the listing holds it, else a listing from the target
+			SelectedListingItem = (DisassemblyListingItem)DisassemblyListing[DisassemblyListBox.SelectedIndex];
+			if (SelectedListingItem.JumpTarget == 0)
+			{
+				return;
+			}
+			SearchDisassemblyListing(SelectedListingItem.JumpTarget, &Index);
+			if (Index < 0 && SelectedListingItem.JumpTarget > ImageBase && Importer.mIsCodeRVA(pHelper, (uint)(SelectedListingItem.JumpTarget - ImageBase)))
+			{
+				DisplayStartingAddress = SelectedListingItem.JumpTarget;
+				SectionDisassembly = false;
+				Text = "Disassembly at 0x" + DisplayStartingAddress.ToString("X16");
+				DisplayAnalysis();
+				SearchDisassemblyListing(DisplayStartingAddress, &Index);
+			}
+			if (Index >= 0)
+			{
+				DisassemblyListBox.SelectedIndex = Index;
+				DisassemblyListBox.TopIndex = Index;
+			}
 		}
 
 		private void DisassemblyLocateStartingAddressMenuItem_Click(object sender, System.EventArgs e)
 		{
-			throw new NotImplementedException();
+			int Index;
+
+			SearchDisassemblyListing(DisplayStartingAddress, &Index);
+			if (Index >= 0)
+			{
+				DisassemblyListBox.SelectedIndex = Index;
+				DisassemblyListBox.TopIndex = Index;
+			}
 		}
 
 		private void LocalSymbolsListBox_DoubleClick(object sender, System.EventArgs e)
 		{
-			throw new NotImplementedException();
+			int Index;
+
+			if (LocalSymbolsListBox.SelectedIndex < 0)
+			{
+				return;
+			}
+
+			// The instruction that names the symbol
+			SearchDisassemblyListing(((LocalSymbolItem)LocalSymbolList[LocalSymbolsListBox.SelectedIndex]).InstructionAddress, &Index);
+			if (Index >= 0)
+			{
+				DisassemblyListBox.SelectedIndex = Index;
+				DisassemblyListBox.TopIndex = Index;
+			}
 		}
 
 		private void Disassembly_Shown(object sender, EventArgs e)

@@ -47,14 +47,45 @@ namespace PEBrowse64
 
         #region Form events
         /// <summary>
-        /// Size is applied on Shown rather than in the constructor so the saved settings override
-        /// the designer's default client size.
+        /// One node for each function the helper finds, by address and name; the node's Tag is the
+        /// function's RVA.
         /// </summary>
         private unsafe void Functions_Load(object sender, EventArgs e)
         {
-        	throw new NotImplementedException();
+            uint i;
+            uint Count = 0;
+            ulong* pFunctions = null;
+            TreeNode FunctionNode = null;
+            String SymbolName = null;
+            String Address = null;
+
+            FunctionsTreeView.Font = new Font(pSettings.DisplayFontName, pSettings.DisplayFontSize);
+            Cursor.Current = Cursors.WaitCursor;
+
+            ulong FunctionsCount = Importer.mFunctionsCount(pHelper);
+            pFunctions = (ulong*)Importer.@new(FunctionsCount * sizeof(ulong) + 1);
+            Importer.mGetFunctionsArray(pHelper, pFunctions, (uint)FunctionsCount, &Count);
+
+            FunctionsTreeView.BeginUpdate();
+            for (i = 0; i < Count; i++)
+            {
+                SymbolName = pSymbols.SymbolNameAtAddress((long)(pFunctions[i] + pSymbols.ImageBase));
+                Address = pSettings.UseRVAs ? "0x" + pFunctions[i].ToString("X8") : "0x" + (pFunctions[i] + pSymbols.ImageBase).ToString("X16");
+
+                FunctionNode = new TreeNode(SymbolName.Length > 0 ? Address + "  " + SymbolName : Address);
+                FunctionNode.Tag = pFunctions[i];
+                FunctionsTreeView.Nodes.Add(FunctionNode);
+            }
+            FunctionsTreeView.EndUpdate();
+
+            Importer.delete(pFunctions);
+            Cursor.Current = Cursors.Default;
         }
 
+        /// <summary>
+        /// Size is applied on Shown rather than in the constructor so the saved settings override
+        /// the designer's default client size.
+        /// </summary>
         private void Functions_Shown(object sender, EventArgs e)
         {
             // Set dialog window size.
