@@ -56,6 +56,8 @@ internal partial class Module1
 		formatter.Options.HexSuffix = null;
 		formatter.Options.UppercaseHex = true;
 		formatter.Options.SpaceAfterOperandSeparator = true;
+		formatter.Options.BranchLeadingZeros = false;
+		formatter.Options.ShowBranchSize = false;
 		return formatter;
 	}
 

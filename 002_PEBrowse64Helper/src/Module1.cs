@@ -308,6 +308,7 @@ internal partial class Module1
 		{
 			pDisassembly->SourceRegister = RegisterMask(instruction.Op1Register);
 		}
+		pDisassembly->RegistersUsed |= pDisassembly->TargetRegister | pDisassembly->SourceRegister;
 		for (int i = 0; i < instruction.OpCount; i++)
 		{
 			OpKind kind = instruction.GetOpKind(i);
