@@ -309,7 +309,117 @@ internal unsafe partial class Module1
 	/// </summary>
 	public static int IlDisassemble(uint* offset, uint* codeSize, byte* code, char* text, uint* opcode, uint* operand, uint* operandSize, uint* instructionSize, uint* flags)
 	{
-		throw new NotImplementedException();
+		// Decodes the instruction at offset and moves offset past it. text gets the mnemonic and
+		// the operand (branches as IL_ offsets, tokens in hex); flags the operand's kind. Returns
+		// the instruction type (1 branch, 2 call, 3 return, 0 any other), -1 past the code.
+		byte* p = code + *offset;
+		string Name = null;
+		string Operand = "";
+		IlOperand Kind = IlOperand.None;
+		uint Start = *offset;
+		uint Size = 1u;
+
+		if (*offset >= *codeSize)
+		{
+			return -1;
+		}
+		*opcode = p[0];
+		if (p[0] == 0xFE)
+		{
+			*opcode = 0xFE00u | p[1];
+			Size = 2u;
+			Name = p[1] < IlTwoByteOpCodes.Length ? IlTwoByteOpCodes[p[1]] : null;
+		}
+		else if (p[0] < IlOneByteOpCodes.Length)
+		{
+			Name = IlOneByteOpCodes[p[0]];
+		}
+		if (Name == null)
+		{
+			Name = "unused 0x" + (*opcode).ToString("X2");
+		}
+		IlOperands.TryGetValue(*opcode, out Kind);
+		p += Size;
+		*operand = 0u;
+		*operandSize = 0u;
+
+		switch (Kind)
+		{
+			case IlOperand.Int8:
+				*operand = (uint)(sbyte)p[0];
+				Operand = ((sbyte)p[0]).ToString();
+				*operandSize = 1u;
+				break;
+			case IlOperand.Var8:
+				*operand = p[0];
+				Operand = p[0].ToString();
+				*operandSize = 1u;
+				break;
+			case IlOperand.Var16:
+				*operand = *(ushort*)p;
+				Operand = (*(ushort*)p).ToString();
+				*operandSize = 2u;
+				break;
+			case IlOperand.Int32:
+				*operand = *(uint*)p;
+				Operand = (*(int*)p).ToString();
+				*operandSize = 4u;
+				break;
+			case IlOperand.Int64:
+				*operand = *(uint*)p;
+				Operand = (*(long*)p).ToString();
+				*operandSize = 8u;
+				break;
+			case IlOperand.Float32:
+				Operand = (*(float*)p).ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+				*operandSize = 4u;
+				break;
+			case IlOperand.Float64:
+				Operand = (*(double*)p).ToString("R", System.Globalization.CultureInfo.InvariantCulture);
+				*operandSize = 8u;
+				break;
+			case IlOperand.Branch8:
+				*operand = (uint)(Start + Size + 1 + (sbyte)p[0]);
+				Operand = "IL_" + (*operand).ToString("x4");
+				*operandSize = 1u;
+				break;
+			case IlOperand.Branch32:
+				*operand = (uint)(Start + Size + 4 + *(int*)p);
+				Operand = "IL_" + (*operand).ToString("x4");
+				*operandSize = 4u;
+				break;
+			case IlOperand.Token:
+				*operand = *(uint*)p;
+				Operand = "0x" + (*operand).ToString("X8");
+				*operandSize = 4u;
+				break;
+			case IlOperand.Switch:
+				// The count, then an offset for each case from the end of the instruction
+				uint Count = *(uint*)p;
+				uint Next = Start + Size + 4u + 4u * Count;
+				string[] Targets = new string[Count];
+				for (uint i = 0; i < Count; i++)
+				{
+					Targets[i] = "IL_" + ((uint)(Next + ((int*)(p + 4))[i])).ToString("x4");
+				}
+				*operand = Count;
+				Operand = "(" + string.Join(", ", Targets) + ")";
+				*operandSize = 4u + 4u * Count;
+				break;
+		}
+
+		Size += *operandSize;
+		*instructionSize = Size;
+		*flags = (uint)Kind;
+		*offset += Size;
+
+		string Text = Operand.Length > 0 ? Name + " " + Operand : Name;
+		for (int i = 0; i < Text.Length; i++)
+		{
+			*text++ = Text[i];
+		}
+		*text = '\0';
+		return (int)IlInstructionType(*opcode);
 	}
 
 	/// <summary>
@@ -319,7 +429,33 @@ internal unsafe partial class Module1
 	/// </summary>
 	public static int GetMethodHeaderInfo(void* header, uint* flags, uint* headerSize, uint* maxStack, uint* codeSize, uint* localVarSignatureToken, uint* extraSections)
 	{
-		throw new NotImplementedException();
+		// ECMA-335 II.25.4: a tiny header is one byte (type 2, the code size in the upper six
+		// bits); a fat one (type 3) holds 12 bits of flags and its size in dwords, then MaxStack,
+		// CodeSize and LocalVarSigTok. Returns 1 for tiny, 2 for fat, 0 for neither.
+		byte* p = (byte*)header;
+
+		*localVarSignatureToken = 0u;
+		*extraSections = 0u;
+		switch (p[0] & 3)
+		{
+			case 2:
+				*flags = 2u;
+				*headerSize = 1u;
+				*maxStack = 8u;
+				*codeSize = (uint)(p[0] >> 2);
+				return 1;
+			case 3:
+				*flags = *(ushort*)p & 0x0FFFu;
+				*headerSize = (uint)(*(ushort*)p >> 12) * 4u;
+				*maxStack = *(ushort*)(p + 2);
+				*codeSize = *(uint*)(p + 4);
+				*localVarSignatureToken = *(uint*)(p + 8);
+				// CorILMethod_MoreSects
+				*extraSections = *flags & 8u;
+				return 2;
+			default:
+				return 0;
+		}
 	}
 
 	/// <summary>

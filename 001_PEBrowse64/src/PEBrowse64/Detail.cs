@@ -594,7 +594,24 @@ namespace PEBrowse64
 
 		private unsafe void DisplayComDescriptorDirectory()
 		{
-			throw new NotImplementedException();
+			int i;
+			// IMAGE_COR20_HEADER: cb, the runtime version, the metadata, flags, the entry point token,
+			// then the directories of resources, strong name, code manager, vtable fixups, export
+			// address table jumps and managed native header
+			byte* pHeader = DirectoryAt(Constants.DataComDescriptorDirectory);
+			string[] Directories = { "Resources", "StrongNameSignature", "CodeManagerTable", "VTableFixups", "ExportAddressTableJumps", "ManagedNativeHeader" };
+			uint EntryPointToken = *(uint*)(pHeader + 20);
+
+			AddField("cb", *(uint*)pHeader);
+			AddField("MajorRuntimeVersion", *(ushort*)(pHeader + 4));
+			AddField("MinorRuntimeVersion", *(ushort*)(pHeader + 6));
+			DetailListBox.Items.Add("MetaData: " + FormatAddress(*(uint*)(pHeader + 8)) + ", Size: 0x" + (*(uint*)(pHeader + 12)).ToString("X"));
+			AddField("Flags", *(uint*)(pHeader + 16));
+			DetailListBox.Items.Add("EntryPointToken: 0x" + EntryPointToken.ToString("X8") + " " + pDotNET.GetDotNETTokenName(pHelper, EntryPointToken));
+			for (i = 0; i < Directories.Length; i++)
+			{
+				DetailListBox.Items.Add(Directories[i] + ": 0x" + (*(uint*)(pHeader + 24 + 8 * i)).ToString("X8") + ", Size: 0x" + (*(uint*)(pHeader + 28 + 8 * i)).ToString("X"));
+			}
 		}
 
 		private unsafe void DisplayDebugDirectoryDetail()
@@ -625,7 +642,47 @@ namespace PEBrowse64
 
 		private unsafe void DisplayDotNETMetaData()
 		{
-			throw new NotImplementedException();
+			uint Token = (uint)((NodeData)this.Node.Tag).NodeHelper;
+			uint Table = Token >> 24;
+			ulong TableMask = 1uL << (int)Table;
+			DotNET.MetaDataColumn[] Columns = null;
+
+			switch (Table)
+			{
+				case 0x2A:
+					DotNETGenericParamDetails(Token);
+					return;
+				case 0x2B:
+					DotNETMethodSpecDetails(Token);
+					return;
+				case 0x2C:
+					DotNETGenericParamConstraintDetails(Token);
+					return;
+			}
+			if (!DotNET.MetaDataSchema.TryGetValue(Table, out Columns))
+			{
+				DotNETNameDetails(Token);
+				return;
+			}
+
+			// Each column with its value: names from the string heap, tokens with their names
+			DetailListBox.Items.Add("Token: 0x" + Token.ToString("X8") + " (" + DotNET.TableNames[Table] + ")");
+			foreach (DotNET.MetaDataColumn Column in Columns)
+			{
+				uint Value = pDotNET.GetColumn(pHelper, TableMask, Token, Column.Name);
+				uint ColumnToken = pDotNET.GetColumnToken(Column, Value);
+				string Line = Column.Name + ": 0x" + Value.ToString("X");
+
+				if (Column.Kind == DotNET.ColumnKind.String)
+				{
+					Line = Line + " \"" + pDotNET.GetHeapString(pHelper, Value) + "\"";
+				}
+				else if (ColumnToken != 0)
+				{
+					Line = Line + " -> 0x" + ColumnToken.ToString("X8") + " " + pDotNET.GetDotNETTokenName(pHelper, 1uL << (int)(ColumnToken >> 24), ColumnToken);
+				}
+				DetailListBox.Items.Add(Line);
+			}
 		}
 
 		private void Detail_Load(object sender, EventArgs e)

@@ -620,9 +620,9 @@ namespace PEBrowse64
 		public bool LargeTypeOrMethodToken()
 		{
 			bool result;
-			if (this.TypeDefCount <= 16383u)
+			if (this.TypeDefCount <= 32767u)
 			{
-				result = (this.MethodCount > 16383u);
+				result = (this.MethodCount > 32767u);
 			}
 			else
 			{
@@ -1068,12 +1068,424 @@ namespace PEBrowse64
 
 		private unsafe uint AdvanceToNextRecord(ulong TableMask, ref byte* p)
 		{
-			throw new NotImplementedException();
+			uint RecordSize = 0u;
+			MetaDataColumn[] Columns = null;
+
+			if (MetaDataSchema.TryGetValue(TableNumber(TableMask), out Columns))
+			{
+				foreach (MetaDataColumn Column in Columns)
+				{
+					RecordSize += this.ColumnSize(Column);
+				}
+			}
+			p += RecordSize;
+			return RecordSize;
 		}
 
 		public unsafe string GetDotNETTokenName(void* pHelper, ulong TableMask, uint Token)
 		{
-			throw new NotImplementedException();
+			byte* pRecord = null;
+
+			// A string of the user string heap
+			if ((Token & 4278190080u) == 1879048192u)
+			{
+				return "\"" + this.GetUserString(pHelper, Token & 16777215u) + "\"";
+			}
+
+			pRecord = this.GetRecord(pHelper, TableMask, Token);
+			if (pRecord == null)
+			{
+				return "";
+			}
+			switch (TableMask)
+			{
+			case 2uL:
+			case 4uL:
+			case 549755813888uL:
+				// Types by namespace and name
+				string Namespace = this.GetHeapString(pHelper, this.GetColumn(pHelper, TableMask, Token, "TypeNamespace"));
+				string Name = this.GetHeapString(pHelper, this.GetColumn(pHelper, TableMask, Token, "TypeName"));
+				return Namespace.Length > 0 ? Namespace + "." + Name : Name;
+			case 1024uL:
+				return this.GetMemberRefParentName(pHelper, this.GetColumn(pHelper, TableMask, Token, "Class")) + "::" + this.GetHeapString(pHelper, this.GetColumn(pHelper, TableMask, Token, "Name"));
+			case 268435456uL:
+				return this.GetHeapString(pHelper, this.GetColumn(pHelper, TableMask, Token, "ImportName"));
+			default:
+				MetaDataColumn[] Columns = null;
+				if (MetaDataSchema.TryGetValue(TableNumber(TableMask), out Columns) && Array.Exists(Columns, Column => Column.Name == "Name"))
+				{
+					return this.GetHeapString(pHelper, this.GetColumn(pHelper, TableMask, Token, "Name"));
+				}
+				return "";
+			}
+		}
+
+		//-------------------------------------------------------------------
+		// Reading the image's own metadata (ECMA-335 Partition II)
+		//-------------------------------------------------------------------
+
+		// What a column of a metadata table holds, and so how wide it is
+		public enum ColumnKind
+		{
+			Fixed2, Fixed4, String, Guid, Blob, RID,
+			TypeDefOrRef, HasConstant, HasCustomAttribute, HasFieldMarshal, HasDeclSecurity, MemberRefParent,
+			HasSemantics, MethodDefOrRef, MemberForwarded, Implementation, CustomAttributeType, ResolutionScope, TypeOrMethodDef
+		}
+
+		public class MetaDataColumn
+		{
+			public string Name;
+			public ColumnKind Kind;
+			// The table number a RID column points into
+			public uint Table;
+
+			public MetaDataColumn(string Name, ColumnKind Kind, uint Table)
+			{
+				this.Name = Name;
+				this.Kind = Kind;
+				this.Table = Table;
+			}
+		}
+
+		private static MetaDataColumn C(string Name, ColumnKind Kind)
+		{
+			return new MetaDataColumn(Name, Kind, 0u);
+		}
+
+		private static MetaDataColumn R(string Name, uint Table)
+		{
+			return new MetaDataColumn(Name, ColumnKind.RID, Table);
+		}
+
+		// The tables' names and columns by table number
+		public static readonly string[] TableNames = { "Module", "TypeRef", "TypeDef", "FieldPtr", "Field", "MethodPtr", "MethodDef", "ParamPtr", "Param", "InterfaceImpl", "MemberRef", "Constant", "CustomAttribute", "FieldMarshal", "DeclSecurity", "ClassLayout", "FieldLayout", "StandAloneSig", "EventMap", "EventPtr", "Event", "PropertyMap", "PropertyPtr", "Property", "MethodSemantics", "MethodImpl", "ModuleRef", "TypeSpec", "ImplMap", "FieldRVA", "ENCLog", "ENCMap", "Assembly", "AssemblyProcessor", "AssemblyOS", "AssemblyRef", "AssemblyRefProcessor", "AssemblyRefOS", "File", "ExportedType", "ManifestResource", "NestedClass", "GenericParam", "MethodSpec", "GenericParamConstraint" };
+
+		public static readonly System.Collections.Generic.Dictionary<uint, MetaDataColumn[]> MetaDataSchema = new System.Collections.Generic.Dictionary<uint, MetaDataColumn[]>
+		{
+			{ 0x00, new[] { C("Generation", ColumnKind.Fixed2), C("Name", ColumnKind.String), C("Mvid", ColumnKind.Guid), C("EncId", ColumnKind.Guid), C("EncBaseId", ColumnKind.Guid) } },
+			{ 0x01, new[] { C("ResolutionScope", ColumnKind.ResolutionScope), C("TypeName", ColumnKind.String), C("TypeNamespace", ColumnKind.String) } },
+			{ 0x02, new[] { C("Flags", ColumnKind.Fixed4), C("TypeName", ColumnKind.String), C("TypeNamespace", ColumnKind.String), C("Extends", ColumnKind.TypeDefOrRef), R("FieldList", 0x04), R("MethodList", 0x06) } },
+			{ 0x03, new[] { R("Field", 0x04) } },
+			{ 0x04, new[] { C("Flags", ColumnKind.Fixed2), C("Name", ColumnKind.String), C("Signature", ColumnKind.Blob) } },
+			{ 0x05, new[] { R("Method", 0x06) } },
+			{ 0x06, new[] { C("RVA", ColumnKind.Fixed4), C("ImplFlags", ColumnKind.Fixed2), C("Flags", ColumnKind.Fixed2), C("Name", ColumnKind.String), C("Signature", ColumnKind.Blob), R("ParamList", 0x08) } },
+			{ 0x07, new[] { R("Param", 0x08) } },
+			{ 0x08, new[] { C("Flags", ColumnKind.Fixed2), C("Sequence", ColumnKind.Fixed2), C("Name", ColumnKind.String) } },
+			{ 0x09, new[] { R("Class", 0x02), C("Interface", ColumnKind.TypeDefOrRef) } },
+			{ 0x0A, new[] { C("Class", ColumnKind.MemberRefParent), C("Name", ColumnKind.String), C("Signature", ColumnKind.Blob) } },
+			{ 0x0B, new[] { C("Type", ColumnKind.Fixed2), C("Parent", ColumnKind.HasConstant), C("Value", ColumnKind.Blob) } },
+			{ 0x0C, new[] { C("Parent", ColumnKind.HasCustomAttribute), C("Type", ColumnKind.CustomAttributeType), C("Value", ColumnKind.Blob) } },
+			{ 0x0D, new[] { C("Parent", ColumnKind.HasFieldMarshal), C("NativeType", ColumnKind.Blob) } },
+			{ 0x0E, new[] { C("Action", ColumnKind.Fixed2), C("Parent", ColumnKind.HasDeclSecurity), C("PermissionSet", ColumnKind.Blob) } },
+			{ 0x0F, new[] { C("PackingSize", ColumnKind.Fixed2), C("ClassSize", ColumnKind.Fixed4), R("Parent", 0x02) } },
+			{ 0x10, new[] { C("Offset", ColumnKind.Fixed4), R("Field", 0x04) } },
+			{ 0x11, new[] { C("Signature", ColumnKind.Blob) } },
+			{ 0x12, new[] { R("Parent", 0x02), R("EventList", 0x14) } },
+			{ 0x13, new[] { R("Event", 0x14) } },
+			{ 0x14, new[] { C("EventFlags", ColumnKind.Fixed2), C("Name", ColumnKind.String), C("EventType", ColumnKind.TypeDefOrRef) } },
+			{ 0x15, new[] { R("Parent", 0x02), R("PropertyList", 0x17) } },
+			{ 0x16, new[] { R("Property", 0x17) } },
+			{ 0x17, new[] { C("Flags", ColumnKind.Fixed2), C("Name", ColumnKind.String), C("Type", ColumnKind.Blob) } },
+			{ 0x18, new[] { C("Semantics", ColumnKind.Fixed2), R("Method", 0x06), C("Association", ColumnKind.HasSemantics) } },
+			{ 0x19, new[] { R("Class", 0x02), C("MethodBody", ColumnKind.MethodDefOrRef), C("MethodDeclaration", ColumnKind.MethodDefOrRef) } },
+			{ 0x1A, new[] { C("Name", ColumnKind.String) } },
+			{ 0x1B, new[] { C("Signature", ColumnKind.Blob) } },
+			{ 0x1C, new[] { C("MappingFlags", ColumnKind.Fixed2), C("MemberForwarded", ColumnKind.MemberForwarded), C("ImportName", ColumnKind.String), R("ImportScope", 0x1A) } },
+			{ 0x1D, new[] { C("RVA", ColumnKind.Fixed4), R("Field", 0x04) } },
+			{ 0x1E, new[] { C("Token", ColumnKind.Fixed4), C("FuncCode", ColumnKind.Fixed4) } },
+			{ 0x1F, new[] { C("Token", ColumnKind.Fixed4) } },
+			{ 0x20, new[] { C("HashAlgId", ColumnKind.Fixed4), C("MajorVersion", ColumnKind.Fixed2), C("MinorVersion", ColumnKind.Fixed2), C("BuildNumber", ColumnKind.Fixed2), C("RevisionNumber", ColumnKind.Fixed2), C("Flags", ColumnKind.Fixed4), C("PublicKey", ColumnKind.Blob), C("Name", ColumnKind.String), C("Culture", ColumnKind.String) } },
+			{ 0x21, new[] { C("Processor", ColumnKind.Fixed4) } },
+			{ 0x22, new[] { C("OSPlatformID", ColumnKind.Fixed4), C("OSMajorVersion", ColumnKind.Fixed4), C("OSMinorVersion", ColumnKind.Fixed4) } },
+			{ 0x23, new[] { C("MajorVersion", ColumnKind.Fixed2), C("MinorVersion", ColumnKind.Fixed2), C("BuildNumber", ColumnKind.Fixed2), C("RevisionNumber", ColumnKind.Fixed2), C("Flags", ColumnKind.Fixed4), C("PublicKeyOrToken", ColumnKind.Blob), C("Name", ColumnKind.String), C("Culture", ColumnKind.String), C("HashValue", ColumnKind.Blob) } },
+			{ 0x24, new[] { C("Processor", ColumnKind.Fixed4), R("AssemblyRef", 0x23) } },
+			{ 0x25, new[] { C("OSPlatformId", ColumnKind.Fixed4), C("OSMajorVersion", ColumnKind.Fixed4), C("OSMinorVersion", ColumnKind.Fixed4), R("AssemblyRef", 0x23) } },
+			{ 0x26, new[] { C("Flags", ColumnKind.Fixed4), C("Name", ColumnKind.String), C("HashValue", ColumnKind.Blob) } },
+			{ 0x27, new[] { C("Flags", ColumnKind.Fixed4), C("TypeDefId", ColumnKind.Fixed4), C("TypeName", ColumnKind.String), C("TypeNamespace", ColumnKind.String), C("Implementation", ColumnKind.Implementation) } },
+			{ 0x28, new[] { C("Offset", ColumnKind.Fixed4), C("Flags", ColumnKind.Fixed4), C("Name", ColumnKind.String), C("Implementation", ColumnKind.Implementation) } },
+			{ 0x29, new[] { R("NestedClass", 0x02), R("EnclosingClass", 0x02) } },
+			{ 0x2A, new[] { C("Number", ColumnKind.Fixed2), C("Flags", ColumnKind.Fixed2), C("Owner", ColumnKind.TypeOrMethodDef), C("Name", ColumnKind.String) } },
+			{ 0x2B, new[] { C("Method", ColumnKind.MethodDefOrRef), C("Instantiation", ColumnKind.Blob) } },
+			{ 0x2C, new[] { R("Owner", 0x2A), C("Constraint", ColumnKind.TypeDefOrRef) } },
+		};
+
+		// The tables a coded index can point into, by tag; -1 where a tag is unused
+		private static readonly System.Collections.Generic.Dictionary<ColumnKind, int[]> CodedIndexTables = new System.Collections.Generic.Dictionary<ColumnKind, int[]>
+		{
+			{ ColumnKind.TypeDefOrRef, new[] { 0x02, 0x01, 0x1B } },
+			{ ColumnKind.HasConstant, new[] { 0x04, 0x08, 0x17 } },
+			{ ColumnKind.HasCustomAttribute, new[] { 0x06, 0x04, 0x01, 0x02, 0x08, 0x09, 0x0A, 0x00, 0x0E, 0x17, 0x14, 0x11, 0x1A, 0x1B, 0x20, 0x23, 0x26, 0x27, 0x28, 0x2A, 0x2C, 0x2B } },
+			{ ColumnKind.HasFieldMarshal, new[] { 0x04, 0x08 } },
+			{ ColumnKind.HasDeclSecurity, new[] { 0x02, 0x06, 0x20 } },
+			{ ColumnKind.MemberRefParent, new[] { 0x02, 0x01, 0x1A, 0x06, 0x1B } },
+			{ ColumnKind.HasSemantics, new[] { 0x14, 0x17 } },
+			{ ColumnKind.MethodDefOrRef, new[] { 0x06, 0x0A } },
+			{ ColumnKind.MemberForwarded, new[] { 0x04, 0x06 } },
+			{ ColumnKind.Implementation, new[] { 0x26, 0x23, 0x27 } },
+			{ ColumnKind.CustomAttributeType, new[] { -1, -1, 0x06, 0x0A, -1 } },
+			{ ColumnKind.ResolutionScope, new[] { 0x00, 0x1A, 0x23, 0x01 } },
+			{ ColumnKind.TypeOrMethodDef, new[] { 0x02, 0x06 } },
+		};
+
+		public static uint TableNumber(ulong TableMask)
+		{
+			uint Number = 0u;
+			while (TableMask > 1uL)
+			{
+				TableMask >>= 1;
+				Number++;
+			}
+			return Number;
+		}
+
+		private uint ColumnSize(MetaDataColumn Column)
+		{
+			switch (Column.Kind)
+			{
+			case ColumnKind.Fixed2:
+				return 2u;
+			case ColumnKind.Fixed4:
+				return 4u;
+			case ColumnKind.String:
+				return this.bLargeStringOffset ? 4u : 2u;
+			case ColumnKind.Guid:
+				return this.bLargeGUIDOffset ? 4u : 2u;
+			case ColumnKind.Blob:
+				return this.bLargeBlobOffset ? 4u : 2u;
+			case ColumnKind.RID:
+				return this.LargeRID(1uL << (int)Column.Table) ? 4u : 2u;
+			case ColumnKind.TypeDefOrRef:
+				return this.LargeTypeDefOrRefToken() ? 4u : 2u;
+			case ColumnKind.HasConstant:
+				return this.LargeHasConstantToken() ? 4u : 2u;
+			case ColumnKind.HasCustomAttribute:
+				return this.LargeHasCustomAttributeToken() ? 4u : 2u;
+			case ColumnKind.HasFieldMarshal:
+				return this.LargeHasFieldMarshalToken() ? 4u : 2u;
+			case ColumnKind.HasDeclSecurity:
+				return this.LargeHasDeclSecurityToken() ? 4u : 2u;
+			case ColumnKind.MemberRefParent:
+				return this.LargeMemberRefParentToken() ? 4u : 2u;
+			case ColumnKind.HasSemantics:
+				return this.LargeHasSemanticsToken() ? 4u : 2u;
+			case ColumnKind.MethodDefOrRef:
+				return this.LargeMethodDefOrRefToken() ? 4u : 2u;
+			case ColumnKind.MemberForwarded:
+				return this.LargeMemberForwardedToken() ? 4u : 2u;
+			case ColumnKind.Implementation:
+				return this.LargeImplementationToken() ? 4u : 2u;
+			case ColumnKind.CustomAttributeType:
+				return this.LargeCustomAttributeTypeToken() ? 4u : 2u;
+			case ColumnKind.ResolutionScope:
+				return this.LargeResolutionScopeToken() ? 4u : 2u;
+			default:
+				return this.LargeTypeOrMethodToken() ? 4u : 2u;
+			}
+		}
+
+		/// <summary>
+		/// Reads the CLR header, the metadata root and its streams, the tables' row counts and heap
+		/// sizes, and where each table starts; false for an image without .NET metadata.
+		/// </summary>
+		public unsafe bool ReadDotNETMetadata(void* pHelper)
+		{
+			uint i;
+			uint RecordSize = 0u;
+			byte* pClrHeader = null;
+			byte* pRoot = null;
+			byte* pStream = null;
+			byte* pData = null;
+			uint* pCount = null;
+			_METADATA_TABLE_STREAM_HEADER* pmtsh = null;
+
+			this.ResetTableCounts();
+			pClrHeader = Importer.mImageRvaToVa(pHelper, Importer.mDataDirectoryVirtualAddress(pHelper, Constants.DataComDescriptorDirectory));
+			if (!Importer.mIsDotNET(pHelper) || pClrHeader == null)
+			{
+				return false;
+			}
+
+			// The metadata root: 'BSJB', versions, the version string, flags and the stream headers
+			uint MetaDataRVA = *(uint*)(pClrHeader + 8);
+			pRoot = Importer.mImageRvaToVa(pHelper, MetaDataRVA);
+			if (pRoot == null || *(uint*)pRoot != 1112167234u)
+			{
+				return false;
+			}
+			pStream = pRoot + 16 + *(uint*)(pRoot + 12);
+			ushort Streams = *(ushort*)(pStream + 2);
+			pStream += 4;
+			for (i = 0u; i < Streams; i++)
+			{
+				string Name = new string((sbyte*)(pStream + 8));
+				ulong HeapRVA = MetaDataRVA + *(uint*)pStream;
+				switch (Name)
+				{
+				case "#~":
+				case "#-":
+					this.DotNETMetadataHeapOffset = HeapRVA;
+					break;
+				case "#Strings":
+					this.DotNETStringHeapOffset = HeapRVA;
+					break;
+				case "#US":
+					this.DotNETUserStringHeapOffset = HeapRVA;
+					break;
+				case "#Blob":
+					this.DotNETBlobHeapOffset = HeapRVA;
+					break;
+				}
+				pStream += 8 + ((Name.Length + 4) & ~3);
+			}
+
+			// The tables: heap sizes, the tables present and their row counts, then their records
+			pmtsh = (_METADATA_TABLE_STREAM_HEADER*)Importer.mImageRvaToVa(pHelper, (uint)this.DotNETMetadataHeapOffset);
+			if (this.DotNETMetadataHeapOffset == 0uL || pmtsh == null)
+			{
+				return false;
+			}
+			this.bLargeStringOffset = (pmtsh->HeapSizes & 1) != 0;
+			this.bLargeGUIDOffset = (pmtsh->HeapSizes & 2) != 0;
+			this.bLargeBlobOffset = (pmtsh->HeapSizes & 4) != 0;
+			pCount = (uint*)(pmtsh + 1);
+			for (i = 0u; i < 64u; i++)
+			{
+				if ((pmtsh->Valid & (1uL << (int)i)) != 0uL)
+				{
+					DotNET.MetaDataTableItem Item = new DotNET.MetaDataTableItem();
+					Item.TableMask = 1uL << (int)i;
+					Item.RecordCount = *pCount++;
+					this.SetRecordCount(Item.TableMask, Item.RecordCount);
+					this.DotNETMetadataTablesList.Add(Item);
+				}
+			}
+			pData = (byte*)pCount;
+			if ((pmtsh->HeapSizes & 64) != 0)
+			{
+				// Extra data after the row counts
+				pData += 4;
+			}
+			foreach (DotNET.MetaDataTableItem Item in this.DotNETMetadataTablesList)
+			{
+				uint Offset = (uint)(pData - (byte*)pmtsh);
+				this.FindNextTableOffset(pmtsh, Item.TableMask, ref pData, ref RecordSize);
+				this.UpdateMetaDataTableFields(Item.TableMask, Offset, RecordSize);
+			}
+			return true;
+		}
+
+		// The table numbers present, in order
+		public uint[] GetTableNumbers()
+		{
+			uint[] Numbers = new uint[this.DotNETMetadataTablesList.Count];
+			int i = 0;
+			foreach (DotNET.MetaDataTableItem Item in this.DotNETMetadataTablesList)
+			{
+				Numbers[i++] = TableNumber(Item.TableMask);
+			}
+			return Numbers;
+		}
+
+		// A token's record: its table's first record, then RecordSize for each RID before it
+		private unsafe byte* GetRecord(void* pHelper, ulong TableMask, uint Token)
+		{
+			uint Offset = 0u;
+			uint Count = 0u;
+			uint RID = Token & 16777215u;
+
+			if (!this.GetTableOffsetAndCount(TableMask, ref Offset, ref Count) || RID == 0u || RID > Count)
+			{
+				return null;
+			}
+			foreach (DotNET.MetaDataTableItem Item in this.DotNETMetadataTablesList)
+			{
+				if (Item.TableMask == TableMask)
+				{
+					return Importer.mImageRvaToVa(pHelper, (uint)this.DotNETMetadataHeapOffset) + Offset + (RID - 1u) * Item.RecordSize;
+				}
+			}
+			return null;
+		}
+
+		// A column of a token's record, by name
+		public unsafe uint GetColumn(void* pHelper, ulong TableMask, uint Token, string ColumnName)
+		{
+			byte* p = this.GetRecord(pHelper, TableMask, Token);
+
+			foreach (MetaDataColumn Column in MetaDataSchema[TableNumber(TableMask)])
+			{
+				uint Size = this.ColumnSize(Column);
+				if (Column.Name == ColumnName)
+				{
+					return p == null ? 0u : Size == 2u ? *(ushort*)p : *(uint*)p;
+				}
+				p += Size;
+			}
+			return 0u;
+		}
+
+		// The token a RID column or a coded index stands for; 0 for none
+		public uint GetColumnToken(MetaDataColumn Column, uint Value)
+		{
+			int[] Tables = null;
+			int TagBits = 0;
+
+			if (Column.Kind == ColumnKind.RID)
+			{
+				return Value == 0u ? 0u : (Column.Table << 24) | Value;
+			}
+			if (!CodedIndexTables.TryGetValue(Column.Kind, out Tables))
+			{
+				return 0u;
+			}
+			while ((1 << TagBits) < Tables.Length)
+			{
+				TagBits++;
+			}
+			int Tag = (int)(Value & ((1u << TagBits) - 1u));
+			uint RID = Value >> TagBits;
+			if (Tag >= Tables.Length || Tables[Tag] < 0 || RID == 0u)
+			{
+				return 0u;
+			}
+			return ((uint)Tables[Tag] << 24) | RID;
+		}
+
+		// A name of the string heap, in UTF-8
+		public unsafe string GetHeapString(void* pHelper, uint Offset)
+		{
+			byte* p = Importer.mImageRvaToVa(pHelper, (uint)this.DotNETStringHeapOffset) + Offset;
+			int Length = 0;
+
+			while (p[Length] != 0)
+			{
+				Length++;
+			}
+			return new string((sbyte*)p, 0, Length, System.Text.Encoding.UTF8);
+		}
+
+		// A string of the user string heap: its compressed length in bytes, UTF-16, a final byte
+		private unsafe string GetUserString(void* pHelper, uint Offset)
+		{
+			byte* p = Importer.mImageRvaToVa(pHelper, (uint)this.DotNETUserStringHeapOffset) + Offset;
+			uint Length;
+
+			if ((p[0] & 128) == 0)
+			{
+				Length = p[0];
+				p += 1;
+			}
+			else if ((p[0] & 64) == 0)
+			{
+				Length = ((p[0] & 63u) << 8) | p[1];
+				p += 2;
+			}
+			else
+			{
+				Length = ((p[0] & 31u) << 24) | ((uint)p[1] << 16) | ((uint)p[2] << 8) | p[3];
+				p += 4;
+			}
+			return new string((char*)p, 0, (int)(Length / 2u));
 		}
 
 		private unsafe string GetMemberRefParentName(void* pHelper, uint ClassRef)

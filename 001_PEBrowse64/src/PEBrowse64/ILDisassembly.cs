@@ -154,12 +154,89 @@ namespace PEBrowse64
         #region Form events
         private unsafe void ILDisassembly_Load(object sender, EventArgs e)
         {
-        	throw new NotImplementedException();
+            UInt32 TypeIndex = 0;
+            UInt32 TypeCount = pDotNET.GetTableRecordCount(0x00000004);
+
+            if (Node != null)
+            {
+                MethodToken = (UInt32)((NodeData)Node.Tag).NodeHelper;
+            }
+
+            // The method's type is the last one whose MethodList starts at or before it
+            for (UInt32 i = 1; i <= TypeCount; i++)
+            {
+                if (pDotNET.GetColumn(pHelper, 0x00000004, 0x02000000 | i, "MethodList") <= (MethodToken & 0x00FFFFFF))
+                {
+                    TypeIndex = i;
+                }
+            }
+            FormatFormTitle(MethodToken, 0x02000000 | TypeIndex);
+
+            ILDisassemblyListBox.Font = new Font(pSettings.DisplayFontName, pSettings.DisplayFontSize);
+            ILDisassemblyDisplayObjectCodeMenuItem.Checked = pSettings.DisplayObjCode;
+            DisplayILDisassembly();
+        }
+
+        /// <summary>
+        /// The method header, then one line per instruction: its offset, optionally its bytes, the
+        /// mnemonic and operand, and the name of the token it names.
+        /// </summary>
+        private unsafe void DisplayILDisassembly()
+        {
+            UInt32 Flags, HeaderSize, MaxStack, CodeSize, LocalVarSignatureToken, ExtraSections;
+            UInt32 Offset = 0;
+            UInt32 OpCode, Operand, OperandSize, InstructionSize, OperandKind;
+            Int32 InstructionType;
+            char* Text = stackalloc char[4096];
+            UInt32 RVA = pDotNET.GetColumn(pHelper, 0x00000040, MethodToken, "RVA");
+            StringBuilder Line = null;
+
+            ILDisassemblyListBox.BeginUpdate();
+            ILDisassemblyListBox.Items.Clear();
+            ILDisassemblyListing.Clear();
+
+            pMemory = RVA != 0 ? Importer.mImageRvaToVa(pHelper, RVA) : null;
+            if (pMemory == null || Importer.GetMethodHeaderInfo(pMemory, &Flags, &HeaderSize, &MaxStack, &CodeSize, &LocalVarSignatureToken, &ExtraSections) == 0)
+            {
+                ILDisassemblyListing.Add(AddILDisassemblyListingItem(0, 0, 0, "// No IL body."));
+                ILDisassemblyListBox.EndUpdate();
+                return;
+            }
+            ILDisassemblyListing.Add(AddILDisassemblyListingItem(0, 0, 0, "// Method begins at RVA 0x" + RVA.ToString("X") + ", code size " + CodeSize.ToString() + ", max stack " + MaxStack.ToString() + (LocalVarSignatureToken != 0 ? ", locals 0x" + LocalVarSignatureToken.ToString("X8") : "")));
+
+            byte* pCode = pMemory + HeaderSize;
+            while ((InstructionType = Importer.IlDisassemble(&Offset, &CodeSize, pCode, Text, &OpCode, &Operand, &OperandSize, &InstructionSize, &OperandKind)) >= 0)
+            {
+                UInt32 Start = Offset - InstructionSize;
+                Line = new StringBuilder("IL_" + Start.ToString("x4") + ":  ");
+                if (ILDisassemblyDisplayObjectCodeMenuItem.Checked)
+                {
+                    StringBuilder ObjectCode = new StringBuilder();
+                    for (UInt32 i = 0; i < InstructionSize && i < 8; i++)
+                    {
+                        ObjectCode.Append(pCode[Start + i].ToString("X2"));
+                    }
+                    Line.Append(ObjectCode.ToString().PadRight(18));
+                }
+                Line.Append(new String(Text));
+
+                // A token's name
+                if (OperandKind == (UInt32)Importer.IlOperand.Token)
+                {
+                    Line.Append("  ");
+                    Line.Append(pDotNET.GetDotNETTokenName(pHelper, Operand));
+                }
+                ILDisassemblyListing.Add(AddILDisassemblyListingItem((UInt16)Start, (UInt32)InstructionType, OperandKind == (UInt32)Importer.IlOperand.Token ? Operand : 0, Line.ToString()));
+            }
+
+            ILDisassemblyListBox.HorizontalExtent = HorizontalExtent;
+            ILDisassemblyListBox.EndUpdate();
         }
 
         private void ILDisassemblyDisplayObjectCodeMenuItem_Click(object sender, EventArgs e)
         {
-        	throw new NotImplementedException();
+            ILDisassemblyDisplayObjectCodeMenuItem.Checked = !ILDisassemblyDisplayObjectCodeMenuItem.Checked;
+            DisplayILDisassembly();
         }
 
         private void ILDisassembly_Shown(object sender, EventArgs e)

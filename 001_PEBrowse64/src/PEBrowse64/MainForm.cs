@@ -1053,20 +1053,107 @@ public partial class MainForm : System.Windows.Forms.Form
 
 	unsafe void BuildDotNETMethodsNode()
 	{
-		if ( !Importer.mIsDotNET( pHelper ) )
+		uint TypeIndex, MethodIndex;
+		uint First, Last, RVA;
+		NodeData ndData = null;
+		TreeNode MethodsNode = null;
+		TreeNode TypeNode = null;
+		TreeNode MethodNode = null;
+
+		if ( !Importer.mIsDotNET( pHelper ) || !pDotNET.ReadDotNETMetadata( pHelper ) )
 		{
 			return;
 		}
-		throw new NotImplementedException();
+
+		MethodsNode = CreateDotNETSubHeaderNode( ".NET Methods" );
+		MainTreeView.Nodes.Add( MethodsNode );
+
+		uint TypeCount = pDotNET.GetTableRecordCount( 4 );
+		uint MethodCount = pDotNET.GetTableRecordCount( 64 );
+
+		for ( TypeIndex = 1; TypeIndex <= TypeCount; TypeIndex ++ )
+		{
+			// A type's methods run from its MethodList up to the next type's
+
+			uint TypeToken = 0x02000000 | TypeIndex;
+			First = pDotNET.GetColumn( pHelper, 4, TypeToken, "MethodList" );
+			Last = ( TypeIndex < TypeCount ) ? pDotNET.GetColumn( pHelper, 4, TypeToken + 1, "MethodList" ) : MethodCount + 1;
+			if ( First >= Last )
+			{
+				continue;
+			}
+
+			TypeNode = CreateDotNETSubHeaderNode( pDotNET.GetDotNETTokenName( pHelper, TypeToken ) );
+			MethodsNode.Nodes.Add( TypeNode );
+
+			for ( MethodIndex = First; MethodIndex < Last && MethodIndex <= MethodCount; MethodIndex ++ )
+			{
+				// IL is shown by the IL disassembly, native code (ImplFlags code type 1) by the x64 one
+
+				uint MethodToken = 0x06000000 | MethodIndex;
+				RVA = pDotNET.GetColumn( pHelper, 64, MethodToken, "RVA" );
+				if ( ( pDotNET.GetColumn( pHelper, 64, MethodToken, "ImplFlags" ) & 3 ) == 1 )
+				{
+					ndData = new NodeData( tNodeType.ntNative, NodeData.vmDisassembly, RVA, 1 );
+				}
+				else
+				{
+					ndData = new NodeData( tNodeType.ntIL, NodeData.vmDisassembly, MethodToken, 0 );
+				}
+				if ( RVA == 0 )
+				{
+					ndData.NodeViewSet = NodeData.vmNone;
+				}
+				ndData.NodeString = TypeNode.Text + "::" + pDotNET.GetDotNETTokenName( pHelper, MethodToken );
+
+				MethodNode = new TreeNode( pDotNET.GetDotNETTokenName( pHelper, MethodToken ) );
+				MethodNode.ImageIndex = ( RVA != 0 ) ? 10 : 16;
+				MethodNode.Tag = ndData;
+				TypeNode.Nodes.Add( MethodNode );
+			}
+		}
 	}
 
 	unsafe void BuildDotNETNode()
 	{
-		if ( !Importer.mIsDotNET( pHelper ) )
+		uint i, Count, Token;
+		string Name;
+		NodeData ndData = null;
+		TreeNode MetaDataNode = null;
+		TreeNode TableNode = null;
+		TreeNode RecordNode = null;
+
+		if ( !Importer.mIsDotNET( pHelper ) || !pDotNET.ReadDotNETMetadata( pHelper ) )
 		{
 			return;
 		}
-		throw new NotImplementedException();
+
+		MetaDataNode = CreateDotNETSubHeaderNode( ".NET MetaData" );
+		MainTreeView.Nodes.Add( MetaDataNode );
+
+		// A node for each table, with a node for each of its records
+
+		foreach ( uint Table in pDotNET.GetTableNumbers() )
+		{
+			Count = pDotNET.GetTableRecordCount( 1uL << (int)Table );
+			TableNode = CreateDotNETSubHeaderNode( ( Table < DotNET.TableNames.Length ? DotNET.TableNames[ Table ] : "Table 0x" + Table.ToString( "X2" ) ) + " (" + Count.ToString() + ")" );
+			TableNode.ImageIndex = 13;
+			MetaDataNode.Nodes.Add( TableNode );
+
+			for ( i = 1; i <= Count; i ++ )
+			{
+				Token = ( Table << 24 ) | i;
+				Name = pDotNET.GetDotNETTokenName( pHelper, 1uL << (int)Table, Token );
+
+				ndData = new NodeData( tNodeType.ntDotNET, NodeData.vmDetail, Token, 0 );
+				ndData.NodeString = "0x" + Token.ToString( "X8" ) + ( Name.Length > 0 ? " " + Name : "" );
+
+				RecordNode = new TreeNode( ndData.NodeString );
+				RecordNode.ImageIndex = 11;
+				RecordNode.Tag = ndData;
+				TableNode.Nodes.Add( RecordNode );
+			}
+		}
 	}
 
 	void EncodeTreeNodePath( TreeNode Node, StringBuilder sb )
