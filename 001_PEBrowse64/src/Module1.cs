@@ -273,8 +273,18 @@ internal unsafe partial class Module1
 	/// </summary>
 	public static void mDiaUninitialize()
 	{
-		throw new NotImplementedException();
+		// The sessions' managed halves go with the data source
+		foreach (GCHandle Session in DiaSessions)
+		{
+			Session.Free();
+		}
+		DiaSessions.Clear();
+		DiaDataSource = null;
 	}
+
+	// The DIA data source between mDiaInitialize and mDiaUninitialize, and the sessions it opened
+	private static Dia.DiaSource DiaDataSource;
+	private static System.Collections.Generic.List<GCHandle> DiaSessions = new System.Collections.Generic.List<GCHandle>();
 
 	/// <summary>
 	/// Requires a prior successful mDiaInitialize call. loadAddress is the base used to turn symbol
@@ -283,12 +293,36 @@ internal unsafe partial class Module1
 	/// </summary>
 	public static void* mCreateDiaSession(char* fileName, char* searchPath, UInt64 loadAddress)
 	{
-		throw new NotImplementedException();
+		// A session over the PDB the image names; null where none is found. The CDiaSession block
+		// holds the GCHandle of the managed session in its first eight bytes.
+		Dia.DiaSession Session = null;
+		GCHandle Handle;
+		CDiaSession* pSession = null;
+
+		try
+		{
+			if (DiaDataSource == null || !DiaDataSource.loadDataForExe(new string(fileName), searchPath != null ? new string(searchPath) : null))
+			{
+				return null;
+			}
+			Session = DiaDataSource.openSession();
+		}
+		catch (System.IO.IOException)
+		{
+			return null;
+		}
+		Session.loadAddress = loadAddress;
+		Handle = GCHandle.Alloc(Session);
+		DiaSessions.Add(Handle);
+		pSession = (CDiaSession*)@new((ulong)sizeof(CDiaSession));
+		*(IntPtr*)pSession = GCHandle.ToIntPtr(Handle);
+		return pSession;
 	}
 
 	public static int mDiaInitialize()
 	{
-		throw new NotImplementedException();
+		DiaDataSource = new Dia.DiaSource();
+		return 0;
 	}
 
 	/// <summary>

@@ -1049,6 +1049,70 @@ public partial class MainForm : System.Windows.Forms.Form
 			EntryNode.Tag = ndData;
 			DebugNode.Nodes.Add( EntryNode );
 		}
+
+		BuildSymbolsNode( DebugNode );
+	}
+
+	// The symbols of the PDB that the image names, read through a DIA session
+
+	unsafe void BuildSymbolsNode( TreeNode DebugNode )
+	{
+		void* pSession = null;
+		NodeData ndData = null;
+		TreeNode SymbolsNode = null;
+		TreeNode SymbolNode = null;
+		uint IATStart = Importer.mDataDirectoryVirtualAddress( pHelper, Constants.DataIATDirectory );
+		uint IATEnd = IATStart + Importer.mDataDirectorySize( pHelper, Constants.DataIATDirectory );
+
+		if ( Importer.mDiaInitialize() != 0 )
+		{
+			return;
+		}
+		fixed ( char* pFileName = ExecutableFileName, pSearchPath = Path.GetDirectoryName( Path.GetFullPath( ExecutableFileName ) ) )
+		{
+			pSession = Importer.mCreateDiaSession( pFileName, pSearchPath, Importer.mImageBase( pHelper ) );
+		}
+		if ( pSession != null )
+		{
+			Importer.mDiaSymbolsCount( pSession, pSymbols.DiaDebugSymbolList );
+			Importer.mDestroyDiaSession( pSession );
+		}
+		Importer.mDiaUninitialize();
+
+		if ( pSymbols.DiaDebugSymbolList.Count < 1 )
+		{
+			return;
+		}
+
+		// By name, by address or by class, as the settings say
+
+		switch ( pSettings.SortSymbolsBy )
+		{
+			case 1:
+				pSymbols.SortDiaSymbolsByRVA();
+				break;
+			case 2:
+				pSymbols.SortDiaSymbolsByClassName();
+				break;
+			default:
+				pSymbols.SortDiaSymbolsByUndecoratedName();
+				break;
+		}
+
+		SymbolsNode = CreateDotNETSubHeaderNode( "Symbols" );
+		DebugNode.Nodes.Add( SymbolsNode );
+
+		foreach ( DiaSymbolItem pItem in pSymbols.DiaDebugSymbolList )
+		{
+			ndData = new NodeData( tNodeType.ntNone, NodeData.vmNone, pItem.SymbolAddress, pItem.SymbolSize );
+			ndData.NodeString = pSettings.DisplayUndecoratedName ? pItem.SymbolUndecoratedName : pItem.SymbolName;
+
+			SymbolNode = new TreeNode( ndData.NodeString );
+			SymbolNode.Tag = ndData;
+			AddCharacteristics( SymbolNode, pItem );
+			AddViewSetAndImage( pItem, ndData, SymbolNode, pHelper, pItem.SymbolAddress >= IATStart && pItem.SymbolAddress < IATEnd );
+			SymbolsNode.Nodes.Add( SymbolNode );
+		}
 	}
 
 	unsafe void BuildDotNETMethodsNode()
