@@ -17,6 +17,20 @@ internal partial class Module1
 	}
 
 	/// <summary>
+	/// The descriptor at index of the import (directory 1, five uints each) or delay-import
+	/// (directory 13, eight uints each) directory, which holds count of them; null outside.
+	/// </summary>
+	internal unsafe static uint* ImportDescriptor(CPEBrowse64Helper* helper, int directory, int size, int index, ulong count)
+	{
+		uint* descriptor = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, directory), null);
+		if (descriptor == null || index < 0 || (ulong)index >= count)
+		{
+			return null;
+		}
+		return descriptor + size * index;
+	}
+
+	/// <summary>
 	/// Fills items from an import lookup table of 64-bit thunks, up to its zero entry: an ordinal
 	/// where the high bit is set, else the RVA of a hint and a name. Returns how many it filled.
 	/// </summary>

@@ -1195,51 +1195,40 @@ internal partial class Module1
 	public unsafe static sbyte* ImportLibraryName(CPEBrowse64Helper* helper, int index)
 	{
 		// index counts from 0; Name stands at the descriptor's uint offset 3
-		uint* descriptor = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 1), null);
-		if (descriptor == null || index < 0 || (ulong)index >= ImportLibraryCount(helper))
-		{
-			return null;
-		}
-		return (sbyte*)GetPointerFromRVA(helper, descriptor[5 * index + 3], null);
+		uint* descriptor = ImportDescriptor(helper, 1, 5, index, ImportLibraryCount(helper));
+		return descriptor != null ? (sbyte*)GetPointerFromRVA(helper, descriptor[3], null) : null;
 	}
 
 	public unsafe static ulong GetImportedFunctionArray(CPEBrowse64Helper* helper, _IMPORT_ITEM* importArray, uint ArraySize, int Index, uint* sizeUsed)
 	{
 		// The lookup table (OriginalFirstThunk, else FirstThunk) names each function; its slot in
 		// the import address table (FirstThunk) is where the address goes
-		uint* descriptor = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 1), null);
+		uint* descriptor = ImportDescriptor(helper, 1, 5, Index, ImportLibraryCount(helper));
 		*sizeUsed = 0;
-		if (descriptor == null || Index < 0 || (ulong)Index >= ImportLibraryCount(helper))
+		if (descriptor == null)
 		{
 			return 0uL;
 		}
-		descriptor += 5 * Index;
 		*sizeUsed = FillImportItems(helper, (_IMPORT_ITEM*)importArray, ArraySize, descriptor[0] != 0 ? descriptor[0] : descriptor[4], descriptor[4]);
 		return *sizeUsed;
 	}
 
 	public unsafe static sbyte* DelayImportLibraryName(CPEBrowse64Helper* helper, int index)
 	{
-		uint* descriptor = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 13), null);
-		if (descriptor == null || index < 0 || (ulong)index >= DelayImportLibraryCount(helper))
-		{
-			return null;
-		}
-		descriptor += 8 * index;
-		return (sbyte*)GetPointerFromRVA(helper, DelayImportRVA(helper, descriptor, descriptor[1]), null);
+		uint* descriptor = ImportDescriptor(helper, 13, 8, index, DelayImportLibraryCount(helper));
+		return descriptor != null ? (sbyte*)GetPointerFromRVA(helper, DelayImportRVA(helper, descriptor, descriptor[1]), null) : null;
 	}
 
 	public unsafe static ulong GetDelayImportedFunctionArray(CPEBrowse64Helper* helper, _DELAYIMPORT_ITEM* delayImportArray, uint ArraySize, int Index, uint* sizeUsed)
 	{
 		// DllNameRVA, ModuleHandleRVA, ImportAddressTableRVA and ImportNameTableRVA follow the
 		// Attributes
-		uint* descriptor = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 13), null);
+		uint* descriptor = ImportDescriptor(helper, 13, 8, Index, DelayImportLibraryCount(helper));
 		*sizeUsed = 0;
-		if (descriptor == null || Index < 0 || (ulong)Index >= DelayImportLibraryCount(helper))
+		if (descriptor == null)
 		{
 			return 0uL;
 		}
-		descriptor += 8 * Index;
 		*sizeUsed = FillImportItems(helper, (_IMPORT_ITEM*)delayImportArray, ArraySize, DelayImportRVA(helper, descriptor, descriptor[4]), DelayImportRVA(helper, descriptor, descriptor[3]));
 		return *sizeUsed;
 	}

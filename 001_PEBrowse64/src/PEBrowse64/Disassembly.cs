@@ -566,8 +566,16 @@ namespace PEBrowse64
 				SectionDisassembly = false;
 				Text = "Disassembly at 0x" + DisplayStartingAddress.ToString("X16");
 				DisplayAnalysis();
-				SearchDisassemblyListing(DisplayStartingAddress, &Index);
 			}
+			SelectListingRow(SelectedListingItem.JumpTarget);
+		}
+
+		// Selects and shows the row of the instruction at Address, where the listing holds one
+		private void SelectListingRow(UInt64 Address)
+		{
+			int Index;
+
+			SearchDisassemblyListing(Address, &Index);
 			if (Index >= 0)
 			{
 				DisassemblyListBox.SelectedIndex = Index;
@@ -577,32 +585,18 @@ namespace PEBrowse64
 
 		private void DisassemblyLocateStartingAddressMenuItem_Click(object sender, System.EventArgs e)
 		{
-			int Index;
-
-			SearchDisassemblyListing(DisplayStartingAddress, &Index);
-			if (Index >= 0)
-			{
-				DisassemblyListBox.SelectedIndex = Index;
-				DisassemblyListBox.TopIndex = Index;
-			}
+			SelectListingRow(DisplayStartingAddress);
 		}
 
 		private void LocalSymbolsListBox_DoubleClick(object sender, System.EventArgs e)
 		{
-			int Index;
-
 			if (LocalSymbolsListBox.SelectedIndex < 0)
 			{
 				return;
 			}
 
 			// The instruction that names the symbol
-			SearchDisassemblyListing(((LocalSymbolItem)LocalSymbolList[LocalSymbolsListBox.SelectedIndex]).InstructionAddress, &Index);
-			if (Index >= 0)
-			{
-				DisassemblyListBox.SelectedIndex = Index;
-				DisassemblyListBox.TopIndex = Index;
-			}
+			SelectListingRow(((LocalSymbolItem)LocalSymbolList[LocalSymbolsListBox.SelectedIndex]).InstructionAddress);
 		}
 
 		private void Disassembly_Shown(object sender, EventArgs e)
