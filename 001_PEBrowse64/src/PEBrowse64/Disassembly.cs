@@ -333,9 +333,7 @@ namespace PEBrowse64
 			ulong ImageBase = Importer.mImageBase(pHelper);
 			ulong Address;
 			ulong PreviousEnd = 0;
-			ulong[] Addresses;
 			String SymbolName;
-			InstructionItem Item = null;
 
 			Cursor.Current = Cursors.WaitCursor;
 			DisassemblyListBox.BeginUpdate();
@@ -349,16 +347,16 @@ namespace PEBrowse64
 			// Analyze as the helper follows it from its entry
 			if (SectionDisassembly || !DisassemblyAnalyzeMenuItem.Checked)
 			{
-				Addresses = LinearInstructionAddresses(ImageBase);
+				LinearInstructions(ImageBase);
 			}
 			else
 			{
-				Addresses = AnalyzedInstructionAddresses();
+				AnalyzedInstructions();
 			}
 
-			foreach (ulong InstructionAddress in Addresses)
+			foreach (InstructionItem Item in InstructionList)
 			{
-				Address = InstructionAddress;
+				Address = Item.InstructionAddress;
 				if (PreviousEnd != 0 && Address != PreviousEnd)
 				{
 					DisassemblyListing.Add(AddDisassemblyListingItem(GapSeparator));
@@ -372,8 +370,6 @@ namespace PEBrowse64
 					}
 				}
 
-				Item = DisassembleInstruction(Address);
-				InstructionList.Add(Item);
 				if (Item.InstructionAddressTarget != 0 && DisassemblyEmbedSymbolsMenuItem.Checked)
 				{
 					SymbolName = pSymbols.SymbolNameAtAddress((long)Item.InstructionAddressTarget);
@@ -405,41 +401,37 @@ namespace PEBrowse64
 		}
 
 		// Consecutive instructions from the starting address, at most MaxInstructions, within its
-		// section and the code
-		private ulong[] LinearInstructionAddresses(ulong ImageBase)
+		// section and the code, into InstructionList
+		private void LinearInstructions(ulong ImageBase)
 		{
-			ArrayList Addresses = new ArrayList();
 			ulong Address = DisplayStartingAddress;
 			uint RVA = (uint)(Address - ImageBase);
 			int Index = Importer.mSectionIndexGivenVA(pHelper, RVA);
 			_IMAGE_SECTION_HEADER* pSection = Index > 0 ? Importer.mGetSectionHeader(pHelper, Index) : null;
 			ulong End = pSection != null ? ImageBase + pSection->VirtualAddress + Math.Min(pSection->VirtualSize, pSection->SizeOfRawData) : 0;
 
-			while (Addresses.Count < pSettings.MaxInstructions && Address < End && Importer.mIsCodeRVA(pHelper, (uint)(Address - ImageBase)))
+			while (InstructionList.Count < pSettings.MaxInstructions && Address < End && Importer.mIsCodeRVA(pHelper, (uint)(Address - ImageBase)))
 			{
 				InstructionItem Item = DisassembleInstruction(Address);
-				Addresses.Add(Address);
+				InstructionList.Add(Item);
 				Address += Item.InstructionSize;
 			}
-			return (ulong[])Addresses.ToArray(typeof(ulong));
 		}
 
-		// The instructions the helper finds from the starting address, in address order
-		private ulong[] AnalyzedInstructionAddresses()
+		// The instructions the helper finds from the starting address, in address order, into
+		// InstructionList
+		private void AnalyzedInstructions()
 		{
 			uint i;
 			uint Count = 0;
 			_INSTRUCTION_ITEM* pItems = (_INSTRUCTION_ITEM*)Importer.@new((ulong)pSettings.MaxInstructions * (ulong)sizeof(_INSTRUCTION_ITEM) + 1);
-			ulong[] Addresses;
 
 			Importer.mGetInstructionsForFunction(pHelper, DisplayStartingAddress, pItems, (uint)pSettings.MaxInstructions, &Count);
-			Addresses = new ulong[Count];
 			for (i = 0; i < Count; i++)
 			{
-				Addresses[i] = pItems[i].Address;
+				InstructionList.Add(DisassembleInstruction(pItems[i].Address));
 			}
 			Importer.delete(pItems);
-			return Addresses;
 		}
 
 		private InstructionItem DisassembleInstruction(ulong Address)
