@@ -9,11 +9,6 @@ namespace PEBrowse64.Tests
 {
     public class DataDirectoryTests : FormTest
     {
-        static string[] Children(MainForm form, params string[] path)
-        {
-            return Program.Node(form, path).Nodes.Cast<TreeNode>().Select(node => node.Text).ToArray();
-        }
-
         static string[] Detail(MainForm form, string directory)
         {
             return Program.Lines(Program.OpenView(form, Program.Node(form, "Optional Header", directory), "ViewDetailMenuItem_Click"), "DetailListBox");
@@ -28,7 +23,7 @@ namespace PEBrowse64.Tests
         public void ExportsNodeAndDirectory()
         {
             MainForm form = Program.Browse("sample.dll");
-            Assert.Equal(new[] { "AddNumbers", "CountDown", "ShowGreeting" }, Children(form, "Exports"));
+            Assert.Equal(new[] { "AddNumbers", "CountDown", "ShowGreeting" }, Program.Children(form, "Exports"));
             Assert.Equal(NodeData.vmMemory | NodeData.vmDisassembly, Data(form, "Exports", "AddNumbers").NodeViewSet);
             string[] memory = Program.Lines(Program.OpenView(form, Program.Node(form, "Exports", "AddNumbers"), "ViewMemoryMenuItem_Click"), "MemoryListBox");
             Assert.StartsWith("0000000000001370   8D 04 11 C3", memory[0]);
@@ -41,8 +36,8 @@ namespace PEBrowse64.Tests
         public void ImportsNodeImportAndIATDirectories()
         {
             MainForm form = Program.Browse("sample.dll");
-            Assert.Equal(new[] { "KERNEL32.dll", "msvcrt.dll", "USER32.dll", "libgcc_s_seh-1.dll" }, Children(form, "Imports"));
-            Assert.Contains("Sleep", Children(form, "Imports", "KERNEL32.dll"));
+            Assert.Equal(new[] { "KERNEL32.dll", "msvcrt.dll", "USER32.dll", "libgcc_s_seh-1.dll" }, Program.Children(form, "Imports"));
+            Assert.Contains("Sleep", Program.Children(form, "Imports", "KERNEL32.dll"));
             Assert.Equal(0x9170ul, Data(form, "Imports", "KERNEL32.dll", "Sleep").NodeHelper);
             string[] import = Detail(form, "Import");
             Assert.Contains("    FirstThunk: 0x00009148", import);
@@ -54,7 +49,7 @@ namespace PEBrowse64.Tests
         public void DelayImportsNodeAndDirectory()
         {
             MainForm form = Program.Browse("delayed.dll");
-            Assert.Equal(new[] { "MessageBeep" }, Children(form, "Delay Imports", "USER32.dll"));
+            Assert.Equal(new[] { "MessageBeep" }, Program.Children(form, "Delay Imports", "USER32.dll"));
             string[] delay = Detail(form, "Delay Import");
             Assert.Equal("USER32.dll", delay[0]);
             Assert.Contains("    Attributes: 0x00000001", delay);
@@ -65,8 +60,8 @@ namespace PEBrowse64.Tests
         public void ResourcesByTypeNameAndLanguage()
         {
             MainForm form = Program.Browse("sample.dll");
-            Assert.Equal(new[] { "String", "Version" }, Children(form, "Resources"));
-            Assert.Equal(new[] { "Language 0x0409" }, Children(form, "Resources", "Version", "1"));
+            Assert.Equal(new[] { "String", "Version" }, Program.Children(form, "Resources"));
+            Assert.Equal(new[] { "Language 0x0409" }, Program.Children(form, "Resources", "Version", "1"));
             string[] memory = Program.Lines(Program.OpenView(form, Program.Node(form, "Resources", "Version", "1", "Language 0x0409"), "ViewMemoryMenuItem_Click"), "MemoryListBox");
             // VS_VERSIONINFO: its length, the value's length and type, then the key in UTF-16
             Assert.Contains("V.S._.V.E.R.S.I.O.N.", string.Concat(memory.Take(3).Select(row => row.Substring(row.Length - 17).Replace(" ", ""))));
@@ -76,7 +71,7 @@ namespace PEBrowse64.Tests
         public void DebugNodeAndDirectory()
         {
             MainForm form = Program.Browse("delayed.dll");
-            Assert.Equal(new[] { "Debug CodeView" }, Children(form, "Debug"));
+            Assert.Equal(new[] { "Debug CodeView" }, Program.Children(form, "Debug"));
             string[] entry = Program.Lines(Program.OpenView(form, Program.Node(form, "Debug", "Debug CodeView"), "ViewDetailMenuItem_Click"), "DetailListBox");
             Assert.Contains("Type: 2", entry);
             Assert.Contains("PDB File Name: delayed.pdb", entry);

@@ -9,25 +9,20 @@ namespace PEBrowse64.Tests
 {
     public class DebugSymbolsTests : FormTest
     {
-        static string[] Children(MainForm form, params string[] path)
-        {
-            return Program.Node(form, path).Nodes.Cast<TreeNode>().Select(node => node.Text).ToArray();
-        }
-
         const string Total = "public: int __cdecl Geometry::Calculator::Total(class Shape const &, class Shape const &)";
 
         [Fact]
         public void TheDebugNodeListsThePdbSymbols()
         {
             MainForm form = Program.Browse("classes.dll");
-            string[] symbols = Children(form, "Debug", "Symbols");
+            string[] symbols = Program.Children(form, "Debug", "Symbols");
             Assert.Contains("Measure", symbols);
             Assert.Contains(Total, symbols);
             Assert.Contains("public: static int Square::Count", symbols);
             NodeData measure = (NodeData)Program.Node(form, "Debug", "Symbols", "Measure").Tag;
             Assert.Equal(0x1000ul, measure.NodeHelper);
             Assert.Equal(NodeData.vmMemory | NodeData.vmDisassembly, measure.NodeViewSet);
-            Assert.Contains("Name: ?Total@Calculator@Geometry@@QEAAHAEBVShape@@0@Z", Children(form, "Debug", "Symbols", Total));
+            Assert.Contains("Name: ?Total@Calculator@Geometry@@QEAAHAEBVShape@@0@Z", Program.Children(form, "Debug", "Symbols", Total));
         }
 
         [Fact]
@@ -58,7 +53,7 @@ namespace PEBrowse64.Tests
         public void AFileWithoutItsPdbLoadsWithoutSymbols()
         {
             MainForm form = Program.Browse("delayed.dll");
-            Assert.Equal(new[] { "Debug CodeView" }, Children(form, "Debug"));
+            Assert.Equal(new[] { "Debug CodeView" }, Program.Children(form, "Debug"));
             Assert.Empty(Program.Field<Symbols>(form, "pSymbols").DiaDebugSymbolList);
         }
 

@@ -9,11 +9,6 @@ namespace PEBrowse64.Tests
 {
     public unsafe class DotNETTests : FormTest
     {
-        static string[] Children(MainForm form, params string[] path)
-        {
-            return Program.Node(form, path).Nodes.Cast<TreeNode>().Select(node => node.Text).ToArray();
-        }
-
         static string[] Detail(MainForm form, params string[] path)
         {
             return Program.Lines(Program.OpenView(form, Program.Node(form, path), "ViewDetailMenuItem_Click"), "DetailListBox");
@@ -38,13 +33,13 @@ namespace PEBrowse64.Tests
         public void TheNodesListTypesMethodsFieldsAndMembers()
         {
             MainForm form = Program.Browse("Managed.exe");
-            Assert.Equal(new[] { "Sample.Counter", "Sample.Program" }, Children(form, ".NET Methods"));
-            Assert.Equal(new[] { "Add", "Twice", "Describe", ".ctor", ".cctor" }, Children(form, ".NET Methods", "Sample.Counter"));
-            Assert.Equal(new[] { "0x04000001 total", "0x04000002 Label" }, Children(form, ".NET MetaData", "Field (2)"));
-            string[] members = Children(form, ".NET MetaData", "MemberRef (8)");
+            Assert.Equal(new[] { "Sample.Counter", "Sample.Program" }, Program.Children(form, ".NET Methods"));
+            Assert.Equal(new[] { "Add", "Twice", "Describe", ".ctor", ".cctor" }, Program.Children(form, ".NET Methods", "Sample.Counter"));
+            Assert.Equal(new[] { "0x04000001 total", "0x04000002 Label" }, Program.Children(form, ".NET MetaData", "Field (2)"));
+            string[] members = Program.Children(form, ".NET MetaData", "MemberRef (8)");
             Assert.Contains("0x0A000007 System.Object::.ctor", members);
             Assert.Contains("0x0A000008 System.Console::WriteLine", members);
-            Assert.Contains("0x02000003 Sample.Program", Children(form, ".NET MetaData", "TypeDef (3)"));
+            Assert.Contains("0x02000003 Sample.Program", Program.Children(form, ".NET MetaData", "TypeDef (3)"));
         }
 
         [Fact]

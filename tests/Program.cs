@@ -98,6 +98,12 @@ namespace PEBrowse64.Tests
             return found;
         }
 
+        // The texts of a node's children
+        public static string[] Children(MainForm form, params string[] path)
+        {
+            return Node(form, path).Nodes.Cast<TreeNode>().Select(node => node.Text).ToArray();
+        }
+
         // Selects a node and opens a view on it with a View menu item, as a user does.
         public static Form OpenView(MainForm form, TreeNode node, string handler)
         {
