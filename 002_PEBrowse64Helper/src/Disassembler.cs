@@ -38,7 +38,6 @@ internal partial class Module1
 		public SortedDictionary<ulong, _FUNCTION_ITEM> Functions = new SortedDictionary<ulong, _FUNCTION_ITEM>();
 		public bool FunctionsScanned;
 		public int InstructionLimit;
-		public _FUNCTION_ITEM FoundFunction;
 	}
 
 	internal unsafe static HelperAnalysis Analysis(CPEBrowse64Helper* helper)

@@ -585,10 +585,9 @@ internal partial class Module1
 		return (_IMAGE_NT_HEADERS64*)(helper->m_pModule + GetDOSHeader(helper)->e_lfanew);
 	}
 
-	public unsafe static _IMAGE_NT_HEADERS* GetNtHeaders32(CPEBrowse64Helper* helper)
-	{
-		return (_IMAGE_NT_HEADERS*)(helper->m_pModule + GetDOSHeader(helper)->e_lfanew);
-	}
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _IMAGE_NT_HEADERS* GetNtHeaders32(CPEBrowse64Helper* helper);
 
 	public unsafe static _IMAGE_NT_HEADERS64* GetNtHeaders(CPEBrowse64Helper* helper)
 	{
@@ -713,10 +712,9 @@ internal partial class Module1
 		}
 	}
 
-	public unsafe static ulong DirectoryValue(CPEBrowse64Helper* helper, int index)
-	{
-		return GetDataDirectoryVirtualAddress(helper, index);
-	}
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static ulong DirectoryValue(CPEBrowse64Helper* helper, int index);
 
 	public unsafe static ulong ScanFunctions(CPEBrowse64Helper* helper)
 	{
@@ -777,13 +775,9 @@ internal partial class Module1
 		return (ulong)analysis.Functions.Count;
 	}
 
-	public unsafe static _FUNCTION_ITEM* CopyFunctionItem(_FUNCTION_ITEM* function)
-	{
-		// A copy the caller frees with delete
-		_FUNCTION_ITEM* copy = (_FUNCTION_ITEM*)@new((ulong)sizeof(_FUNCTION_ITEM));
-		*copy = *function;
-		return copy;
-	}
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _FUNCTION_ITEM* CopyFunctionItem(_FUNCTION_ITEM* function);
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public unsafe static bool IsTrackedFunction(CPEBrowse64Helper* helper, ulong address)
@@ -815,37 +809,13 @@ internal partial class Module1
 		Analysis(helper).TrackedAddresses.Add(address);
 	}
 
-	public unsafe static _FUNCTION_ITEM* FindFunction(CPEBrowse64Helper* helper, ulong address)
-	{
-		HelperAnalysis analysis = Analysis(helper);
-		if (!analysis.Functions.TryGetValue(address - GetImageBase(helper), out analysis.FoundFunction))
-		{
-			return null;
-		}
-		fixed (_FUNCTION_ITEM* found = &analysis.FoundFunction)
-		{
-			return CopyFunctionItem(found);
-		}
-	}
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _FUNCTION_ITEM* FindFunction(CPEBrowse64Helper* helper, ulong address);
 
-	public unsafe static _FUNCTION_ITEM* FindFunctionContaining(CPEBrowse64Helper* helper, ulong address)
-	{
-		// The function whose instructions reach from its entry to past address
-		HelperAnalysis analysis = Analysis(helper);
-		ulong rva = address - GetImageBase(helper);
-		foreach (_FUNCTION_ITEM function in analysis.Functions.Values)
-		{
-			if (rva >= function.EntryPoint && rva <= function.EndAddress)
-			{
-				analysis.FoundFunction = function;
-				fixed (_FUNCTION_ITEM* found = &analysis.FoundFunction)
-				{
-					return CopyFunctionItem(found);
-				}
-			}
-		}
-		return null;
-	}
+	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+	[SuppressUnmanagedCodeSecurity]
+	public unsafe extern static _FUNCTION_ITEM* FindFunctionContaining(CPEBrowse64Helper* helper, ulong address);
 
 	public unsafe static uint DisassembleInstruction(CPEBrowse64Helper* helper, _INSTRUCTION_ITEM* instruction)
 	{
