@@ -110,6 +110,19 @@ namespace PEBrowse64.Tests
         }
 
         [Fact]
+        public void ADoubleClickOnACallGoesToItsTarget()
+        {
+            MainForm form = Program.Browse("calls.dll");
+            Form view = Disassemble(form, "Exports", "Caller");
+            ListBox list = Program.Field<ListBox>(view, "DisassemblyListBox");
+            Select(view, "000013A9");
+            Assert.EndsWith("CALL            Loop", (string)list.SelectedItem);
+            // As a double click in the list raises it
+            Program.Call(list, "OnDoubleClick", EventArgs.Empty);
+            Assert.StartsWith("00001374", (string)list.SelectedItem);
+        }
+
+        [Fact]
         public void ARegisterHighlightsTheRowsThatUseIt()
         {
             MainForm form = Program.Browse("sample.dll");

@@ -652,6 +652,7 @@ namespace PEBrowse64
             this.DisassemblyListBox.TabIndex = 2;
             this.DisassemblyListBox.DrawItem += new System.Windows.Forms.DrawItemEventHandler(this.DisassemblyListBox_DrawItem);
             this.DisassemblyListBox.Click += new System.EventHandler(this.DisassemblyListBox_Click);
+            this.DisassemblyListBox.DoubleClick += new System.EventHandler(this.DisassemblyListBox_DoubleClick);
 			// 
 			// Disassembly
 			// 
