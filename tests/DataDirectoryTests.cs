@@ -33,6 +33,21 @@ namespace PEBrowse64.Tests
         }
 
         [Fact]
+        public void ExportsInTheOrderTheSettingsChoose()
+        {
+            // By name, by address, then by name again where debug symbols go by class
+            MainForm form = Program.Browse("calls.dll");
+            Assert.Equal(new[] { "Add3", "Caller", "Counter", "Loop" }, Program.Children(form, "Exports"));
+            Settings settings = Program.Field<Settings>(form, "pSettings");
+            settings.SortSymbolsBy = 1;
+            Program.Call(form, "ViewRefreshMenuItem_Click", form, EventArgs.Empty);
+            Assert.Equal(new[] { "Add3", "Loop", "Caller", "Counter" }, Program.Children(form, "Exports"));
+            settings.SortSymbolsBy = 2;
+            Program.Call(form, "ViewRefreshMenuItem_Click", form, EventArgs.Empty);
+            Assert.Equal(new[] { "Add3", "Caller", "Counter", "Loop" }, Program.Children(form, "Exports"));
+        }
+
+        [Fact]
         public void ImportsNodeImportAndIATDirectories()
         {
             MainForm form = Program.Browse("sample.dll");

@@ -23,6 +23,14 @@ namespace PEBrowse64.Tests
             Assert.Equal(0x1000ul, measure.NodeHelper);
             Assert.Equal(NodeData.vmMemory | NodeData.vmDisassembly, measure.NodeViewSet);
             Assert.Contains("Name: ?Total@Calculator@Geometry@@QEAAHAEBVShape@@0@Z", Program.Children(form, "Debug", "Symbols", Total));
+
+            // By the name shown: undecorated, else as stored
+            Assert.Equal(symbols.OrderBy(name => name, StringComparer.CurrentCulture), symbols);
+            Program.Field<Settings>(form, "pSettings").DisplayUndecoratedName = false;
+            Program.Call(form, "ViewRefreshMenuItem_Click", form, EventArgs.Empty);
+            symbols = Program.Children(form, "Debug", "Symbols");
+            Assert.Contains("?Total@Calculator@Geometry@@QEAAHAEBVShape@@0@Z", symbols);
+            Assert.Equal(symbols.OrderBy(name => name, StringComparer.CurrentCulture), symbols);
         }
 
         [Fact]

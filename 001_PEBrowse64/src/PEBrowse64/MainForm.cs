@@ -871,6 +871,7 @@ public partial class MainForm : System.Windows.Forms.Form
 
 		Importer.delete( pExports );
 		pSymbols.SortExportSymbolsByVA();
+		SortSymbolNodes( ExportsNode );
 	}
 
 	unsafe void BuildImportNode()
@@ -946,6 +947,32 @@ public partial class MainForm : System.Windows.Forms.Form
 		}
 
 		Importer.delete( pImports );
+		SortSymbolNodes( LibraryNode );
+	}
+
+	// Exports and an import library's functions in the order Tools > Configure chooses: by address
+	// (1), else by the name shown, as sorting by class (2) is for debug symbols only
+
+	void SortSymbolNodes( TreeNode ParentNode )
+	{
+		TreeNode[] SymbolNodes = new TreeNode[ ParentNode.Nodes.Count ];
+
+		ParentNode.Nodes.CopyTo( SymbolNodes, 0 );
+		Array.Sort( SymbolNodes, ( Left, Right ) =>
+		{
+			NodeData LeftData = (NodeData)Left.Tag;
+			NodeData RightData = (NodeData)Right.Tag;
+			int CompareNamesValue = String.Compare( LeftData.NodeString, RightData.NodeString );
+			int CompareAddressesValue = LeftData.NodeHelper.CompareTo( RightData.NodeHelper );
+
+			if ( pSettings.SortSymbolsBy == 1 && CompareAddressesValue != 0 )
+			{
+				return CompareAddressesValue;
+			}
+			return CompareNamesValue != 0 ? CompareNamesValue : CompareAddressesValue;
+		} );
+		ParentNode.Nodes.Clear();
+		ParentNode.Nodes.AddRange( SymbolNodes );
 	}
 
 	unsafe void BuildResourcesNode()
@@ -1095,7 +1122,14 @@ public partial class MainForm : System.Windows.Forms.Form
 				pSymbols.SortDiaSymbolsByClassName();
 				break;
 			default:
-				pSymbols.SortDiaSymbolsByUndecoratedName();
+				if ( pSettings.DisplayUndecoratedName )
+				{
+					pSymbols.SortDiaSymbolsByUndecoratedName();
+				}
+				else
+				{
+					pSymbols.SortDiaSymbolsByName();
+				}
 				break;
 		}
 
