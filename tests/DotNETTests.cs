@@ -33,13 +33,13 @@ namespace PEBrowse64.Tests
         public void TheNodesListTypesMethodsFieldsAndMembers()
         {
             MainForm form = Program.Browse("Managed.exe");
-            Assert.Equal(new[] { "Sample.Counter", "Sample.Program" }, Program.Children(form, ".NET Methods"));
+            Assert.Equal(new[] { "Sample.Counter", "Sample.Program", "Zoo.IAnimal", "Zoo.Cat", "Zoo.Keeper`1" }, Program.Children(form, ".NET Methods"));
             Assert.Equal(new[] { "Add", "Twice", "Describe", ".ctor", ".cctor" }, Program.Children(form, ".NET Methods", "Sample.Counter"));
             Assert.Equal(new[] { "0x04000001 total", "0x04000002 Label" }, Program.Children(form, ".NET MetaData", "Field (2)"));
-            string[] members = Program.Children(form, ".NET MetaData", "MemberRef (8)");
+            string[] members = Program.Children(form, ".NET MetaData", "MemberRef (20)");
             Assert.Contains("0x0A000007 System.Object::.ctor", members);
             Assert.Contains("0x0A000008 System.Console::WriteLine", members);
-            Assert.Contains("0x02000003 Sample.Program", Program.Children(form, ".NET MetaData", "TypeDef (3)"));
+            Assert.Contains("0x02000003 Sample.Program", Program.Children(form, ".NET MetaData", "TypeDef (6)"));
         }
 
         [Fact]
@@ -47,16 +47,35 @@ namespace PEBrowse64.Tests
         {
             MainForm form = Program.Browse("Managed.exe");
             Assert.Contains("EntryPointToken: 0x06000006 Main", Detail(form, "Optional Header", "CLR Header"));
-            string[] type = Detail(form, ".NET MetaData", "TypeDef (3)", "0x02000002 Sample.Counter");
+            string[] type = Detail(form, ".NET MetaData", "TypeDef (6)", "0x02000002 Sample.Counter");
             Assert.Contains("TypeName: 0x", type[2]);
             Assert.EndsWith(" \"Counter\"", type[2]);
             Assert.Contains(type, line => line.StartsWith("Extends: 0x") && line.EndsWith(" -> 0x01000006 System.Object"));
             Assert.Contains("MethodList: 0x1 -> 0x06000001 Add", type);
-            string[] method = Detail(form, ".NET MetaData", "MethodDef (6)", "0x06000003 Describe");
+            string[] method = Detail(form, ".NET MetaData", "MethodDef (11)", "0x06000003 Describe");
             Assert.Contains("RVA: 0x2073", method);
             Assert.Contains("ParamList: 0x3 -> 0x08000003 kind", method);
-            string[] member = Detail(form, ".NET MetaData", "MemberRef (8)", "0x0A000008 System.Console::WriteLine");
-            Assert.Contains(member, line => line.StartsWith("Class: 0x") && line.EndsWith(" -> 0x01000009 System.Console"));
+            string[] member = Detail(form, ".NET MetaData", "MemberRef (20)", "0x0A000008 System.Console::WriteLine");
+            Assert.Contains(member, line => line.StartsWith("Class: 0x") && line.EndsWith(" -> 0x0100000B System.Console"));
+        }
+
+        [Fact]
+        public void AGenericInstanceIsNamedFromItsSignature()
+        {
+            MainForm form = Program.Browse("Managed.exe");
+            Form view = Program.OpenView(form, Program.Node(form, ".NET Methods", "Zoo.Keeper`1", "Names"), "ViewDisassemblyMenuItem_Click");
+            string[] lines = Program.Lines(view, "ILDisassemblyListBox");
+            Assert.Contains(lines, line => line.EndsWith("callvirt 0x0A00000A  System.Collections.Generic.List`1<Zoo.IAnimal>::Add"));
+            Assert.Contains(lines, line => line.EndsWith("constrained. 0x1B000002  Enumerator<Zoo.IAnimal>"));
+            string[] member = Detail(form, ".NET MetaData", "MemberRef (20)", "0x0A00000A System.Collections.Generic.List`1<Zoo.IAnimal>::Add");
+            Assert.Contains(member, line => line.StartsWith("Class: 0x") && line.EndsWith(" -> 0x1B000001 System.Collections.Generic.List`1<Zoo.IAnimal>"));
+            // Lists of a type's and a method's type parameter, and of an array of a primitive
+            Assert.Equal(new[] {
+                "0x1B000001 System.Collections.Generic.List`1<Zoo.IAnimal>",
+                "0x1B000002 Enumerator<Zoo.IAnimal>",
+                "0x1B000003 System.Collections.Generic.List`1<!0>",
+                "0x1B000004 System.Collections.Generic.List`1<!!0>",
+                "0x1B000005 System.Collections.Generic.List`1<int32[]>" }, Program.Children(form, ".NET MetaData", "TypeSpec (5)"));
         }
 
         [Fact]

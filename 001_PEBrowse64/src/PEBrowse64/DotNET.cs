@@ -1108,6 +1108,11 @@ namespace PEBrowse64
 				return Namespace.Length > 0 ? Namespace + "." + Name : Name;
 			case 1024uL:
 				return this.GetMemberRefParentName(pHelper, this.GetColumn(pHelper, TableMask, Token, "Class")) + "::" + this.GetHeapString(pHelper, this.GetColumn(pHelper, TableMask, Token, "Name"));
+			case 134217728uL:
+				// A TypeSpec is named by its signature blob: its length, then the type
+				byte* pSignature = Importer.mImageRvaToVa(pHelper, (uint)this.DotNETBlobHeapOffset) + this.GetColumn(pHelper, TableMask, Token, "Signature");
+				GetCompressedValue(ref pSignature);
+				return this.GetSignatureTypeName(pHelper, ref pSignature);
 			case 268435456uL:
 				return this.GetHeapString(pHelper, this.GetColumn(pHelper, TableMask, Token, "ImportName"));
 			default:
@@ -1468,24 +1473,67 @@ namespace PEBrowse64
 		private unsafe string GetUserString(void* pHelper, uint Offset)
 		{
 			byte* p = Importer.mImageRvaToVa(pHelper, (uint)this.DotNETUserStringHeapOffset) + Offset;
-			uint Length;
+			uint Length = GetCompressedValue(ref p);
+
+			return new string((char*)p, 0, (int)(Length / 2u));
+		}
+
+		// A compressed unsigned integer of one, two or four bytes (ECMA-335 II.23.2), and past it
+		private static unsafe uint GetCompressedValue(ref byte* p)
+		{
+			uint Value;
 
 			if ((p[0] & 128) == 0)
 			{
-				Length = p[0];
+				Value = p[0];
 				p += 1;
 			}
 			else if ((p[0] & 64) == 0)
 			{
-				Length = ((p[0] & 63u) << 8) | p[1];
+				Value = ((p[0] & 63u) << 8) | p[1];
 				p += 2;
 			}
 			else
 			{
-				Length = ((p[0] & 31u) << 24) | ((uint)p[1] << 16) | ((uint)p[2] << 8) | p[3];
+				Value = ((p[0] & 31u) << 24) | ((uint)p[1] << 16) | ((uint)p[2] << 8) | p[3];
 				p += 4;
 			}
-			return new string((char*)p, 0, (int)(Length / 2u));
+			return Value;
+		}
+
+		// The short names of the primitive element types, by element type
+		private static readonly string[] ElementTypeNames = { "", "void", "bool", "char", "int8", "uint8", "int16", "uint16", "int32", "uint32", "int64", "uint64", "float32", "float64", "string", "", "", "", "", "", "", "", "typedref", "", "native int", "native uint", "", "", "object" };
+
+		// The type a signature holds (ECMA-335 II.23.2.12): a primitive, a class or value type, a
+		// generic instance with its arguments, a generic parameter or a single-dimensional array
+		private unsafe string GetSignatureTypeName(void* pHelper, ref byte* p)
+		{
+			byte ElementType = *p++;
+
+			switch (ElementType)
+			{
+			case 0x11:
+			case 0x12:
+				return this.GetDotNETTokenName(pHelper, this.GetColumnToken(C("Type", ColumnKind.TypeDefOrRef), GetCompressedValue(ref p)));
+			case 0x13:
+				return "!" + GetCompressedValue(ref p);
+			case 0x1E:
+				return "!!" + GetCompressedValue(ref p);
+			case 0x1D:
+				return this.GetSignatureTypeName(pHelper, ref p) + "[]";
+			case 0x15:
+				// The generic type as a class or value type, then its arguments
+				string Name = this.GetSignatureTypeName(pHelper, ref p);
+				uint Count = GetCompressedValue(ref p);
+				string[] Arguments = new string[Count];
+				for (uint i = 0u; i < Count; i++)
+				{
+					Arguments[i] = this.GetSignatureTypeName(pHelper, ref p);
+				}
+				return Name + "<" + string.Join(",", Arguments) + ">";
+			default:
+				return ElementType < ElementTypeNames.Length ? ElementTypeNames[ElementType] : "";
+			}
 		}
 
 		private unsafe string GetMemberRefParentName(void* pHelper, uint ClassRef)
@@ -1540,6 +1588,9 @@ namespace PEBrowse64
 				break;
 			case 436207616u:
 				mask = 67108864uL;
+				break;
+			case 452984832u:
+				mask = 134217728uL;
 				break;
 			case 536870912u:
 				mask = 4294967296uL;

@@ -1,5 +1,44 @@
-// A small 64-bit .NET assembly for the tests: types, fields, methods, a branch, calls and a switch.
+// A small 64-bit .NET assembly for the tests: types, fields, methods, a branch, calls and a switch,
+// and generic lists: of its own interface, of type parameters and of an array. The Zoo types stand
+// first here, so that the compiler puts them after the Sample ones.
 using System;
+using System.Collections.Generic;
+
+namespace Zoo
+{
+    public interface IAnimal
+    {
+        string Name();
+    }
+
+    public class Cat : IAnimal
+    {
+        public string Name()
+        {
+            return "cat";
+        }
+    }
+
+    public static class Keeper<T>
+    {
+        public static string Names()
+        {
+            List<IAnimal> animals = new List<IAnimal>();
+            animals.Add(new Cat());
+            string names = "";
+            foreach (IAnimal animal in animals)
+            {
+                names += animal.Name();
+            }
+            return names;
+        }
+
+        public static int Count<U>(T[] animals, U[] others)
+        {
+            return new List<T>(animals).Count + new List<U>(others).Count + new List<int[]>().Count;
+        }
+    }
+}
 
 namespace Sample
 {
