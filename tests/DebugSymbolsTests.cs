@@ -57,30 +57,32 @@ namespace PEBrowse64.Tests
             Assert.Equal("Calculator", tree.Nodes[0].Nodes[0].Text);
         }
 
-        [Fact]
-        public void AFileWithoutItsPdbLoadsWithoutSymbols()
+        // A copy of an image in a folder of its own, with a PDB of the image's PDB name beside it
+        static string Beside(string image, string pdbName, byte[] pdb)
         {
-            MainForm form = Program.Browse("delayed.dll");
-            Assert.Equal(new[] { "Debug CodeView" }, Program.Children(form, "Debug"));
-            Assert.Empty(Program.Field<Symbols>(form, "pSymbols").DiaDebugSymbolList);
+            string folder = Path.Combine(Path.GetTempPath(), "pebrowse64-" + Path.GetFileNameWithoutExtension(image));
+            Directory.CreateDirectory(folder);
+            File.Copy(Program.DataFile(image), Path.Combine(folder, image), true);
+            File.WriteAllBytes(Path.Combine(folder, pdbName), pdb);
+            return Path.Combine(folder, image);
         }
 
         [Fact]
-        public void TheMsfStreamsOfThePdb()
+        public void AMissingForeignOrCutShortPdbGivesNoSymbols()
         {
-            Dia.MsfFile pdb = new Dia.MsfFile(File.ReadAllBytes(Program.DataFile("classes.pdb")));
-            Assert.True(pdb.Valid);
-            Assert.True(pdb.StreamCount > 4);
-            // The PDB info stream: its version, signature and age, then the GUID the image's
-            // CodeView record names
-            byte[] info = pdb.Stream(1);
-            Assert.Equal(20000404u, BitConverter.ToUInt32(info, 0));
-            byte[] image = File.ReadAllBytes(Program.DataFile("classes.dll"));
-            int rsds = Enumerable.Range(0, image.Length - 4).First(i => image[i] == 'R' && image[i + 1] == 'S' && image[i + 2] == 'D' && image[i + 3] == 'S');
-            Assert.Equal(image.Skip(rsds + 4).Take(16).ToArray(), info.Skip(12).Take(16).ToArray());
-            // The DBI stream begins with its version signature, -1
-            Assert.Equal(-1, BitConverter.ToInt32(pdb.Stream(3), 0));
-            Assert.False(new Dia.MsfFile(image).Valid);
+            MainForm form = Program.Browse("delayed.dll");
+            Assert.Empty(Program.Field<Symbols>(form, "pSymbols").DiaDebugSymbolList);
+
+            // Another image's PDB under this image's PDB name: its GUID and age are not the record's
+            byte[] pdb = File.ReadAllBytes(Program.DataFile("classes.pdb"));
+            form = Program.Browse(Beside("delayed.dll", "delayed.pdb", pdb));
+            Assert.DoesNotContain("Symbols", Program.Children(form, "Debug"));
+            Assert.Empty(Program.Field<Symbols>(form, "pSymbols").DiaDebugSymbolList);
+
+            // The image's own PDB cut short: its blocks lie past its end
+            form = Program.Browse(Beside("classes.dll", "classes.pdb", pdb.Take(8192).ToArray()));
+            Assert.DoesNotContain("Symbols", Program.Children(form, "Debug"));
+            Assert.Contains("Measure", Program.Children(form, "Exports"));
         }
     }
 }

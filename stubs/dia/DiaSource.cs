@@ -1,7 +1,8 @@
 // Stand-in for the DIA SDK (Microsoft's msdia COM server), which cannot be had here. It serves the
 // calls the helper's DIA session makes: it opens the PDB that the image's CodeView debug record
-// names (beside the image or on the search path), reads its MSF streams, the DBI stream and the
-// symbol record stream, and gives the public and global symbols with their names and RVAs.
+// names (beside the image or on the search path) and takes it when its GUID and age are the
+// record's, reads its MSF streams, the DBI stream and the symbol record stream, and gives the
+// public and global symbols with their names and RVAs.
 // Parameters, locals, source lines and frame data live in the PDB's module streams, which it does
 // not read: there it reports none. Undecorated names come from llvm-undname where it is installed.
 using System;
@@ -65,11 +66,14 @@ namespace Dia
         private string pdbPath;
         private uint[] sectionAddresses;
 
-        // Finds the PDB the image names and checks that it is an MSF file
+        // Finds the PDB the image names and checks that it is a whole MSF file whose PDB info
+        // stream (its version, signature and age, then its GUID) has the record's GUID and age
         public bool loadDataForExe(string executable, string searchPath)
         {
             byte[] image = File.ReadAllBytes(executable);
-            string pdbName = CodeViewPdbName(image, out sectionAddresses);
+            Guid guid;
+            uint age;
+            string pdbName = CodeViewPdbName(image, out sectionAddresses, out guid, out age);
             if (pdbName == null)
             {
                 return false;
@@ -83,7 +87,13 @@ namespace Dia
                 }
             }
             pdbPath = candidates.Find(File.Exists);
-            return pdbPath != null && new MsfFile(File.ReadAllBytes(pdbPath)).Valid;
+            MsfFile msf = pdbPath != null ? new MsfFile(File.ReadAllBytes(pdbPath)) : null;
+            if (msf == null || !msf.Valid)
+            {
+                return false;
+            }
+            byte[] info = msf.Stream(1);
+            return GuidAt(info, 12) == guid && BitConverter.ToUInt32(info, 8) == age;
         }
 
         public DiaSession openSession()
@@ -134,8 +144,9 @@ namespace Dia
             return session;
         }
 
-        // The PDB name of the image's CodeView (RSDS) debug record, and its sections' addresses
-        private static string CodeViewPdbName(byte[] image, out uint[] sections)
+        // The PDB name, GUID and age of the image's CodeView (RSDS) debug record, and its sections'
+        // addresses
+        private static string CodeViewPdbName(byte[] image, out uint[] sections, out Guid guid, out uint age)
         {
             int ntHeaders = BitConverter.ToInt32(image, 0x3C);
             int count = BitConverter.ToUInt16(image, ntHeaders + 6);
@@ -150,17 +161,28 @@ namespace Dia
             uint debugRVA = BitConverter.ToUInt32(image, optionalHeader + 112 + 6 * 8);
             uint debugSize = BitConverter.ToUInt32(image, optionalHeader + 112 + 6 * 8 + 4);
             int debug = FileOffset(image, sectionTable, count, debugRVA);
+            guid = Guid.Empty;
+            age = 0;
             for (int entry = 0; debug >= 0 && entry < debugSize / 28; entry++)
             {
                 int record = debug + 28 * entry;
                 int data = (int)BitConverter.ToUInt32(image, record + 24);
                 if (BitConverter.ToUInt32(image, record + 12) == 2 && BitConverter.ToUInt32(image, data) == 0x53445352)
                 {
+                    guid = GuidAt(image, data + 4);
+                    age = BitConverter.ToUInt32(image, data + 20);
                     int end = Array.IndexOf(image, (byte)0, data + 24);
                     return Encoding.UTF8.GetString(image, data + 24, end - data - 24);
                 }
             }
             return null;
+        }
+
+        private static Guid GuidAt(byte[] bytes, int offset)
+        {
+            byte[] guid = new byte[16];
+            Array.Copy(bytes, offset, guid, 0, 16);
+            return new Guid(guid);
         }
 
         private static int FileOffset(byte[] image, int sectionTable, int count, uint rva)
@@ -220,7 +242,8 @@ namespace Dia
 
     /// <summary>
     /// A multi-stream file (MSF 7.00): a superblock, the directory's block map, the directory of
-    /// stream sizes and blocks, and the streams in blocks.
+    /// stream sizes and blocks, and the streams in blocks. It is not valid when it is not one, or
+    /// when it is cut short and blocks it names lie past its end.
     /// </summary>
     internal class MsfFile
     {
@@ -238,17 +261,25 @@ namespace Dia
             {
                 if (file.Length < 56 || file[i] != Magic[i])
                 {
-                    streamSizes = new uint[0];
                     return;
                 }
             }
             blockSize = BitConverter.ToInt32(file, 32);
             int directoryBytes = BitConverter.ToInt32(file, 44);
-            int blockMap = BitConverter.ToInt32(file, 52) * blockSize;
+            uint blockMapBlock = BitConverter.ToUInt32(file, 52);
+            if (!InFile(blockMapBlock))
+            {
+                return;
+            }
+            int blockMap = (int)blockMapBlock * blockSize;
             byte[] directory = new byte[directoryBytes];
             for (int i = 0; i * blockSize < directoryBytes; i++)
             {
-                int block = BitConverter.ToInt32(file, blockMap + 4 * i);
+                uint block = BitConverter.ToUInt32(file, blockMap + 4 * i);
+                if (!InFile(block))
+                {
+                    return;
+                }
                 Array.Copy(file, block * blockSize, directory, i * blockSize, Math.Min(blockSize, directoryBytes - i * blockSize));
             }
 
@@ -263,15 +294,20 @@ namespace Dia
                 for (int j = 0; j < blocks.Length; j++, position += 4)
                 {
                     blocks[j] = BitConverter.ToUInt32(directory, position);
+                    if (!InFile(blocks[j]))
+                    {
+                        return;
+                    }
                 }
                 streamBlocks.Add(blocks);
             }
             Valid = true;
         }
 
-        public int StreamCount
+        // Whether a block lies whole inside the file
+        private bool InFile(uint block)
         {
-            get { return streamSizes.Length; }
+            return ((long)block + 1) * blockSize <= file.Length;
         }
 
         public byte[] Stream(int index)
