@@ -94,17 +94,20 @@ namespace PEBrowse64.Tests
             Assert.NotEqual(".rdata", tree.SelectedNode.Text);
             Assert.Contains("data", tree.SelectedNode.Text);
 
-            var shown = Program.MessageBoxes(() => Program.AnswerDialogs(() => Program.Call(form, "ViewSearchIndexMenuItem_Click", form, EventArgs.Empty), (dialog, text) =>
+            var shown = new System.Collections.Generic.List<string>();
+            Program.AnswerDialogs(() => Program.Call(form, "ViewSearchIndexMenuItem_Click", form, EventArgs.Empty), (dialog, text) =>
             {
                 if (text != null)
                 {
-                    Assert.Equal("The string 'nothing like it' was not found.", text);
-                    dialog.DialogResult = DialogResult.OK;
-                    return;
+                    shown.Add(text);
                 }
-                Program.Field<TextBox>(dialog, "SearchTextBox").Text = "nothing like it";
+                else
+                {
+                    Program.Field<TextBox>(dialog, "SearchTextBox").Text = "nothing like it";
+                }
                 dialog.DialogResult = DialogResult.OK;
-            }), DialogResult.OK);
+            });
+            Assert.Equal(new[] { "The string 'nothing like it' was not found." }, shown);
 
             int count = tree.GetNodeCount(true);
             Program.Call(form, "ViewRefreshMenuItem_Click", form, EventArgs.Empty);
