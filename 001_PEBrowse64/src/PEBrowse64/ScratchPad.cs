@@ -338,6 +338,7 @@ namespace PEBrowse64
 					if (MessageBox.Show("Do you want to paste over current selection?", "", MessageBoxButtons.YesNo) == DialogResult.No)
 					{
 						ScratchPadRichTextBox.SelectionStart += ScratchPadRichTextBox.SelectionLength;
+						ScratchPadRichTextBox.SelectionLength = 0;
 					}
 				}
 				ScratchPadRichTextBox.Paste();
