@@ -466,6 +466,11 @@ namespace PEBrowse64
 		/// </summary>
 		private void MemoryTopMenuItem_Click(object sender, EventArgs e)
 		{
+			if (MemoryListBox.Items.Count < 1)
+			{
+				return;
+			}
+
 			MemoryListBox.TopIndex = 0;
 			MemoryListBox.SelectedIndex = 0;
 			Refresh();
