@@ -566,7 +566,7 @@ namespace PEBrowse64
 																	{
 																		if (this.FileCount <= 2047u)
 																		{
-																			result = (this.ExportedTypeCount > 2047u);
+																			result = (this.ExportedTypeCount > 2047u) || (this.AssemblyRefCount > 2047u) || (this.ManifestResourceCount > 2047u) || (this.GenericParamCount > 2047u) || (this.GenericParamConstraintCount > 2047u) || (this.MethodSpecCount > 2047u);
 																			return result;
 																		}
 																	}
@@ -817,7 +817,7 @@ namespace PEBrowse64
 				pStartOfData -= this.bLargeGUIDOffset ? 4 : 2;
 				break;
 			case 2uL:
-				pStartOfData -= this.LargeTypeDefOrRefToken() ? 4 : 2;
+				pStartOfData -= this.LargeResolutionScopeToken() ? 4 : 2;
 				pStartOfData -= this.bLargeStringOffset ? 4 : 2;
 				pStartOfData -= this.bLargeStringOffset ? 4 : 2;
 				break;
@@ -1034,7 +1034,7 @@ namespace PEBrowse64
 
 		private unsafe void AdvanceToToken(ulong TableMask, uint Token, ref byte* pStartOfData)
 		{
-			uint recordIndex = (Token & 65535u) - 1u;
+			uint recordIndex = (Token & 16777215u) - 1u;
 			if (recordIndex < this.GetTableRecordCount(TableMask))
 			{
 				for (uint i = 0u; i < recordIndex; i++)
