@@ -373,6 +373,7 @@ namespace PEBrowse64
             // Draw the current item text based on the current Font 
             // and the custom brush settings.
             e.Graphics.DrawString(Instruction.DisplayedString, e.Font, myBrush, e.Bounds, StringFormat.GenericDefault);
+            myBrush.Dispose();
 
             // If the ListBox has focus, draw the focus rectangle around the selected item.
             e.DrawFocusRectangle();

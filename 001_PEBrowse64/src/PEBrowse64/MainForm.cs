@@ -1781,7 +1781,11 @@ public partial class MainForm : System.Windows.Forms.Form
 
 		MainTreeView.BeginUpdate();
 		MainTreeView.Nodes.Clear();
+		// The font of the last build is disposed; the form's own font, which the tree shows
+		// until its first build, is not
+		Font OldFont = MainTreeView.Font;
 		MainTreeView.Font = new Font( pSettings.DisplayFontName, pSettings.DisplayFontSize );
+		if ( OldFont != Font ) OldFont.Dispose();
 
 		if ( !Importer.mIsValidPEFile( pHelper ) )
 		{
