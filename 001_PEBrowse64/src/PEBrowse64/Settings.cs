@@ -83,6 +83,14 @@ namespace PEBrowse64
 		}
 		protected virtual void Dispose(bool disposing)
 		{
+			if ( disposing )
+			{
+				if ( CachedCallColorBrush != null ) CachedCallColorBrush.Dispose();
+				if ( CachedJumpColorBrush != null ) CachedJumpColorBrush.Dispose();
+				if ( CachedReturnColorBrush != null ) CachedReturnColorBrush.Dispose();
+				if ( CachedNonCodeColorBrush != null ) CachedNonCodeColorBrush.Dispose();
+				if ( CachedDefaultColorBrush != null ) CachedDefaultColorBrush.Dispose();
+			}
 		}
 		public void Dispose()
 		{
@@ -623,26 +631,35 @@ namespace PEBrowse64
 
 			//-------
 			currentProcess = Process.GetCurrentProcess();
-			currentIdentity = new WindowsIdentity( WindowsIdentity.GetCurrent().Token );
+			currentIdentity = WindowsIdentity.GetCurrent();
 			currentPrincipal = new WindowsPrincipal( currentIdentity );
 
-			// Warn the user if the program was installed to Program Files, but the user is not an administrator.
-			if (!currentPrincipal.IsInRole( "Administrators" ) )
+			try
 			{
-				// This is a substring test, so any main module path that contains the Program
-				// Files folder path counts; where the system has no such folder, none does.
-				// Returning here writes nothing and also skips rebuilding the cached brushes.
-				string ProgramFilesFolder = Environment.GetFolderPath( Environment.SpecialFolder.ProgramFiles );
-				if ( ProgramFilesFolder.Length > 0 && currentProcess.MainModule.FileName.IndexOf( ProgramFilesFolder ) >= 0 )
+				// Warn the user if the program was installed to Program Files, but the user is not an administrator.
+				if (!currentPrincipal.IsInRole( "Administrators" ) )
 				{
-					string MsgText;
-					string MsgTitle;
+					// This is a substring test, so any main module path that contains the Program
+					// Files folder path counts; where the system has no such folder, none does.
+					// Returning here writes nothing and also skips rebuilding the cached brushes.
+					string ProgramFilesFolder = Environment.GetFolderPath( Environment.SpecialFolder.ProgramFiles );
+					if ( ProgramFilesFolder.Length > 0 && currentProcess.MainModule.FileName.IndexOf( ProgramFilesFolder ) >= 0 )
+					{
+						string MsgText;
+						string MsgTitle;
 
-					MsgText = "You will not be able to save any updates made to PEBrowse64's configuration.\nTry again with elevated privileges or reinstall to a different location.";
-					MsgTitle = "Warning";
-					MessageBox.Show( MsgText, MsgTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning );
-					return;
+						MsgText = "You will not be able to save any updates made to PEBrowse64's configuration.\nTry again with elevated privileges or reinstall to a different location.";
+						MsgTitle = "Warning";
+						MessageBox.Show( MsgText, MsgTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning );
+						return;
+					}
 				}
+			}
+			finally
+			{
+				// The process and the identity hold native handles
+				currentIdentity.Dispose();
+				currentProcess.Dispose();
 			}
 			//-------
 
@@ -747,8 +764,12 @@ namespace PEBrowse64
 			config.AppSettings.Settings.Add( "HighlightRegisterColor", HighlightRegisterColor.ToArgb().ToString() );
 			config.AppSettings.Settings.Add( "HighlightJumpTargetColor", HighlightJumpTargetColor.ToArgb().ToString() );
 
-			// Brushes are rebuilt on every save to match the colours just written. The two
-			// highlight colours get no brush here.
+			// Brushes are rebuilt on every save to match the colours just written, and the ones
+			// they replace are disposed. The two highlight colours get no brush here.
+			if ( CachedCallColorBrush != null ) CachedCallColorBrush.Dispose();
+			if ( CachedJumpColorBrush != null ) CachedJumpColorBrush.Dispose();
+			if ( CachedReturnColorBrush != null ) CachedReturnColorBrush.Dispose();
+			if ( CachedNonCodeColorBrush != null ) CachedNonCodeColorBrush.Dispose();
 			CachedCallColorBrush = new SolidBrush( CallColor );
 			CachedJumpColorBrush = new SolidBrush( JumpColor );
 			CachedReturnColorBrush = new SolidBrush( ReturnColor );
@@ -756,14 +777,14 @@ namespace PEBrowse64
 
 			config.AppSettings.Settings.Add( "MaxMemoryDump", MaxMemoryDump.ToString() );
 
-			ConfigurationManager.RefreshSection( "appSettings" );
-
 			try
 			{
 				// Modified mode writes only what changed. Any exception from the write is shown in
 				// a message box and swallowed, so callers never see one from this step. Exceptions
-				// from earlier in the method still propagate.
+				// from earlier in the method still propagate. The section is refreshed once the
+				// file holds the new values, so later reads see them.
 				config.Save( ConfigurationSaveMode.Modified );
+				ConfigurationManager.RefreshSection( "appSettings" );
 			}
 			catch ( UnauthorizedAccessException UAEx_loc )
 			{
