@@ -592,10 +592,10 @@ public unsafe partial class Symbols: IDisposable
 		// The exception directory: RUNTIME_FUNCTION entries of BeginAddress, EndAddress and
 		// UnwindInfoAddress, each an RVA
 		this.RunTimeFunctionList.Clear();
-		pRunTimeFunction = (uint*)Importer.mImageRvaToVa( pHelper, Importer.mDataDirectoryVirtualAddress( pHelper, 3 ) );
+		pRunTimeFunction = (uint*)Importer.mImageRvaToVa( pHelper, Importer.mDataDirectoryVirtualAddress( pHelper, Constants.DataExceptionDirectory ) );
 		if ( pRunTimeFunction == null )
 			return;
-		Count = Importer.mDataDirectorySize( pHelper, 3 ) / 12;
+		Count = Importer.mDataDirectorySize( pHelper, Constants.DataExceptionDirectory ) / 12;
 		ImageBase = Importer.mImageBase( pHelper );
 
 		for ( uint i = 0; i < Count; i++, pRunTimeFunction += 3 )

@@ -1391,63 +1391,63 @@ public partial class MainForm : System.Windows.Forms.Form
 
 		switch ( Index )
 		{
-			case 0:
+			case Constants.DataExportDirectory:
 				ndData.NodeString = "Export";
 				ndData.NodeViewSet = NodeData.vmNone | NodeData.vmMemory | NodeData.vmDetail;
 				break;
-			case 1:
+			case Constants.DataImportDirectory:
 				ndData.NodeString = "Import";
 				ndData.NodeViewSet = NodeData.vmNone | NodeData.vmMemory | NodeData.vmDetail;
 				break;
-			case 2:
+			case Constants.DataResourceDirectory:
 				ndData.NodeString = "Resource";
 				ndData.NodeViewSet = NodeData.vmNone | NodeData.vmMemory;
 				break;
-			case 3:
+			case Constants.DataExceptionDirectory:
 				ndData.NodeString = "Exception";
 				ndData.NodeViewSet = NodeData.vmNone | NodeData.vmMemory | NodeData.vmDetail;
 				break;
-			case 4:
+			case Constants.DataSecurityDirectory:
 				ndData.NodeString = "Security";
 				ndData.NodeViewSet = NodeData.vmNone | NodeData.vmMemory;
 				break;
-			case 5:
+			case Constants.DataBaseRelocDirectory:
 				ndData.NodeString = "Base Relocations";
 				ndData.NodeViewSet = NodeData.vmNone | NodeData.vmMemory | NodeData.vmDetail;
 				break;
-			case 6:
+			case Constants.DataDebugDirectory:
 				ndData.NodeString = "Debug";
 				ndData.NodeViewSet = NodeData.vmNone | NodeData.vmMemory | NodeData.vmDetail;
 				break;
-			case 7:
+			case Constants.DataArchitectureDirectory:
 				ndData.NodeString = "Architecture";
 				ndData.NodeViewSet = NodeData.vmNone | NodeData.vmMemory;
 				break;
-			case 8:
+			case Constants.DataGlobalPtrDirectory:
 				ndData.NodeString = "GlobalPtr";
 				ndData.NodeViewSet = NodeData.vmNone | NodeData.vmMemory;
 				break;
-			case 9:
+			case Constants.DataTLSDirectory:
 				ndData.NodeString = "TLS";
 				ndData.NodeViewSet = NodeData.vmNone | NodeData.vmMemory | NodeData.vmDetail;
 				break;
-			case 10:
+			case Constants.DataLoadConfigDirectory:
 				ndData.NodeString = "Load Config";
 				ndData.NodeViewSet = NodeData.vmNone | NodeData.vmMemory | NodeData.vmDetail;
 				break;
-			case 11:
+			case Constants.DataBoundImportDirectory:
 				ndData.NodeString = "Bound Import";
 				ndData.NodeViewSet = NodeData.vmNone | NodeData.vmMemory | NodeData.vmDetail;
 				break;
-			case 12:
+			case Constants.DataIATDirectory:
 				ndData.NodeString = "IAT";
 				ndData.NodeViewSet = NodeData.vmNone | NodeData.vmMemory | NodeData.vmDetail;
 				break;
-			case 13:
+			case Constants.DataDelayImportDirectory:
 				ndData.NodeString = "Delay Import";
 				ndData.NodeViewSet = NodeData.vmNone | NodeData.vmMemory | NodeData.vmDetail;
 				break;
-			case 14:
+			case Constants.DataComDescriptorDirectory:
 				ndData.NodeString = "CLR Header";
 				ndData.NodeViewSet = NodeData.vmNone | NodeData.vmMemory | NodeData.vmDetail;
 				break;
@@ -1505,7 +1505,7 @@ public partial class MainForm : System.Windows.Forms.Form
                DataDirectoryNode = CreateDataDirectoryNode( i );
 				DataDirectoryNode.ImageIndex = 9;
 				OptionalHeaderNode.Nodes.Add( DataDirectoryNode );
-				if ( i == 3 )
+				if ( i == Constants.DataExceptionDirectory )
 				{
 					pSymbols.BuildRunTimeFunctionList( pHelper );
 				}
