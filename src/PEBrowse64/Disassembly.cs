@@ -726,33 +726,15 @@ namespace PEBrowse64
 		
 		private void RegMenuItem_Click(object sender, System.EventArgs e)
 		{
-			IEnumerator MainMenuEnumerator = null;
 			IEnumerator ContextMenuEnumerator = null;
+			IEnumerator MainMenuEnumerator = null;
 			ToolStripMenuItem RegMenuItem = null;
 
 			RegMenuItem = null;
 
 			// Both the menu-bar and context-menu register lists are unchecked first, then the
 			// matching pair is checked, so the two menus always show the same single selection.
-			ContextMenuEnumerator = DisassemblyHighlightRegisterMenuItem.DropDownItems.GetEnumerator();
-
-			try
-			{
-				while (ContextMenuEnumerator.MoveNext())
-				{
-					RegMenuItem = (ToolStripMenuItem)ContextMenuEnumerator.Current;
-					RegMenuItem.Checked = false;
-				}
-			}
-			finally
-			{
-				if (ContextMenuEnumerator is IDisposable)
-				{
-					((IDisposable)ContextMenuEnumerator).Dispose();
-				}
-			}
-
-			MainMenuEnumerator = ContextHighlightRegisterMenuItem.DropDownItems.GetEnumerator();
+			MainMenuEnumerator = DisassemblyHighlightRegisterMenuItem.DropDownItems.GetEnumerator();
 
 			try
 			{
@@ -767,6 +749,24 @@ namespace PEBrowse64
 				if (MainMenuEnumerator is IDisposable)
 				{
 					((IDisposable)MainMenuEnumerator).Dispose();
+				}
+			}
+
+			ContextMenuEnumerator = ContextHighlightRegisterMenuItem.DropDownItems.GetEnumerator();
+
+			try
+			{
+				while (ContextMenuEnumerator.MoveNext())
+				{
+					RegMenuItem = (ToolStripMenuItem)ContextMenuEnumerator.Current;
+					RegMenuItem.Checked = false;
+				}
+			}
+			finally
+			{
+				if (ContextMenuEnumerator is IDisposable)
+				{
+					((IDisposable)ContextMenuEnumerator).Dispose();
 				}
 			}
 

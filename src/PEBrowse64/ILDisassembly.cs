@@ -381,7 +381,7 @@ namespace PEBrowse64
 
         private unsafe void ILDisassemblyListBox_DoubleClick(object sender, EventArgs e)
         {
-            ILDisassemblyListingItem Tmp = null;
+            ILDisassemblyListingItem SelectedListingItem = null;
             ILDisassembly pILDisassembly = null;
 
             if (ILDisassemblyListBox.SelectedItem == null)
@@ -390,9 +390,9 @@ namespace PEBrowse64
             }
 
             // Relies on the listing and list box holding items at matching indexes.
-            Tmp = (ILDisassemblyListingItem)ILDisassemblyListing[ILDisassemblyListBox.SelectedIndex];
+            SelectedListingItem = (ILDisassemblyListingItem)ILDisassemblyListing[ILDisassemblyListBox.SelectedIndex];
 
-            if (Tmp.InstructionType != 0x00000002)
+            if (SelectedListingItem.InstructionType != 0x00000002)
             {
                 // Not a call
                 return;
@@ -400,7 +400,7 @@ namespace PEBrowse64
 
             // The top byte of a metadata token is its table; only 0x06 method definitions are
             // opened, so calls through references or specs are ignored.
-            if ((Tmp.InstructionToken & 0xFF000000) != 0x06000000)
+            if ((SelectedListingItem.InstructionToken & 0xFF000000) != 0x06000000)
             {
                 // Not a method definition token
                 return;
@@ -408,7 +408,7 @@ namespace PEBrowse64
 
             // Each followed call opens a new MDI child sharing the same helper, symbols, settings
             // and .NET data.
-            pILDisassembly = new ILDisassembly(pHelper, Tmp.InstructionToken, pSymbols, pSettings, pDotNET);
+            pILDisassembly = new ILDisassembly(pHelper, SelectedListingItem.InstructionToken, pSymbols, pSettings, pDotNET);
             pILDisassembly.MdiParent = this.MdiParent;
             pILDisassembly.Show();
         }

@@ -884,7 +884,7 @@ public partial class MainForm : System.Windows.Forms.Form
 		ulong LibraryCount = Importer.mImportLibraryCount( pHelper );
 		if ( LibraryCount > 0 )
 		{
-			ImportsNode = CreateDotNETSubHeaderNode( "Imports" );
+			ImportsNode = CreateSubHeaderNode( "Imports" );
 			MainTreeView.Nodes.Add( ImportsNode );
 			for ( i = 0; i < (int)LibraryCount; i ++ )
 			{
@@ -895,7 +895,7 @@ public partial class MainForm : System.Windows.Forms.Form
 		LibraryCount = Importer.mDelayImportLibraryCount( pHelper );
 		if ( LibraryCount > 0 )
 		{
-			ImportsNode = CreateDotNETSubHeaderNode( "Delay Imports" );
+			ImportsNode = CreateSubHeaderNode( "Delay Imports" );
 			MainTreeView.Nodes.Add( ImportsNode );
 			for ( i = 0; i < (int)LibraryCount; i ++ )
 			{
@@ -916,7 +916,7 @@ public partial class MainForm : System.Windows.Forms.Form
 		_IMPORT_ITEM* pImports = null;
 		ulong ImageBase = Importer.mImageBase( pHelper );
 
-		LibraryNode = CreateDotNETSubHeaderNode( LibraryName );
+		LibraryNode = CreateSubHeaderNode( LibraryName );
 		ImportsNode.Nodes.Add( LibraryNode );
 
 		// A library imports at most as many functions as its lookup table has room for
@@ -996,7 +996,7 @@ public partial class MainForm : System.Windows.Forms.Form
 			return;
 		}
 
-		ResourcesNode = CreateDotNETSubHeaderNode( "Resources" );
+		ResourcesNode = CreateSubHeaderNode( "Resources" );
 		MainTreeView.Nodes.Add( ResourcesNode );
 
 		pResources = (_RESOURCE_ITEM*)Importer.@new( ResourcesCount * (ulong)sizeof( _RESOURCE_ITEM ) );
@@ -1022,14 +1022,14 @@ public partial class MainForm : System.Windows.Forms.Form
 
 			if ( TypeNode == null || TypeNode.Text != TypeName )
 			{
-				TypeNode = CreateDotNETSubHeaderNode( TypeName );
+				TypeNode = CreateSubHeaderNode( TypeName );
 				TypeNode.ImageIndex = pResources[ i ].Type < TypeImages.Length ? TypeImages[ pResources[ i ].Type ] : 6;
 				ResourcesNode.Nodes.Add( TypeNode );
 				NameNode = null;
 			}
 			if ( NameNode == null || NameNode.Text != ResourceName )
 			{
-				NameNode = CreateDotNETSubHeaderNode( ResourceName );
+				NameNode = CreateSubHeaderNode( ResourceName );
 				NameNode.ImageIndex = TypeNode.ImageIndex;
 				TypeNode.Nodes.Add( NameNode );
 			}
@@ -1061,7 +1061,7 @@ public partial class MainForm : System.Windows.Forms.Form
 			return;
 		}
 
-		DebugNode = CreateDotNETSubHeaderNode( "Debug" );
+		DebugNode = CreateSubHeaderNode( "Debug" );
 		MainTreeView.Nodes.Add( DebugNode );
 
 		// One node for each entry of the debug directory
@@ -1133,7 +1133,7 @@ public partial class MainForm : System.Windows.Forms.Form
 				break;
 		}
 
-		SymbolsNode = CreateDotNETSubHeaderNode( "Symbols" );
+		SymbolsNode = CreateSubHeaderNode( "Symbols" );
 		DebugNode.Nodes.Add( SymbolsNode );
 
 		foreach ( DiaSymbolItem pItem in pSymbols.DiaDebugSymbolList )
@@ -1163,7 +1163,7 @@ public partial class MainForm : System.Windows.Forms.Form
 			return;
 		}
 
-		MethodsNode = CreateDotNETSubHeaderNode( ".NET Methods" );
+		MethodsNode = CreateSubHeaderNode( ".NET Methods" );
 		MainTreeView.Nodes.Add( MethodsNode );
 
 		uint TypeCount = pDotNET.GetTableRecordCount( 4 );
@@ -1181,7 +1181,7 @@ public partial class MainForm : System.Windows.Forms.Form
 				continue;
 			}
 
-			TypeNode = CreateDotNETSubHeaderNode( pDotNET.GetDotNETTokenName( pHelper, TypeToken ) );
+			TypeNode = CreateSubHeaderNode( pDotNET.GetDotNETTokenName( pHelper, TypeToken ) );
 			MethodsNode.Nodes.Add( TypeNode );
 
 			for ( MethodIndex = First; MethodIndex < Last && MethodIndex <= MethodCount; MethodIndex ++ )
@@ -1226,7 +1226,7 @@ public partial class MainForm : System.Windows.Forms.Form
 			return;
 		}
 
-		MetaDataNode = CreateDotNETSubHeaderNode( ".NET MetaData" );
+		MetaDataNode = CreateSubHeaderNode( ".NET MetaData" );
 		MainTreeView.Nodes.Add( MetaDataNode );
 
 		// A node for each table, with a node for each of its records
@@ -1234,7 +1234,7 @@ public partial class MainForm : System.Windows.Forms.Form
 		foreach ( uint Table in pDotNET.GetTableNumbers() )
 		{
 			Count = pDotNET.GetTableRecordCount( 1uL << (int)Table );
-			TableNode = CreateDotNETSubHeaderNode( ( Table < DotNET.TableNames.Length ? DotNET.TableNames[ Table ] : "Table 0x" + Table.ToString( "X2" ) ) + " (" + Count.ToString() + ")" );
+			TableNode = CreateSubHeaderNode( ( Table < DotNET.TableNames.Length ? DotNET.TableNames[ Table ] : "Table 0x" + Table.ToString( "X2" ) ) + " (" + Count.ToString() + ")" );
 			TableNode.ImageIndex = 13;
 			MetaDataNode.Nodes.Add( TableNode );
 
@@ -1751,7 +1751,7 @@ public partial class MainForm : System.Windows.Forms.Form
 		}
 	}
 
-	TreeNode CreateDotNETSubHeaderNode( string SubHeaderText )
+	TreeNode CreateSubHeaderNode( string SubHeaderText )
 	{
 		TreeNode NewNode = null;
 		NodeData ndData = null;

@@ -440,24 +440,24 @@ namespace PEBrowse64
 		private void MemoryCopyMenuItem_Click(object sender, EventArgs e)
 		{
 			int				i;
-			StringBuilder	pBookOfLife = null;
+			StringBuilder	MemoryStringBuilder = null;
 
 			if (MemoryListBox.Items.Count < 1)
 			{
 				return;
 			}
 
-			pBookOfLife = new StringBuilder(8192);
+			MemoryStringBuilder = new StringBuilder(8192);
 
 			// The window title goes first, so the copied text says which memory range the lines
 			// belong to.
-			pBookOfLife.AppendLine(Text);
+			MemoryStringBuilder.AppendLine(Text);
 
 			for (i=0; i<MemoryListBox.Items.Count; i++)
 			{
-				pBookOfLife.AppendLine(MemoryListBox.Items[i].ToString());
+				MemoryStringBuilder.AppendLine(MemoryListBox.Items[i].ToString());
 			}
-			Clipboard.SetDataObject(pBookOfLife.ToString());
+			Clipboard.SetDataObject(MemoryStringBuilder.ToString());
 		}
 
 		/// <summary>

@@ -24,7 +24,7 @@ namespace PEBrowse64
         private ToolStripSeparator ScratchPadSeparator1;
         private ToolStripMenuItem ScratchPadOpenMenuItem;
         private ToolStripMenuItem ScratchPadSaveAsMenuItem;
-        private ToolStripMenuItem ScrachPadSaveMenuItem;
+        private ToolStripMenuItem ScratchPadSaveMenuItem;
         private ToolStripMenuItem ScratchPadCutMenuItem;
         private ToolStripMenuItem ScratchPadPasteMenuItem;
         private ToolStripMenuItem ScratchPadDeleteMenuItem;
@@ -96,7 +96,7 @@ namespace PEBrowse64
             this.ScratchPadSeparator1 = new System.Windows.Forms.ToolStripSeparator();
             this.ScratchPadOpenMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.ScratchPadSaveAsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.ScrachPadSaveMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.ScratchPadSaveMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.ScratchPadRichTextBox = new System.Windows.Forms.RichTextBox();
             this.ScratchPadOpenFileDialog = new System.Windows.Forms.OpenFileDialog();
             this.ScratchPadSaveFileDialog = new System.Windows.Forms.SaveFileDialog();
@@ -124,7 +124,7 @@ namespace PEBrowse64
             this.ScratchPadSeparator1,
             this.ScratchPadOpenMenuItem,
             this.ScratchPadSaveAsMenuItem,
-            this.ScrachPadSaveMenuItem});
+            this.ScratchPadSaveMenuItem});
             this.ScratchPadEditMenu.MergeAction = System.Windows.Forms.MergeAction.Replace;
             this.ScratchPadEditMenu.Name = "ScratchPadEditMenu";
             this.ScratchPadEditMenu.Size = new System.Drawing.Size(39, 20);
@@ -197,14 +197,14 @@ namespace PEBrowse64
             this.ScratchPadSaveAsMenuItem.ToolTipText = "Save the contents of the scratchpad to the specified file.";
             this.ScratchPadSaveAsMenuItem.Click += new System.EventHandler(this.ScratchPadSaveAsMenuItem_Click);
             // 
-            // ScrachPadSaveMenuItem
+            // ScratchPadSaveMenuItem
             // 
-            this.ScrachPadSaveMenuItem.Enabled = false;
-            this.ScrachPadSaveMenuItem.Name = "ScrachPadSaveMenuItem";
-            this.ScrachPadSaveMenuItem.Size = new System.Drawing.Size(152, 22);
-            this.ScrachPadSaveMenuItem.Text = "&Save";
-            this.ScrachPadSaveMenuItem.ToolTipText = "Save the contents of the scratchpad.";
-            this.ScrachPadSaveMenuItem.Click += new System.EventHandler(this.ScrachPadSaveMenuItem_Click);
+            this.ScratchPadSaveMenuItem.Enabled = false;
+            this.ScratchPadSaveMenuItem.Name = "ScratchPadSaveMenuItem";
+            this.ScratchPadSaveMenuItem.Size = new System.Drawing.Size(152, 22);
+            this.ScratchPadSaveMenuItem.Text = "&Save";
+            this.ScratchPadSaveMenuItem.ToolTipText = "Save the contents of the scratchpad.";
+            this.ScratchPadSaveMenuItem.Click += new System.EventHandler(this.ScratchPadSaveMenuItem_Click);
             // 
             // ScratchPadRichTextBox
             // 
@@ -302,7 +302,7 @@ namespace PEBrowse64
 		/// </summary>
 		private void ScratchPadEditMenu_DropDownOpening(object sender, EventArgs e)
 		{
-			ScrachPadSaveMenuItem.Enabled = (ScratchPadFileName == null) ? false : true;
+			ScratchPadSaveMenuItem.Enabled = (ScratchPadFileName == null) ? false : true;
 			ScratchPadCopyMenuItem.Enabled = (ScratchPadRichTextBox.SelectionLength > 0) ? true : false;
 			ScratchPadCutMenuItem.Enabled = (ScratchPadRichTextBox.SelectionLength > 0) ? true : false;
 			ScratchPadPasteMenuItem.Enabled = Clipboard.ContainsText();
@@ -413,7 +413,7 @@ namespace PEBrowse64
 			}
 		}
 
-		private void ScrachPadSaveMenuItem_Click(object sender, EventArgs e)
+		private void ScratchPadSaveMenuItem_Click(object sender, EventArgs e)
 		{
 			Exception		pException = null;
 
