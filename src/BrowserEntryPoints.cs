@@ -662,7 +662,7 @@ internal unsafe partial class Module1
 		// InvalidOperationException.
 		Application.SetCompatibleTextRenderingDefault(false);
 		// Blocks and runs the message loop until the main form closes.
-		Application.Run((Form)new PEBrowse64.MainForm());
+		Application.Run(new PEBrowse64.MainForm());
 		// Always reports success once the main form has closed. Startup failures surface as
 		// exceptions instead of exit codes.
 		return 0;

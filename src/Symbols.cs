@@ -167,7 +167,6 @@ public unsafe partial class Symbols: IDisposable
             else
             {
                 rString = pItem.SymbolName.Remove(0,1);
-                trailString = null;
 
 
                 if (rString.StartsWith("?") == true)
@@ -526,7 +525,7 @@ public unsafe partial class Symbols: IDisposable
 		this.ExportsList = new ArrayList();
         this.DiaDebugSymbolList = new ArrayList();
 		this.RunTimeFunctionList = new ArrayList();
-		this.ImageBase = (ulong)0x0;
+		this.ImageBase = 0x0;
         this.DotNET40SystemAssembly = false;
 	}
 	public ulong	ImageBase
@@ -739,7 +738,6 @@ public unsafe partial class Symbols: IDisposable
 		DiaSymbolItem symObjDiaCurrentItem = null;
 		IEnumerator	listEnumerator = null;
 		
-		symObjDiaCurrentItem = null;
         listEnumerator = DiaDebugSymbolList.GetEnumerator();
         while (listEnumerator.MoveNext())
         {

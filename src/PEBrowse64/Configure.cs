@@ -598,7 +598,7 @@ namespace PEBrowse64 {
 			}
 			// Assigning NumericUpDown.Value throws if it is outside Minimum..Maximum. History must
 			// be at least 1 and at most the default maximum of 100.
-			decimal dMaxHistory = (decimal)pSettings.MaxHistory;
+			decimal dMaxHistory = pSettings.MaxHistory;
 			MaxHistoryNumericUpDown.Value=dMaxHistory;
 
 			DisplayObjCodeCheckBox.Checked=pSettings.DisplayObjCode;
@@ -606,12 +606,12 @@ namespace PEBrowse64 {
 			EmbedSymbolsCheckBox.Checked=pSettings.EmbedSymbols;
 			RecursiveAnalysisCheckBox.Checked=pSettings.RecursiveAnalysis;
 			// This control's range is 0..100000.
-			decimal dMaxInstr = (decimal)pSettings.MaxInstructions;
+			decimal dMaxInstr = pSettings.MaxInstructions;
 			MaxInstrNumericUpDown.Value=dMaxInstr;
 
 			// This control's range is 0..int.MaxValue. The 16 increment applies only to the spin
 			// arrows, so typed values need not be multiples of 16.
-			decimal dMaxMemoryDump = (decimal)pSettings.MaxMemoryDump;
+			decimal dMaxMemoryDump = pSettings.MaxMemoryDump;
 			MaxMemoryDumpUpDown.Value=dMaxMemoryDump;
 		}
 		/// <summary>
@@ -697,7 +697,7 @@ namespace PEBrowse64 {
 			pSettings.EmbedSymbols=EmbedSymbolsCheckBox.Checked;
 			pSettings.RecursiveAnalysis=RecursiveAnalysisCheckBox.Checked;
 			// The control's range of 0..100000 always fits in an int.
-			pSettings.MaxInstructions=(int)decimal.ToInt32(MaxInstrNumericUpDown.Value);
+			pSettings.MaxInstructions=decimal.ToInt32(MaxInstrNumericUpDown.Value);
 
 			decimal dMaxMemoryDump = MaxMemoryDumpUpDown.Value;
 			// The control's range of 0..int.MaxValue always fits in a uint.

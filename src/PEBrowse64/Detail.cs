@@ -141,10 +141,6 @@ namespace PEBrowse64
 
 		private void DisplayDataDirectoryDetail(int Index)
 		{
-			NodeData Node = null;
-
-			Node = (NodeData)this.Node.Tag;
-
 			// An Index that matches none of the constants leaves the list empty.
 			switch (Index)
 			{

@@ -152,8 +152,6 @@ namespace PEBrowse64
 				LocalSymbolItem LeftName;
 				LocalSymbolItem RightName = null;
 
-				LeftName = null;
-
 				LeftName = (LocalSymbolItem)Left;
 				RightName = (LocalSymbolItem)Right;
 
@@ -258,7 +256,7 @@ namespace PEBrowse64
 			{
 				if (g is IDisposable)
 				{
-					((IDisposable)g).Dispose();
+					g.Dispose();
 				}
 			}
 
@@ -269,8 +267,7 @@ namespace PEBrowse64
 		{
 			// Non-instruction rows use address 0 and itInvalidInstruction, so they draw in the
 			// non-code colour, never offer Go to, and never match a nonzero jump target.
-			DisassemblyListingItem NewItem = AddDisassemblyListingItem(0, 0, 0, enuInstructionType.itInvalidInstruction, DisplayedString);
-			return NewItem;
+			return AddDisassemblyListingItem(0, 0, 0, enuInstructionType.itInvalidInstruction, DisplayedString);
 		}
 
 		private void AddLocalSymbolItem(UInt64 InstructionAddress, UInt64 SymbolAddress, String SymbolName, [MarshalAs(UnmanagedType.U1)] Boolean StackVariable)
@@ -730,8 +727,6 @@ namespace PEBrowse64
 			IEnumerator MainMenuEnumerator = null;
 			ToolStripMenuItem RegMenuItem = null;
 
-			RegMenuItem = null;
-
 			// Both the menu-bar and context-menu register lists are unchecked first, then the
 			// matching pair is checked, so the two menus always show the same single selection.
 			MainMenuEnumerator = DisassemblyHighlightRegisterMenuItem.DropDownItems.GetEnumerator();
@@ -930,8 +925,6 @@ namespace PEBrowse64
 			SolidBrush TextBrush = null;
 			DisassemblyListingItem ListItem = null;
 			DrawItemEventArgs BackgroundColor = null;
-
-			TextBrush = null;
 
 			// DisassemblyListing is read by the list box row index, so it must hold exactly one
 			// item per list box row, added in the same order. AddDisassemblyListingItem keeps the

@@ -503,37 +503,30 @@ namespace PEBrowse64
 
 		public bool LargeTypeDefOrRefToken()
 		{
-			bool result;
 			if (this.TypeDefCount <= 16383u)
 			{
 				if (this.TypeRefCount <= 16383u)
 				{
-					result = (this.TypeSpecCount > 16383u);
-					return result;
+					return this.TypeSpecCount > 16383u;
 				}
 			}
-			result = true;
-			return result;
+			return true;
 		}
 
 		public bool LargeHasConstantToken()
 		{
-			bool result;
 			if (this.FieldCount <= 16383u)
 			{
 				if (this.ParamCount <= 16383u)
 				{
-					result = (this.PropertyCount > 16383u);
-					return result;
+					return this.PropertyCount > 16383u;
 				}
 			}
-			result = true;
-			return result;
+			return true;
 		}
 
 		public bool LargeHasCustomAttributeToken()
 		{
-			bool result;
 			if (this.MethodCount <= 2047u)
 			{
 				if (this.FieldCount <= 2047u)
@@ -566,8 +559,7 @@ namespace PEBrowse64
 																	{
 																		if (this.FileCount <= 2047u)
 																		{
-																			result = (this.ExportedTypeCount > 2047u) || (this.AssemblyRefCount > 2047u) || (this.ManifestResourceCount > 2047u) || (this.GenericParamCount > 2047u) || (this.GenericParamConstraintCount > 2047u) || (this.MethodSpecCount > 2047u);
-																			return result;
+																			return (this.ExportedTypeCount > 2047u) || (this.AssemblyRefCount > 2047u) || (this.ManifestResourceCount > 2047u) || (this.GenericParamCount > 2047u) || (this.GenericParamConstraintCount > 2047u) || (this.MethodSpecCount > 2047u);
 																		}
 																	}
 																}
@@ -584,56 +576,47 @@ namespace PEBrowse64
 					}
 				}
 			}
-			result = true;
-			return result;
+			return true;
 		}
 
 		public bool LargeHasFieldMarshalToken()
 		{
-			bool result;
 			if (this.FieldCount <= 32767u)
 			{
-				result = (this.ParamCount > 32767u);
+				return this.ParamCount > 32767u;
 			}
 			else
 			{
-				result = true;
+				return true;
 			}
-			return result;
 		}
 
 		public bool LargeHasDeclSecurityToken()
 		{
-			bool result;
 			if (this.TypeDefCount <= 16383u)
 			{
 				if (this.MethodCount <= 16383u)
 				{
-					result = (this.AssemblyCount > 16383u);
-					return result;
+					return this.AssemblyCount > 16383u;
 				}
 			}
-			result = true;
-			return result;
+			return true;
 		}
 
 		public bool LargeTypeOrMethodToken()
 		{
-			bool result;
 			if (this.TypeDefCount <= 32767u)
 			{
-				result = (this.MethodCount > 32767u);
+				return this.MethodCount > 32767u;
 			}
 			else
 			{
-				result = true;
+				return true;
 			}
-			return result;
 		}
 
 		public bool LargeMemberRefParentToken()
 		{
-			bool result;
 			if (this.TypeDefCount <= 8191u)
 			{
 				if (this.TypeRefCount <= 8191u)
@@ -642,107 +625,90 @@ namespace PEBrowse64
 					{
 						if (this.MethodCount <= 8191u)
 						{
-							result = (this.TypeSpecCount > 8191u);
-							return result;
+							return this.TypeSpecCount > 8191u;
 						}
 					}
 				}
 			}
-			result = true;
-			return result;
+			return true;
 		}
 
 		public bool LargeHasSemanticsToken()
 		{
-			bool result;
 			if (this.EventCount <= 32767u)
 			{
-				result = (this.PropertyCount > 32767u);
+				return this.PropertyCount > 32767u;
 			}
 			else
 			{
-				result = true;
+				return true;
 			}
-			return result;
 		}
 
 		public bool LargeMethodDefOrRefToken()
 		{
-			bool result;
 			if (this.MethodCount <= 32767u)
 			{
-				result = (this.MemberRefCount > 32767u);
+				return this.MemberRefCount > 32767u;
 			}
 			else
 			{
-				result = true;
+				return true;
 			}
-			return result;
 		}
 
 		public bool LargeMemberForwardedToken()
 		{
-			bool result;
 			if (this.FieldCount <= 32767u)
 			{
-				result = (this.MethodCount > 32767u);
+				return this.MethodCount > 32767u;
 			}
 			else
 			{
-				result = true;
+				return true;
 			}
-			return result;
 		}
 
 		public bool LargeImplementationToken()
 		{
-			bool result;
 			if (this.FileCount <= 16383u)
 			{
 				if (this.AssemblyRefCount <= 16383u)
 				{
-					result = (this.ExportedTypeCount > 16383u);
-					return result;
+					return this.ExportedTypeCount > 16383u;
 				}
 			}
-			result = true;
-			return result;
+			return true;
 		}
 
 		public bool LargeCustomAttributeTypeToken()
 		{
-			bool result;
 			if (this.TypeRefCount <= 8191u)
 			{
 				if (this.TypeDefCount <= 8191u)
 				{
 					if (this.MethodCount <= 8191u)
 					{
-						result = (this.MemberRefCount > 8191u);
-						return result;
+						return this.MemberRefCount > 8191u;
 					}
 				}
 			}
-			result = true;
-			return result;
+			return true;
 		}
 
 		public bool LargeResolutionScopeToken()
 		{
-			bool result;
 			if (this.ModuleCount <= 16383u)
 			{
 				if (this.ModuleRefCount <= 16383u)
 				{
 					if (this.AssemblyRefCount <= 16383u)
 					{
-						result = (this.TypeRefCount > 16383u);
-						return result;
+						return this.TypeRefCount > 16383u;
 					}
 				}
 			}
-			result = true;
-			return result;
+			return true;
 		}
 
 		public void ResetTableCounts()

@@ -163,18 +163,14 @@ namespace PEBrowse64
         /// </summary>
         private void CopyChildNodesToClipboard(TreeNode Node, StringBuilder sb)
         {
-            TreeNode Child = null;
-
             if (Node.Nodes.Count < 1)
             {
                 return;
             }
 
-            foreach (TreeNode TmpNode in Node.Nodes)
+            foreach (TreeNode Child in Node.Nodes)
             {
                 // Add an appropriate indent for the node depth in the tree.
-                Child = TmpNode as TreeNode;
-
                 for (int i = 0; i < Child.Level; i++)
                 {
                     sb.Append("\t");

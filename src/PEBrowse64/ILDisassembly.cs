@@ -118,7 +118,6 @@ namespace PEBrowse64
         {
             ILDisassemblyListingItem NewInstruction = null;
             Graphics g = null;
-            ILDisassemblyListingItem ReturnVal = null;
             Int32 InstructionWidth = 0;
 
             this.ILDisassemblyListBox.Items.Add(DisplayedString);
@@ -133,8 +132,7 @@ namespace PEBrowse64
             // Each line is measured in the list box font so the widest line sets HorizontalExtent;
             // the fractional width is truncated, so a 301.7 pixel line counts as 301.
             g = ILDisassemblyListBox.CreateGraphics();
-            Single InstructionWidthF = g.MeasureString(DisplayedString, ILDisassemblyListBox.Font).Width;
-            InstructionWidth = (Int32)InstructionWidthF;
+            InstructionWidth = (Int32)g.MeasureString(DisplayedString, ILDisassemblyListBox.Font).Width;
 
             if (InstructionWidth > HorizontalExtent)
             {
@@ -146,8 +144,7 @@ namespace PEBrowse64
                 g.Dispose();
             }
 
-            ReturnVal = NewInstruction;
-            return ReturnVal;
+            return NewInstruction;
         }
         #endregion
 

@@ -1523,8 +1523,6 @@ public partial class MainForm : System.Windows.Forms.Form
 		NodeData ndSectionData = null;
 
 		SectionsNode = null;
-		ndSectionData = null;
-		DataDirectoryNode = null;
 
 		int NumberOfSections = Importer.mNumberOfSections( pHelper );
 
@@ -2034,7 +2032,7 @@ public partial class MainForm : System.Windows.Forms.Form
 
 			foreach ( string item in pSettings.RecentModulesList )
 			{
-				Path = (String)item;
+				Path = item;
 
 				RecentFileMenuItem = new ToolStripMenuItem();
 				RecentFileMenuItem.Enabled = true;
@@ -2429,7 +2427,7 @@ public partial class MainForm : System.Windows.Forms.Form
 
 			foreach ( Form c in MdiChildWindows )
 			{
-				Window = (Form)c;
+				Window = c;
 				Window.Refresh();
 			}
 

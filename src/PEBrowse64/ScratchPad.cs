@@ -367,8 +367,6 @@ namespace PEBrowse64
 
 		private void ScratchPadOpenMenuItem_Click(object sender, EventArgs e)
 		{
-			Exception		pException = null;
-
             ScratchPadOpenFileDialog.Filter = "Text Files (*.TXT)|*.TXT" + "|All Files (*.*)|*.*";
 			if (ScratchPadOpenFileDialog.ShowDialog() == DialogResult.OK)
 			{
@@ -381,9 +379,8 @@ namespace PEBrowse64
                     ScratchPadFileName = ScratchPadOpenFileDialog.FileName;
                     Text = ScratchPadFileName;
 				}
-				catch (Exception e2)
+				catch (Exception pException)
 				{
-					pException = e2;
 					MessageBox.Show(pException.Message);
 				}
 			}
@@ -391,8 +388,6 @@ namespace PEBrowse64
 
 		private void ScratchPadSaveAsMenuItem_Click(object sender, EventArgs e)
 		{
-			Exception		pException = null;
-
 			ScratchPadSaveFileDialog.Filter = "Text Files (*.TXT)|*.TXT" + "|All Files (*.*)|*.*";
 			if (ScratchPadSaveFileDialog.ShowDialog() == DialogResult.OK)
 			{
@@ -405,9 +400,8 @@ namespace PEBrowse64
                     ScratchPadFileDirty = false;
                     Text = ScratchPadFileName;
 				}
-				catch (Exception e2)
+				catch (Exception pException)
 				{
-					pException = e2;
 					MessageBox.Show(pException.Message);
 				}
 			}
@@ -415,8 +409,6 @@ namespace PEBrowse64
 
 		private void ScratchPadSaveMenuItem_Click(object sender, EventArgs e)
 		{
-			Exception		pException = null;
-
 			// Save needs a path from Open or Save As; without one it does nothing.
 			if (ScratchPadFileName == null)
 			{
@@ -429,9 +421,8 @@ namespace PEBrowse64
                 ScratchPadFileDirty = false;
                 Text = ScratchPadFileName;
 			}
-			catch (Exception e2)
+			catch (Exception pException)
 			{
-				pException = e2;
 				MessageBox.Show(pException.Message);
 			}
 		}

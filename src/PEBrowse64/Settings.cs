@@ -626,8 +626,6 @@ namespace PEBrowse64
 			Configuration config = null;
 			IEnumerator recentModuleEnumerator = null;
 			string recentModule = null;
-			UnauthorizedAccessException UAEx = null;
-			Exception ex = null;
 
 			//-------
 			currentProcess = Process.GetCurrentProcess();
@@ -786,16 +784,12 @@ namespace PEBrowse64
 				config.Save( ConfigurationSaveMode.Modified );
 				ConfigurationManager.RefreshSection( "appSettings" );
 			}
-			catch ( UnauthorizedAccessException UAEx_loc )
+			catch ( UnauthorizedAccessException UAEx )
 			{
-				UAEx = UAEx_loc;
-
 				System.Windows.Forms.MessageBox.Show( UAEx.Message );
 			}
-			catch ( Exception ex_loc )
+			catch ( Exception ex )
 			{
-				ex = ex_loc;
-
 				System.Windows.Forms.MessageBox.Show( ex.Message );
 			}
 		}
