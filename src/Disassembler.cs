@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Iced.Intel;
+using enuInstructionType = PEBrowse64.Disassembly.enuInstructionType;
 
 /// <summary>
 /// The helper's x64 decoding (by the Iced decoder and its MASM formatter) and the state of its
@@ -89,24 +90,25 @@ internal partial class Module1
 	{
 		if (instruction.IsInvalid)
 		{
-			return -1;
+			return (int)enuInstructionType.itInvalidInstruction;
 		}
 		switch (instruction.FlowControl)
 		{
 			case FlowControl.Return:
-				return 9;
+				// The type that the view draws in the return colour
+				return (int)enuInstructionType.itUnconditionalBranchInstruction;
 			case FlowControl.Call:
-				return 10;
+				return (int)enuInstructionType.itCallInstruction;
 			case FlowControl.UnconditionalBranch:
-				return 11;
+				return (int)enuInstructionType.itUnconditionalJumpInstruction;
 			case FlowControl.ConditionalBranch:
-				return 13;
+				return (int)enuInstructionType.itJumpInstruction;
 			case FlowControl.IndirectCall:
-				return 20;
+				return (int)enuInstructionType.itIndirectCallInstruction;
 			case FlowControl.IndirectBranch:
-				return 21;
+				return (int)enuInstructionType.itIndirectJumpInstruction;
 			default:
-				return 0;
+				return (int)enuInstructionType.itUnknownInstruction;
 		}
 	}
 

@@ -79,8 +79,8 @@ internal partial class Module1
 	internal unsafe static ulong WalkBaseRelocations(CPEBrowse64Helper* helper, _BASE_RELOCATION_ITEM* items, uint ArraySize, uint* sizeUsed)
 	{
 		uint offset = 0;
-		uint size = GetDataDirectorySize(helper, 5);
-		uint start = GetDataDirectoryVirtualAddress(helper, 5);
+		uint size = GetDataDirectorySize(helper, Constants.DataBaseRelocDirectory);
+		uint start = GetDataDirectoryVirtualAddress(helper, Constants.DataBaseRelocDirectory);
 		ulong count = 0uL;
 		*sizeUsed = 0;
 		while (offset + 8 <= size)
@@ -115,7 +115,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static _IMAGE_RESOURCE_DIRECTORY* ResourceDirectoryAt(CPEBrowse64Helper* helper, uint offset)
 	{
-		byte* root = (byte*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 2), null);
+		byte* root = (byte*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, Constants.DataResourceDirectory), null);
 		return (_IMAGE_RESOURCE_DIRECTORY*)(root + (offset & 0x7FFFFFFFu));
 	}
 

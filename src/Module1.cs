@@ -16,6 +16,7 @@ using Microsoft.VisualC;
 using std;
 using Iced.Intel;
 using System.Collections.Generic;
+using enuInstructionType = PEBrowse64.Disassembly.enuInstructionType;
 
 [assembly: AssemblyVersion("0.0.0.0")]
 
@@ -725,7 +726,7 @@ internal partial class Module1
 		uint count = (uint)ExportsCount(helper);
 		uint used;
 		_EXPORT_ITEM* exports = (_EXPORT_ITEM*)@new(count * (ulong)sizeof(_EXPORT_ITEM) + 1);
-		uint* runTimeFunction = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 3), null);
+		uint* runTimeFunction = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, Constants.DataExceptionDirectory), null);
 
 		if (GetAddressOfEntryPoint(helper) != 0)
 		{
@@ -737,7 +738,7 @@ internal partial class Module1
 			TrackFunction(helper, imageBase + exports[i].AddressRVA);
 		}
 		delete(exports);
-		for (uint i = 0; runTimeFunction != null && i < GetDataDirectorySize(helper, 3) / 12; i++)
+		for (uint i = 0; runTimeFunction != null && i < GetDataDirectorySize(helper, Constants.DataExceptionDirectory) / 12; i++)
 		{
 			TrackFunction(helper, imageBase + runTimeFunction[3 * i]);
 		}
@@ -855,18 +856,18 @@ internal partial class Module1
 			analysis.Instructions.Add(instruction);
 			switch (instruction.Type)
 			{
-				case 9:
-				case 21:
-				case -1:
+				case (int)enuInstructionType.itUnconditionalBranchInstruction:
+				case (int)enuInstructionType.itIndirectJumpInstruction:
+				case (int)enuInstructionType.itInvalidInstruction:
 					break;
-				case 11:
+				case (int)enuInstructionType.itUnconditionalJumpInstruction:
 					pending.Push(instruction.Target);
 					break;
-				case 13:
+				case (int)enuInstructionType.itJumpInstruction:
 					pending.Push(instruction.Target);
 					pending.Push(instruction.Address + instruction.Size);
 					break;
-				case 10:
+				case (int)enuInstructionType.itCallInstruction:
 					TrackFunction(helper, instruction.Target);
 					pending.Push(instruction.Address + instruction.Size);
 					break;
@@ -973,13 +974,13 @@ internal partial class Module1
 	public unsafe static bool IsDotNET(CPEBrowse64Helper* helper)
 	{
 		// A CLR header in the COM descriptor directory
-		return GetDataDirectoryVirtualAddress(helper, 14) != 0 && GetDataDirectorySize(helper, 14) != 0;
+		return GetDataDirectoryVirtualAddress(helper, Constants.DataComDescriptorDirectory) != 0 && GetDataDirectorySize(helper, Constants.DataComDescriptorDirectory) != 0;
 	}
 
 	public unsafe static uint GetEntryPointToken(CPEBrowse64Helper* helper)
 	{
 		// IMAGE_COR20_HEADER: cb, the runtime version, MetaData and Flags come before EntryPointToken
-		byte* clrHeader = (byte*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 14), null);
+		byte* clrHeader = (byte*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, Constants.DataComDescriptorDirectory), null);
 		if (!IsDotNET(helper) || clrHeader == null)
 		{
 			return 0u;
@@ -996,7 +997,7 @@ internal partial class Module1
 			uint start = GetDataDirectoryVirtualAddress(helper, i);
 			uint size = GetDataDirectorySize(helper, i);
 			// The security directory holds a file offset, not an RVA
-			if (i != 4 && size != 0 && rva >= start && rva < start + size)
+			if (i != Constants.DataSecurityDirectory && size != 0 && rva >= start && rva < start + size)
 			{
 				if (tableSize != null)
 				{
@@ -1061,10 +1062,10 @@ internal partial class Module1
 	public unsafe static ulong ExportsCount(CPEBrowse64Helper* helper)
 	{
 		// IMAGE_EXPORT_DIRECTORY: the functions with an address
-		uint* exportDirectory = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 0), null);
+		uint* exportDirectory = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, Constants.DataExportDirectory), null);
 		uint* functions;
 		ulong count = 0uL;
-		if (GetDataDirectorySize(helper, 0) == 0 || exportDirectory == null)
+		if (GetDataDirectorySize(helper, Constants.DataExportDirectory) == 0 || exportDirectory == null)
 		{
 			return 0uL;
 		}
@@ -1083,9 +1084,9 @@ internal partial class Module1
 	{
 		// IMAGE_EXPORT_DIRECTORY: Name, Base, NumberOfFunctions, NumberOfNames and the three tables
 		// stand at its uint offsets 3 to 9
-		uint* exportDirectory = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 0), null);
-		uint start = GetDataDirectoryVirtualAddress(helper, 0);
-		uint end = start + GetDataDirectorySize(helper, 0);
+		uint* exportDirectory = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, Constants.DataExportDirectory), null);
+		uint start = GetDataDirectoryVirtualAddress(helper, Constants.DataExportDirectory);
+		uint end = start + GetDataDirectorySize(helper, Constants.DataExportDirectory);
 		uint* functions;
 		uint* names;
 		ushort* ordinals;
@@ -1149,9 +1150,9 @@ internal partial class Module1
 	public unsafe static ulong ImportLibraryCount(CPEBrowse64Helper* helper)
 	{
 		// IMAGE_IMPORT_DESCRIPTOR: 20 bytes each, up to one that is all zero
-		uint* descriptor = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 1), null);
+		uint* descriptor = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, Constants.DataImportDirectory), null);
 		ulong count = 0uL;
-		if (GetDataDirectorySize(helper, 1) == 0)
+		if (GetDataDirectorySize(helper, Constants.DataImportDirectory) == 0)
 		{
 			return 0uL;
 		}
@@ -1165,7 +1166,7 @@ internal partial class Module1
 	public unsafe static sbyte* ImportLibraryName(CPEBrowse64Helper* helper, int index)
 	{
 		// index counts from 0; Name stands at the descriptor's uint offset 3
-		uint* descriptor = ImportDescriptor(helper, 1, 5, index, ImportLibraryCount(helper));
+		uint* descriptor = ImportDescriptor(helper, Constants.DataImportDirectory, 5, index, ImportLibraryCount(helper));
 		return descriptor != null ? (sbyte*)GetPointerFromRVA(helper, descriptor[3], null) : null;
 	}
 
@@ -1173,7 +1174,7 @@ internal partial class Module1
 	{
 		// The lookup table (OriginalFirstThunk, else FirstThunk) names each function; its slot in
 		// the import address table (FirstThunk) is where the address goes
-		uint* descriptor = ImportDescriptor(helper, 1, 5, Index, ImportLibraryCount(helper));
+		uint* descriptor = ImportDescriptor(helper, Constants.DataImportDirectory, 5, Index, ImportLibraryCount(helper));
 		*sizeUsed = 0;
 		if (descriptor == null)
 		{
@@ -1185,7 +1186,7 @@ internal partial class Module1
 
 	public unsafe static sbyte* DelayImportLibraryName(CPEBrowse64Helper* helper, int index)
 	{
-		uint* descriptor = ImportDescriptor(helper, 13, 8, index, DelayImportLibraryCount(helper));
+		uint* descriptor = ImportDescriptor(helper, Constants.DataDelayImportDirectory, 8, index, DelayImportLibraryCount(helper));
 		return descriptor != null ? (sbyte*)GetPointerFromRVA(helper, DelayImportRVA(helper, descriptor, descriptor[1]), null) : null;
 	}
 
@@ -1193,7 +1194,7 @@ internal partial class Module1
 	{
 		// DllNameRVA, ModuleHandleRVA, ImportAddressTableRVA and ImportNameTableRVA follow the
 		// Attributes
-		uint* descriptor = ImportDescriptor(helper, 13, 8, Index, DelayImportLibraryCount(helper));
+		uint* descriptor = ImportDescriptor(helper, Constants.DataDelayImportDirectory, 8, Index, DelayImportLibraryCount(helper));
 		*sizeUsed = 0;
 		if (descriptor == null)
 		{
@@ -1206,9 +1207,9 @@ internal partial class Module1
 	public unsafe static ulong DelayImportLibraryCount(CPEBrowse64Helper* helper)
 	{
 		// IMAGE_DELAYLOAD_DESCRIPTOR: 32 bytes each, up to one without a DLL name
-		uint* descriptor = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 13), null);
+		uint* descriptor = (uint*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, Constants.DataDelayImportDirectory), null);
 		ulong count = 0uL;
-		if (GetDataDirectorySize(helper, 13) == 0)
+		if (GetDataDirectorySize(helper, Constants.DataDelayImportDirectory) == 0)
 		{
 			return 0uL;
 		}
@@ -1254,11 +1255,11 @@ internal partial class Module1
 	public unsafe static ulong GetResourcesArray(CPEBrowse64Helper* helper, _RESOURCE_ITEM* resourceArray, uint ArraySize, uint* sizeUsed)
 	{
 		// Walks the resource tree (type, name, language); returns how many resources it holds
-		_IMAGE_RESOURCE_DIRECTORY* root = (_IMAGE_RESOURCE_DIRECTORY*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 2), null);
+		_IMAGE_RESOURCE_DIRECTORY* root = (_IMAGE_RESOURCE_DIRECTORY*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, Constants.DataResourceDirectory), null);
 		helper->m_pResourceArray = resourceArray;
 		helper->m_ResourceArraySize = ArraySize;
 		helper->m_ResourceCount = 0;
-		if (GetDataDirectorySize(helper, 2) != 0 && root != null)
+		if (GetDataDirectorySize(helper, Constants.DataResourceDirectory) != 0 && root != null)
 		{
 			ProcessResourceDirectory(helper, root, 0u, 0u, 0u, 0);
 		}
@@ -1338,8 +1339,8 @@ internal partial class Module1
 	public unsafe static _IMAGE_DEBUG_DIRECTORY* ImageDebugDirectory(CPEBrowse64Helper* helper, uint type)
 	{
 		// type selects the entry by its position in the debug directory; null past the last
-		_IMAGE_DEBUG_DIRECTORY* debugDirectory = (_IMAGE_DEBUG_DIRECTORY*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, 6), null);
-		if (debugDirectory == null || GetDataDirectorySize(helper, 6) == 0 || type >= GetDataDirectorySize(helper, 6) / (uint)sizeof(_IMAGE_DEBUG_DIRECTORY))
+		_IMAGE_DEBUG_DIRECTORY* debugDirectory = (_IMAGE_DEBUG_DIRECTORY*)GetPointerFromRVA(helper, GetDataDirectoryVirtualAddress(helper, Constants.DataDebugDirectory), null);
+		if (debugDirectory == null || GetDataDirectorySize(helper, Constants.DataDebugDirectory) == 0 || type >= GetDataDirectorySize(helper, Constants.DataDebugDirectory) / (uint)sizeof(_IMAGE_DEBUG_DIRECTORY))
 		{
 			return null;
 		}

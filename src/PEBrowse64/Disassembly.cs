@@ -13,7 +13,7 @@ namespace PEBrowse64
 		/// <summary>
 		/// The explicit numeric values are kept. Any negative value means a non-code row.
 		/// </summary>
-		enum enuInstructionType : int
+		internal enum enuInstructionType : int
 		{
 			itInvalidInstruction			= -1,
 			itUnknownInstruction 			= 0,
