@@ -1180,7 +1180,7 @@ internal partial class Module1
 		{
 			return 0uL;
 		}
-		*sizeUsed = FillImportItems(helper, (_IMPORT_ITEM*)importArray, ArraySize, descriptor[0] != 0 ? descriptor[0] : descriptor[4], descriptor[4]);
+		*sizeUsed = FillImportItems(helper, importArray, ArraySize, descriptor[0] != 0 ? descriptor[0] : descriptor[4], descriptor[4]);
 		return *sizeUsed;
 	}
 
@@ -1410,44 +1410,17 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsNativeStartupPending()
 	{
-		byte b;
 		if (__native_dllmain_reason == uint.MaxValue)
 		{
-			b = 0;
+			return true;
 		}
-		else
-		{
-			b = 1;
-		}
-		if (b == 0)
+		if (__native_vcclrit_reason != uint.MaxValue)
 		{
 			return true;
 		}
-		byte b2;
-		if (__native_vcclrit_reason == uint.MaxValue)
-		{
-			b2 = 0;
-		}
-		else
-		{
-			b2 = 1;
-		}
-		if (b2 != 0)
-		{
-			return true;
-		}
-		int result;
 		// Only reasons 0 and 1 count as finished here. Any other recorded reason still counts as
 		// pending.
-		if (__native_dllmain_reason != 1 && __native_dllmain_reason != 0)
-		{
-			result = 1;
-		}
-		else
-		{
-			result = 0;
-		}
-		return (byte)result != 0;
+		return __native_dllmain_reason != 1 && __native_dllmain_reason != 0;
 	}
 
 	internal unsafe static int KeepCookieAlive(void* cookie)
@@ -1462,18 +1435,9 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool ShouldRunExitCallbacks()
 	{
-		int result;
 		// Exit callbacks run in two cases: the first condition pair holds, or the second pair
-		// holds while the native startup state is zero.
-		if ((aqy() && !hz) || (aqz() && !ic && (int)__native_startup_state == 0))
-		{
-			result = 1;
-		}
-		else
-		{
-			result = 0;
-		}
-		return (byte)result != 0;
+		// holds while the native startup state is uninitialized.
+		return (aqy() && !hz) || (aqz() && !ic && __native_startup_state == __enative_startup_state.__uninitialized);
 	}
 
 	internal unsafe static void ResetExitRegistered()
@@ -1565,9 +1529,9 @@ internal partial class Module1
 		{
 			// The count is decremented before the exit callback runs, but the final cleanup
 			// happens only afterwards, and only for the caller that took the count to zero.
-			bool flag = Interlocked.Decrement(ref id) == 0;
+			bool countReachedZero = Interlocked.Decrement(ref id) == 0;
 			_app_exit_callback();
-			if (flag)
+			if (countReachedZero)
 			{
 				ars();
 			}
@@ -1582,9 +1546,9 @@ internal partial class Module1
 		{
 			// This undoes the increment from RunGuardedStartup. The shared cleanup runs only when
 			// the count reaches zero.
-			bool num = Interlocked.Decrement(ref id) == 0;
+			bool countReachedZero = Interlocked.Decrement(ref id) == 0;
 			RunAppExitCallback();
-			if (num)
+			if (countReachedZero)
 			{
 				ars();
 			}
@@ -1599,9 +1563,9 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static void RunGuardedStartup(LanguageSupport* pHelper)
 	{
-		// The flag records whether the increment happened. The catch block must undo the increment
-		// only in that case, or the count would drop below its true value.
-		bool flag = false;
+		// incremented records whether the increment happened. The catch block must undo the
+		// increment only in that case, or the count would drop below its true value.
+		bool incremented = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
@@ -1609,7 +1573,7 @@ internal partial class Module1
 			// meaningful text whatever step fails.
 			SetSlotMessage((OpaqueBlock8*)pHelper, "The C++ module failed to load.\n");
 			// The increment sits in a finally block of an empty try, so a thread abort cannot fall
-			// between the increment and setting the flag.
+			// between the increment and setting incremented.
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
@@ -1617,13 +1581,13 @@ internal partial class Module1
 			finally
 			{
 				Interlocked.Increment(ref id);
-				flag = true;
+				incremented = true;
 			}
 			arp(pHelper);
 		}
 		catch (Exception ex)
 		{
-			if (flag)
+			if (incremented)
 			{
 				ReleaseOnFailure(pHelper, ex);
 			}
@@ -1649,8 +1613,8 @@ internal partial class Module1
 	{
 		// The handle is allocated with a null target. The first eight bytes of the block then hold
 		// the handle value, and SetSlotMessage later fills in the target.
-		IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
-		*(long*)t = (long)intPtr.ToPointer();
+		IntPtr handle = (IntPtr)GCHandle.Alloc(null);
+		*(long*)t = (long)handle.ToPointer();
 		return t;
 	}
 
@@ -1661,29 +1625,29 @@ internal partial class Module1
 		// never allocated, or was already freed, reads zero here and fails when cast to a
 		// GCHandle.
 		IntPtr value = new IntPtr(*(long*)pObject);
-		GCHandle gCHandle = (GCHandle)value;
-		gCHandle.Free();
+		GCHandle handle = (GCHandle)value;
+		handle.Free();
 		*(long*)pObject = 0L;
 	}
 
 	[DebuggerStepThrough]
-	internal unsafe static OpaqueBlock8* SetSlotMessage(OpaqueBlock8* pObject, string obj)
+	internal unsafe static OpaqueBlock8* SetSlotMessage(OpaqueBlock8* pObject, string message)
 	{
 		// The slot must already hold a live handle from AllocateHandleSlot. Each call replaces the
 		// previous message.
 		IntPtr value = new IntPtr(*(long*)pObject);
-		GCHandle gCHandle = (GCHandle)value;
-		gCHandle.Target = obj;
+		GCHandle handle = (GCHandle)value;
+		handle.Target = message;
 		return pObject;
 	}
 
 	internal unsafe static string GetSlotMessage(OpaqueBlock8* pObject)
 	{
 		IntPtr value = new IntPtr(*(long*)pObject);
-		GCHandle gCHandle = (GCHandle)value;
+		GCHandle handle = (GCHandle)value;
 		// The cast assumes the target is a string. A slot that was allocated but never given a
 		// message returns null.
-		return (string)gCHandle.Target;
+		return (string)handle.Target;
 	}
 
 	[DebuggerStepThrough]
@@ -1694,7 +1658,7 @@ internal partial class Module1
 		if (lockHandleSlot != null)
 		{
 			IntPtr value = new IntPtr(lockHandleSlot);
-			return (ValueType)GCHandle.FromIntPtr(value);
+			return GCHandle.FromIntPtr(value);
 		}
 		return null;
 	}
@@ -1703,16 +1667,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool HasLockObject()
 	{
-		int result;
-		if (asf() == null)
-		{
-			result = 0;
-		}
-		else
-		{
-			result = 1;
-		}
-		return (byte)result != 0;
+		return asf() != null;
 	}
 
 	[DebuggerStepThrough]
@@ -1722,9 +1677,9 @@ internal partial class Module1
 		// point. Every call, the first included, then increases the depth by one.
 		if (!HasLockObject())
 		{
-			object obj = new object();
+			object newLock = new object();
 			lockHandleSlot = null;
-			ase(obj);
+			ase(newLock);
 			lockDepth = 0;
 		}
 		// Each EnsureLockObject call must be matched by one DecrementLockDepth. The release step
@@ -1736,28 +1691,26 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool TryEnterLock()
 	{
-		bool flag = false;
 		if (HasLockObject())
 		{
 			// Both TryEnterLock and TryExitLock do nothing and return false when no lock object
 			// exists, so callers must pair them only when TryEnterLock returned true.
 			Monitor.Enter(asf());
-			flag = true;
+			return true;
 		}
-		return flag;
+		return false;
 	}
 
 	[DebuggerStepThrough]
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool TryExitLock()
 	{
-		bool flag = false;
 		if (HasLockObject())
 		{
 			Monitor.Exit(asf());
-			flag = true;
+			return true;
 		}
-		return flag;
+		return false;
 	}
 
 	[DebuggerStepThrough]
@@ -1783,19 +1736,18 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_m()
 	{
-		bool flag = true;
 		int result = 0;
 		// The list is set up only when the lock object exists. Otherwise this returns 0 and leaves
 		// the list pointers untouched.
-		if (EnsureAndCheckLock() == flag)
+		if (EnsureAndCheckLock())
 		{
 			// 256 bytes hold 32 eight-byte function pointers, so the size stored below is an entry
 			// count, not a byte count. If the allocation size changes, the count must change with
 			// it.
-			IntPtr intPtr = Marshal.AllocHGlobal(256);
+			IntPtr exitList = Marshal.AllocHGlobal(256);
 			// The begin pointer is stored encoded, and the end pointer starts equal to it, so an
 			// empty list is begin == end.
-			iq = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
+			iq = (delegate*<void>*)_encode_pointer(exitList.ToPointer());
 			ir = iq;
 			ip = 32uL;
 			result = 1;
@@ -1806,15 +1758,14 @@ internal partial class Module1
 	[DebuggerStepThrough]
 	internal unsafe static int _initatexit_app_domain()
 	{
-		bool flag = true;
 		// Unlike _initatexit_m, this returns 1 even when the lock check fails and the list is not
 		// allocated.
-		if (EnsureAndCheckLock() == flag)
+		if (EnsureAndCheckLock())
 		{
 			// 256 bytes give 32 pointer slots for the per-domain exit list, matching the count of
 			// 32 set below.
-			IntPtr intPtr = Marshal.AllocHGlobal(256);
-			__onexitbegin_app_domain = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
+			IntPtr exitList = Marshal.AllocHGlobal(256);
+			__onexitbegin_app_domain = (delegate*<void>*)_encode_pointer(exitList.ToPointer());
 			__onexitend_app_domain = __onexitbegin_app_domain;
 			__exit_list_size_app_domain = 32uL;
 		}
@@ -2017,32 +1968,32 @@ internal partial class Module1
 		// The 1136-byte allocation has to match the size of the native helper object that
 		// Construct fills in. If the native layout grows and this number does not, Construct
 		// writes past the block.
-		CPEBrowse64Helper* ptr = (CPEBrowse64Helper*)@new(1136uL);
+		CPEBrowse64Helper* memory = (CPEBrowse64Helper*)@new(1136uL);
 		CPEBrowse64Helper* result;
-		bool flag = false;
-		// The flag is set only after Construct returns. If Construct throws, the finally block
+		bool constructed = false;
+		// constructed is set only after Construct returns. If Construct throws, the finally block
 		// frees the raw memory, so a failed construction neither leaks nor hands back a half-built
 		// object.
 		try
 		{
-			if (ptr != null)
+			if (memory != null)
 			{
-				result = Construct(ptr, hModule);
-				flag = true;
+				result = Construct(memory, hModule);
+				constructed = true;
 			}
 			else
 			{
 				// If the allocation fails, the caller gets null instead of an exception, so
 				// callers must check the result before using it.
 				result = null;
-				flag = true;
+				constructed = true;
 			}
 		}
 		finally
 		{
-			if (!flag)
+			if (!constructed)
 			{
-				delete(ptr);
+				delete(memory);
 			}
 		}
 		return result;
@@ -2052,29 +2003,29 @@ internal partial class Module1
 	{
 		// This needs the same 1136-byte size as mCreateHelper, because both constructor overloads
 		// build the same native object.
-		CPEBrowse64Helper* ptr = (CPEBrowse64Helper*)@new(1136uL);
+		CPEBrowse64Helper* memory = (CPEBrowse64Helper*)@new(1136uL);
 		CPEBrowse64Helper* result;
-		bool flag = false;
+		bool constructed = false;
 		try
 		{
-			if (ptr != null)
+			if (memory != null)
 			{
 				// MemoryMapped goes straight to the native constructor. This wrapper does not
 				// interpret it.
-				result = Construct(ptr, hModule, MemoryMapped);
-				flag = true;
+				result = Construct(memory, hModule, MemoryMapped);
+				constructed = true;
 			}
 			else
 			{
 				result = null;
-				flag = true;
+				constructed = true;
 			}
 		}
 		finally
 		{
-			if (!flag)
+			if (!constructed)
 			{
-				delete(ptr);
+				delete(memory);
 			}
 		}
 		return result;
@@ -2389,31 +2340,30 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static fi* InitAuxContainer(fi* t, TrivialHandleRecord* _Al)
 	{
-		void* ptr = @new(8uL);
+		void* block = @new(8uL);
 		_Aux_cont* result;
-		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
-		bool flag = false;
+		bool constructed = false;
 		try
 		{
-			if (ptr != null)
+			if (block != null)
 			{
-				*(long*)ptr = (long)t;
-				result = (_Aux_cont*)ptr;
-				flag = true;
+				*(long*)block = (long)t;
+				result = (_Aux_cont*)block;
+				constructed = true;
 			}
 			else
 			{
 				result = null;
-				flag = true;
+				constructed = true;
 			}
 		}
 		finally
 		{
 			// The cleanup uses the two-argument delete, whose body is empty. A throw here
 			// therefore frees nothing.
-			if (!flag)
+			if (!constructed)
 			{
-				delete(ptr2, ptr);
+				delete(block, block);
 			}
 		}
 		*(long*)t = (long)result;
@@ -2430,29 +2380,28 @@ internal partial class Module1
 
 	internal unsafe static fk* InitAuxContainer(fk* t, TrivialLockRecord* _Al)
 	{
-		void* ptr = @new(8uL);
+		void* block = @new(8uL);
 		_Aux_cont* result;
-		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
-		bool flag = false;
+		bool constructed = false;
 		try
 		{
-			if (ptr != null)
+			if (block != null)
 			{
-				*(long*)ptr = (long)t;
-				result = (_Aux_cont*)ptr;
-				flag = true;
+				*(long*)block = (long)t;
+				result = (_Aux_cont*)block;
+				constructed = true;
 			}
 			else
 			{
 				result = null;
-				flag = true;
+				constructed = true;
 			}
 		}
 		finally
 		{
-			if (!flag)
+			if (!constructed)
 			{
-				delete(ptr2, ptr);
+				delete(block, block);
 			}
 		}
 		*(long*)t = (long)result;
@@ -2466,29 +2415,28 @@ internal partial class Module1
 
 	internal unsafe static fm* InitAuxContainer(fm* t, TrivialListRecord* _Al)
 	{
-		void* ptr = @new(8uL);
+		void* block = @new(8uL);
 		_Aux_cont* result;
-		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
-		bool flag = false;
+		bool constructed = false;
 		try
 		{
-			if (ptr != null)
+			if (block != null)
 			{
-				*(long*)ptr = (long)t;
-				result = (_Aux_cont*)ptr;
-				flag = true;
+				*(long*)block = (long)t;
+				result = (_Aux_cont*)block;
+				constructed = true;
 			}
 			else
 			{
 				result = null;
-				flag = true;
+				constructed = true;
 			}
 		}
 		finally
 		{
-			if (!flag)
+			if (!constructed)
 			{
-				delete(ptr2, ptr);
+				delete(block, block);
 			}
 		}
 		*(long*)t = (long)result;
@@ -2502,29 +2450,28 @@ internal partial class Module1
 
 	internal unsafe static fo* InitAuxContainer(fo* t, TrivialNodeRecord* _Al)
 	{
-		void* ptr = @new(8uL);
+		void* block = @new(8uL);
 		_Aux_cont* result;
-		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
-		bool flag = false;
+		bool constructed = false;
 		try
 		{
-			if (ptr != null)
+			if (block != null)
 			{
-				*(long*)ptr = (long)t;
-				result = (_Aux_cont*)ptr;
-				flag = true;
+				*(long*)block = (long)t;
+				result = (_Aux_cont*)block;
+				constructed = true;
 			}
 			else
 			{
 				result = null;
-				flag = true;
+				constructed = true;
 			}
 		}
 		finally
 		{
-			if (!flag)
+			if (!constructed)
 			{
-				delete(ptr2, ptr);
+				delete(block, block);
 			}
 		}
 		*(long*)t = (long)result;
@@ -2538,29 +2485,28 @@ internal partial class Module1
 
 	internal unsafe static fq* InitAuxContainer(fq* t, TrivialPairRecord* _Al)
 	{
-		void* ptr = @new(8uL);
+		void* block = @new(8uL);
 		_Aux_cont* result;
-		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
-		bool flag = false;
+		bool constructed = false;
 		try
 		{
-			if (ptr != null)
+			if (block != null)
 			{
-				*(long*)ptr = (long)t;
-				result = (_Aux_cont*)ptr;
-				flag = true;
+				*(long*)block = (long)t;
+				result = (_Aux_cont*)block;
+				constructed = true;
 			}
 			else
 			{
 				result = null;
-				flag = true;
+				constructed = true;
 			}
 		}
 		finally
 		{
-			if (!flag)
+			if (!constructed)
 			{
-				delete(ptr2, ptr);
+				delete(block, block);
 			}
 		}
 		*(long*)t = (long)result;
@@ -2574,29 +2520,28 @@ internal partial class Module1
 
 	internal unsafe static fs* InitAuxContainer(fs* t, TrivialRangeRecord* _Al)
 	{
-		void* ptr = @new(8uL);
+		void* block = @new(8uL);
 		_Aux_cont* result;
-		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
-		bool flag = false;
+		bool constructed = false;
 		try
 		{
-			if (ptr != null)
+			if (block != null)
 			{
-				*(long*)ptr = (long)t;
-				result = (_Aux_cont*)ptr;
-				flag = true;
+				*(long*)block = (long)t;
+				result = (_Aux_cont*)block;
+				constructed = true;
 			}
 			else
 			{
 				result = null;
-				flag = true;
+				constructed = true;
 			}
 		}
 		finally
 		{
-			if (!flag)
+			if (!constructed)
 			{
-				delete(ptr2, ptr);
+				delete(block, block);
 			}
 		}
 		*(long*)t = (long)result;
@@ -2610,29 +2555,28 @@ internal partial class Module1
 
 	internal unsafe static fu* InitAuxContainer(fu* t, TrivialTokenRecord* _Al)
 	{
-		void* ptr = @new(8uL);
+		void* block = @new(8uL);
 		_Aux_cont* result;
-		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
-		bool flag = false;
+		bool constructed = false;
 		try
 		{
-			if (ptr != null)
+			if (block != null)
 			{
-				*(long*)ptr = (long)t;
-				result = (_Aux_cont*)ptr;
-				flag = true;
+				*(long*)block = (long)t;
+				result = (_Aux_cont*)block;
+				constructed = true;
 			}
 			else
 			{
 				result = null;
-				flag = true;
+				constructed = true;
 			}
 		}
 		finally
 		{
-			if (!flag)
+			if (!constructed)
 			{
-				delete(ptr2, ptr);
+				delete(block, block);
 			}
 		}
 		*(long*)t = (long)result;
@@ -2646,29 +2590,28 @@ internal partial class Module1
 
 	internal unsafe static fw* InitAuxContainer(fw* t, TrivialValueRecord* _Al)
 	{
-		void* ptr = @new(8uL);
+		void* block = @new(8uL);
 		_Aux_cont* result;
-		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
-		bool flag = false;
+		bool constructed = false;
 		try
 		{
-			if (ptr != null)
+			if (block != null)
 			{
-				*(long*)ptr = (long)t;
-				result = (_Aux_cont*)ptr;
-				flag = true;
+				*(long*)block = (long)t;
+				result = (_Aux_cont*)block;
+				constructed = true;
 			}
 			else
 			{
 				result = null;
-				flag = true;
+				constructed = true;
 			}
 		}
 		finally
 		{
-			if (!flag)
+			if (!constructed)
 			{
-				delete(ptr2, ptr);
+				delete(block, block);
 			}
 		}
 		*(long*)t = (long)result;
@@ -2682,29 +2625,28 @@ internal partial class Module1
 
 	internal unsafe static fy* InitAuxContainer(fy* t, TrivialXferRecord* _Al)
 	{
-		void* ptr = @new(8uL);
+		void* block = @new(8uL);
 		_Aux_cont* result;
-		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
-		bool flag = false;
+		bool constructed = false;
 		try
 		{
-			if (ptr != null)
+			if (block != null)
 			{
-				*(long*)ptr = (long)t;
-				result = (_Aux_cont*)ptr;
-				flag = true;
+				*(long*)block = (long)t;
+				result = (_Aux_cont*)block;
+				constructed = true;
 			}
 			else
 			{
 				result = null;
-				flag = true;
+				constructed = true;
 			}
 		}
 		finally
 		{
-			if (!flag)
+			if (!constructed)
 			{
-				delete(ptr2, ptr);
+				delete(block, block);
 			}
 		}
 		*(long*)t = (long)result;
@@ -2718,29 +2660,28 @@ internal partial class Module1
 
 	internal unsafe static ga* InitAuxContainer(ga* t, TrivialZoneRecord* _Al)
 	{
-		void* ptr = @new(8uL);
+		void* block = @new(8uL);
 		_Aux_cont* result;
-		_Aux_cont* ptr2 = (_Aux_cont*)ptr;
-		bool flag = false;
+		bool constructed = false;
 		try
 		{
-			if (ptr != null)
+			if (block != null)
 			{
-				*(long*)ptr = (long)t;
-				result = (_Aux_cont*)ptr;
-				flag = true;
+				*(long*)block = (long)t;
+				result = (_Aux_cont*)block;
+				constructed = true;
 			}
 			else
 			{
 				result = null;
-				flag = true;
+				constructed = true;
 			}
 		}
 		finally
 		{
-			if (!flag)
+			if (!constructed)
 			{
-				delete(ptr2, ptr);
+				delete(block, block);
 			}
 		}
 		*(long*)t = (long)result;
